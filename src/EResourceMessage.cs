@@ -1,0 +1,43 @@
+public enum EResourceMessage
+{
+	SYSTEM,
+	UPDATE_DATA,
+	/// <summary>
+	/// TITLE is set to 1 explicitly, and each later entry counts on from it, so FRIEND is 2.
+	/// </summary>
+	TITLE = 1,
+	FRIEND,
+	SACRIFICE,
+	FORMATION,
+	MYPAGE,
+	SUMMON,
+	MISSION,
+	ITEM,
+	SALE,
+	COLLECTION,
+	SHOP,
+	OPTION,
+	PROFILE,
+	SEARCH,
+	BATTLE,
+	SP_SHOP,
+	DUNGEON,
+	TIPS_TITLE,
+	TIPS_CONTENT,
+	PRESENT,
+	BONUS,
+	TUTORIAL,
+	INFORMATION,
+	COMMON,
+	TRADE_PRESENT,
+	BATTLECHALLENGE,
+	RANKING,
+	STAFF,
+	CLAN,
+	ROOKIE_CHALLENGE,
+	LOGIN_BINGO,
+	SERIAL_CAMPAIGN,
+	COME_BACK,
+	ROOKIE_STAMP,
+	MAX
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+// フレンド申請をキャンセルする
+public class NetReqCancelFriendRequest : INetBase
+{
+	string m_friendId;	// フレンドID
+
+	public NetReqCancelFriendRequest(string friendId)
+		: base(false)
+	{
+		m_friendId = friendId;
+	}
+	
+	override protected ReqData req()
+	{
+		NetworkWork networkWork = NetworkWork.Instance;
+		
+		JsonTable sb = new JsonTable();
+		sb.SetValue("friend_id", m_friendId);
+		
+		string data = sb.CreateJsonText(true);
+		Debug.Log(data);
+		string url = networkWork.EncryptRc4Text(data);
+		
+		ReqData result = new ReqData();
+		result.m_url = networkWork.GetUrl(NETWORK_URL.CANCEL_FRIEND_REQUEST);
+		result.m_data = url;
+		return result;
+	}
+	override protected RESULT_STATUS callback(ResponseHeader header, string dataText)
+	{
+		// errorがあった場合の処理
+		if (header.id == 0 && dataText != null)
+		{
+			NetworkWork networkWork = NetworkWork.Instance;
+			string sds = networkWork.DecryptRc4Text(dataText);
+			
+			Debug.Log("CANCEL_FRIEND_REQUEST:" + sds);
+		}
+		
+		return RESULT_STATUS.NEXT;
+	}
+}

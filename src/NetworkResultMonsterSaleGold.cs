@@ -1,0 +1,6 @@
+public class NetworkResultMonsterSaleGold : JsonTable
+{
+	public long monsterSeqId;
+
+	public int saleGold;
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public static class bingoMessage
+{
+	/// <summary>
+	/// Values are positions: the labels run 0 to 6, the items 7 to 17 and the explanations 18 to
+	/// 36, with MAX at 37.
+	/// </summary>
+	public enum ELabels
+	{
+		BINGO_LABEL_01,
+		BINGO_LABEL_02,
+		BINGO_LABEL_03,
+		BINGO_LABEL_04,
+		BINGO_LABEL_05,
+		BINGO_LABEL_06,
+		BINGO_LABEL_07,
+		BINGO_ITEM_01,
+		BINGO_ITEM_02,
+		BINGO_ITEM_03,
+		BINGO_ITEM_04,
+		BINGO_ITEM_05,
+		BINGO_ITEM_06,
+		BINGO_ITEM_07,
+		BINGO_ITEM_08,
+		BINGO_ITEM_09,
+		BINGO_ITEM_10,
+		BINGO_ITEM_11,
+		BINGO_EXPLAIN_01,
+		BINGO_EXPLAIN_02,
+		BINGO_EXPLAIN_03,
+		BINGO_EXPLAIN_04,
+		BINGO_EXPLAIN_05,
+		BINGO_EXPLAIN_06,
+		BINGO_EXPLAIN_07,
+		BINGO_EXPLAIN_08,
+		BINGO_EXPLAIN_09,
+		BINGO_EXPLAIN_10,
+		BINGO_EXPLAIN_11,
+		BINGO_EXPLAIN_12,
+		BINGO_EXPLAIN_13,
+		BINGO_EXPLAIN_14,
+		BINGO_EXPLAIN_15,
+		BINGO_EXPLAIN_16,
+		BINGO_EXPLAIN_17,
+		BINGO_EXPLAIN_18,
+		BINGO_EXPLAIN_19,
+		MAX
+	}
+}

@@ -1,0 +1,81 @@
+using UnityEngine;
+
+public static class bonusMessage
+{
+	public enum ELabels
+	{
+		EVENT_00,
+		EVENT_01,
+		EVENT_02,
+		DAILY_BONUS_00,
+		DAILY_BONUS_01,
+		DAILY_BONUS_02,
+		DAILY_BONUS_03,
+		DAILY_BONUS_04,
+		DAILY_BONUS_05,
+		DAILY_BONUS_06,
+		DAILY_BONUS_07,
+		/// <summary>
+		/// DAILY_BONUS_09 follows DAILY_BONUS_07 and is 11, while DAILY_BONUS_08 comes later at 26.
+		/// </summary>
+		DAILY_BONUS_09,
+		DAILY_BONUS_10,
+		DAILY_BONUS_11,
+		DAILY_BONUS_12,
+		DAILY_BONUS_13,
+		DAILY_BONUS_14,
+		BONUS_00,
+		BONUS_01,
+		BONUS_02,
+		BONUS_03,
+		BONUS_04,
+		BONUS_05,
+		BONUS_06,
+		BONUS_07,
+		BONUS_08,
+		/// <summary>
+		/// Out of suffix order, after BONUS_08; moving it would shift every later value up to MAX
+		/// at 65.
+		/// </summary>
+		DAILY_BONUS_08,
+		BONUS_09,
+		BONUS_10,
+		BONUS_11,
+		BONUS_12,
+		BONUS_13,
+		BONUS_14,
+		BONUS_15,
+		BONUS_16,
+		BONUS_17,
+		BONUS_18,
+		BONUS_19,
+		BONUS_20,
+		LOYALTY_BONUS_00,
+		LOYALTY_BONUS_01,
+		LOYALTY_BONUS_02,
+		LOYALTY_BONUS_03,
+		LOYALTY_BONUS_04,
+		LOYALTY_BONUS_05,
+		LOYALTY_BONUS_06,
+		LOYALTY_BONUS_07,
+		LOYALTY_BONUS_08,
+		LOYALTY_BONUS_09,
+		LOYALTY_BONUS_10,
+		ANIV_BONUS_00,
+		ANIV_BONUS_01,
+		ANIV_BONUS_02,
+		ANIV_BONUS_03,
+		ANIV_BONUS_04,
+		ANIV_BONUS_05,
+		ANIV_BONUS_06,
+		ANIV_BONUS_07,
+		ANIV_BONUS_08,
+		ANIV_BONUS_09,
+		LOYALTY_BONUS_11,
+		REVIEW_BONUS_00,
+		REVIEW_BONUS_01,
+		REVIEW_BONUS_02,
+		REVIEW_BONUS_03,
+		MAX
+	}
+}

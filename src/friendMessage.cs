@@ -1,0 +1,118 @@
+public static class friendMessage
+{
+    /// <summary>
+    /// Values run from 0 in declaration order. FRIEND_COUNT_00 is 24 because the twenty-four
+    /// FRIEND_BUTTON keys come first.
+    /// </summary>
+    public enum ELabels {
+        FRIEND_BUTTON_00,
+        FRIEND_BUTTON_01,
+        FRIEND_BUTTON_02,
+        FRIEND_BUTTON_03,
+        FRIEND_BUTTON_04,
+        FRIEND_BUTTON_05,
+        FRIEND_BUTTON_06,
+        FRIEND_BUTTON_07,
+        FRIEND_BUTTON_08,
+        FRIEND_BUTTON_09,
+        FRIEND_BUTTON_10,
+        FRIEND_BUTTON_11,
+        FRIEND_BUTTON_12,
+        FRIEND_BUTTON_13,
+        FRIEND_BUTTON_14,
+        FRIEND_BUTTON_15,
+        FRIEND_BUTTON_16,
+        FRIEND_BUTTON_17,
+        FRIEND_BUTTON_18,
+        FRIEND_BUTTON_19,
+        FRIEND_BUTTON_20,
+        FRIEND_BUTTON_21,
+        FRIEND_BUTTON_22,
+        FRIEND_BUTTON_23,
+        FRIEND_COUNT_00,
+        FRIEND_COUNT_01,
+        FRIEND_SEARCH_00,
+        FRIEND_SEARCH_01,
+        FRIEND_SEARCH_02,
+        FRIEND_SEARCH_03,
+        FRIEND_SEARCH_04,
+        FRIEND_SEARCH_05,
+        FRIEND_SEARCH_06,
+        FRIEND_PANEL_00,
+        FRIEND_PANEL_01,
+        FRIEND_PANEL_02,
+        FRIEND_REMOVE_00,
+        FRIEND_REMOVE_01,
+        FRIEND_REMOVE_02,
+        FRIEND_REMOVE_03,
+        FRIEND_REQUESTCANCEL_00,
+        FRIEND_REQUESTCANCEL_01,
+        FRIEND_REJECTION_00,
+        FRIEND_REJECTION_01,
+        FRIEND_REQUEST_00,
+        FRIEND_REQUEST_01,
+        FRIEND_REQUEST_02,
+        FRIEND_LABEL_00,
+        FRIEND_LABEL_01,
+        FRIEND_LABEL_02,
+        FRIEND_LABEL_03,
+        FRIEND_LABEL_04,
+        FRIEND_LABEL_05,
+        FRIEND_LABEL_06,
+        FRIEND_LABEL_07,
+        FRIEND_LABEL_08,
+        FRIEND_LABEL_09,
+        FRIEND_LABEL_10,
+        FRIEND_LABEL_11,
+        FRIEND_LABEL_12,
+        FRIEND_LABEL_13,
+        FRIEND_LABEL_14,
+        FRIEND_LABEL_15,
+        FRIEND_LABEL_16,
+        FRIEND_LABEL_17,
+        FRIEND_LABEL_18,
+        FRIEND_LABEL_19,
+        FRIEND_LABEL_20,
+        FRIEND_LABEL_21,
+        FRIEND_LABEL_22,
+        FRIEND_LABEL_23,
+        FRIEND_LABEL_24,
+        FRIEND_LABEL_25,
+        FRIEND_LABEL_26,
+        FRIEND_LABEL_27,
+        FRIEND_LABEL_28,
+        FRIEND_LABEL_29,
+        FRIEND_LABEL_30,
+        FRIEND_LABEL_31,
+        /// <summary>
+        /// Suffixes are not values. This set starts at 01, and FRIEND_LABEL_TIME_01 is 79.
+        /// </summary>
+        FRIEND_LABEL_TIME_01,
+        FRIEND_LABEL_TIME_02,
+        FRIEND_LABEL_TIME_03,
+        FRIEND_COMMENT_MSG_00,
+        FRIEND_PAGE_NOT_EXIST_00,
+        /// <summary>
+        /// FRIEND_REQUEST_03 is 84, not 47. Keys added here keep earlier values fixed, while
+        /// inserting one further up shifts every value below it.
+        /// </summary>
+        FRIEND_REQUEST_03,
+        FRIEND_REQUEST_04,
+        FRIEND_REQUEST_05,
+        FRIEND_TRADE_00,
+        FRIEND_TRADE_01,
+        FRIEND_TRADE_02,
+        FRIEND_TRADE_03,
+        FRIEND_TRADE_04,
+        FRIEND_TRADE_05,
+        /// <summary>
+        /// FRIEND_BUTTON_24 is 93, while FRIEND_BUTTON_23 is 23.
+        /// </summary>
+        FRIEND_BUTTON_24,
+        FRIEND_BUTTON_25,
+        /// <summary>
+        /// Equals the number of labels (95). New keys go above it.
+        /// </summary>
+        MAX,
+    }
+}

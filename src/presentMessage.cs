@@ -1,0 +1,73 @@
+public static class presentMessage
+{
+    /// <summary>
+    /// Suffixes start at 01 but values start at 0, so each value is the suffix minus one.
+    /// PRESENT_BOX_01 is 0 and PRESENT_BOX_59 is 58.
+    /// </summary>
+    public enum ELabels {
+        PRESENT_BOX_01,
+        PRESENT_BOX_02,
+        PRESENT_BOX_03,
+        PRESENT_BOX_04,
+        PRESENT_BOX_05,
+        PRESENT_BOX_06,
+        PRESENT_BOX_07,
+        PRESENT_BOX_08,
+        PRESENT_BOX_09,
+        PRESENT_BOX_10,
+        PRESENT_BOX_11,
+        PRESENT_BOX_12,
+        PRESENT_BOX_13,
+        PRESENT_BOX_14,
+        PRESENT_BOX_15,
+        PRESENT_BOX_16,
+        PRESENT_BOX_17,
+        PRESENT_BOX_18,
+        PRESENT_BOX_19,
+        PRESENT_BOX_20,
+        PRESENT_BOX_21,
+        PRESENT_BOX_22,
+        PRESENT_BOX_23,
+        PRESENT_BOX_24,
+        PRESENT_BOX_25,
+        PRESENT_BOX_26,
+        PRESENT_BOX_27,
+        PRESENT_BOX_28,
+        PRESENT_BOX_29,
+        PRESENT_BOX_30,
+        PRESENT_BOX_31,
+        PRESENT_BOX_32,
+        PRESENT_BOX_33,
+        PRESENT_BOX_34,
+        PRESENT_BOX_35,
+        PRESENT_BOX_36,
+        PRESENT_BOX_37,
+        PRESENT_BOX_38,
+        PRESENT_BOX_39,
+        PRESENT_BOX_40,
+        PRESENT_BOX_41,
+        PRESENT_BOX_42,
+        PRESENT_BOX_43,
+        PRESENT_BOX_44,
+        PRESENT_BOX_45,
+        PRESENT_BOX_46,
+        PRESENT_BOX_47,
+        PRESENT_BOX_48,
+        PRESENT_BOX_49,
+        PRESENT_BOX_50,
+        PRESENT_BOX_51,
+        PRESENT_BOX_52,
+        PRESENT_BOX_53,
+        PRESENT_BOX_54,
+        PRESENT_BOX_55,
+        PRESENT_BOX_56,
+        PRESENT_BOX_57,
+        PRESENT_BOX_58,
+        PRESENT_BOX_59,
+        /// <summary>
+        /// Equals 59, the number of keys. It matches the last suffix only because numbering starts
+        /// at 01.
+        /// </summary>
+        MAX,
+    }
+}

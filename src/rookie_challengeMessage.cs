@@ -1,0 +1,65 @@
+public static class rookie_challengeMessage
+{
+    /// <summary>
+    /// Suffixes start at 00 with no gaps, so each ROOKIE key's value equals its suffix. That holds
+    /// only while keys are added at the end.
+    /// </summary>
+    public enum ELabels {
+        ROOKIE_00,
+        ROOKIE_01,
+        ROOKIE_02,
+        ROOKIE_03,
+        ROOKIE_04,
+        ROOKIE_05,
+        ROOKIE_06,
+        ROOKIE_07,
+        ROOKIE_08,
+        ROOKIE_09,
+        ROOKIE_10,
+        ROOKIE_11,
+        ROOKIE_12,
+        ROOKIE_13,
+        ROOKIE_14,
+        ROOKIE_15,
+        ROOKIE_16,
+        ROOKIE_17,
+        ROOKIE_18,
+        ROOKIE_19,
+        ROOKIE_20,
+        ROOKIE_21,
+        ROOKIE_22,
+        ROOKIE_23,
+        ROOKIE_24,
+        ROOKIE_25,
+        ROOKIE_26,
+        ROOKIE_27,
+        ROOKIE_28,
+        ROOKIE_29,
+        ROOKIE_30,
+        ROOKIE_31,
+        ROOKIE_32,
+        ROOKIE_33,
+        ROOKIE_34,
+        ROOKIE_35,
+        ROOKIE_36,
+        ROOKIE_37,
+        ROOKIE_38,
+        ROOKIE_39,
+        ROOKIE_40,
+        ROOKIE_41,
+        ROOKIE_42,
+        ROOKIE_43,
+        ROOKIE_44,
+        ROOKIE_45,
+        ROOKIE_46,
+        ROOKIE_47,
+        ROOKIE_48,
+        ROOKIE_49,
+        ROOKIE_50,
+        ROOKIE_51,
+        /// <summary>
+        /// Count of labels (52), one past ROOKIE_51.
+        /// </summary>
+        MAX,
+    }
+}
