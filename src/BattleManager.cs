@@ -129,11 +129,11 @@ public class BattleManager : MonoBehaviour
 	private KopiLuaControllerResource m_lua;
 	//背景とエフェクト
 	private GameObject m_bgParamObj = null;
-	private SystemIO.UniqueID m_bgParamLoadId = SystemIO.UniqueID.INVALID;
+	private SystemIO.UniqueID m_bgParamLoadId = SystemIO.UniqueID.invalid;
 	private string m_bgParamPath = string.Empty;
 	//ステージプレハブ
 	private GameObject m_stageObj = null;
-	private SystemIO.UniqueID m_stageLoadId = SystemIO.UniqueID.INVALID;
+	private SystemIO.UniqueID m_stageLoadId = SystemIO.UniqueID.invalid;
 	private string m_stagePath = string.Empty;
 	//ターン経過
 	private int m_turnCount = 0;

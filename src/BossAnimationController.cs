@@ -134,12 +134,12 @@ public class BossAnimationController : MonoBehaviour {
     float[] fadetimes = new float[(int)BossAnmState.MAX];
     fadetimes[(int)BossAnmState.ENTER] = m_motionFadeEnter;
     fadetimes[(int)BossAnmState.FW] = m_motionFadeFw;
-    fadetimes[(int)BossAnmState.AT_01] = m_motionFadeAt01;
-    fadetimes[(int)BossAnmState.AT_02] = m_motionFadeAt02;
-    fadetimes[(int)BossAnmState.AT_03] = m_motionFadeAt03;
-    fadetimes[(int)BossAnmState.AT_04] = m_motionFadeAt04;
-    fadetimes[(int)BossAnmState.DMG_01] = m_motionFadeDmg01;
-    fadetimes[(int)BossAnmState.DMG_02] = m_motionFadeDmg02;
+    fadetimes[(int)BossAnmState.AT01] = m_motionFadeAt01;
+    fadetimes[(int)BossAnmState.AT02] = m_motionFadeAt02;
+    fadetimes[(int)BossAnmState.AT03] = m_motionFadeAt03;
+    fadetimes[(int)BossAnmState.AT04] = m_motionFadeAt04;
+    fadetimes[(int)BossAnmState.DMG01] = m_motionFadeDmg01;
+    fadetimes[(int)BossAnmState.DMG02] = m_motionFadeDmg02;
     fadetimes[(int)BossAnmState.DIE] = m_motionFadeDie;
 
     m_anmSubState = 0;

@@ -28,10 +28,10 @@ public class BossChara : BossAnimationController {
 
   public bool IsAfterHitTiming() {
     int[] hittimings = new int[(int)BossAnmState.MAX];
-    hittimings[(int)BossAnmState.AT_01] = m_hitTimingAt01;
-    hittimings[(int)BossAnmState.AT_02] = m_hitTimingAt02;
-    hittimings[(int)BossAnmState.AT_03] = m_hitTimingAt03;
-    hittimings[(int)BossAnmState.AT_04] = m_hitTimingAt04;
+    hittimings[(int)BossAnmState.AT01] = m_hitTimingAt01;
+    hittimings[(int)BossAnmState.AT02] = m_hitTimingAt02;
+    hittimings[(int)BossAnmState.AT03] = m_hitTimingAt03;
+    hittimings[(int)BossAnmState.AT04] = m_hitTimingAt04;
 
     // Hit timings are in frames converted with Application.targetFrameRate, not the clip rate, so
     // that rate must be positive. Example: 15 at 30 is 0.5 s. States without a timing give 0.

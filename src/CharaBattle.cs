@@ -525,7 +525,7 @@ public class CommandOder
     public CommandOder()
     {
         this.owner = CharaPosition.Invalid;
-        this.type = (int)CommandType.None;
+        this.type = (int)SkillId.none;
         this.targetList = new System.Collections.Generic.List<Target>();
         this.notPause = false;
     }

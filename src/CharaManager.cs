@@ -78,6 +78,12 @@ public class CharaManager : MonoBehaviour
 	}
 
 
+	//! スキル効果の計算タイプ(getCalcTypeSkillParamPartyTotal の calcId)
+	public static class SkillParamId
+	{
+		public const int AUTO_GOLD = (int)CalcType.psv_Greed;
+	}
+
 	//////////////////////////////////////////////////////////////////
 	/// @class AddEnemyInf
 	//! 情報追加用パック()
@@ -1616,7 +1622,7 @@ public class CharaManager : MonoBehaviour
 					// Picks the first unused skill slot with the ordered id. Skill slots follow
 					// Skill1 consecutively in SlotOperation, which resetOperation relies on.
 					if( oder.type == slot.getSkillId(i) && slot.Status.usedSkill[i] == false ) {
-						slot.operation = SlotOperation.Skill1 + i;
+						slot.operation = SlotOperation.Skl1 + i;
 						break;
 					}
 				}
@@ -1666,10 +1672,10 @@ public class CharaManager : MonoBehaviour
 		if( slot.operation == SlotOperation.Wait ) {
 			slot.Status.usedWaitFlag = true;
 		}
-		else if( slot.operation >= SlotOperation.Skill1 ) {
+		else if( slot.operation >= SlotOperation.Skl1 ) {
 			// For example, Skill1 + 2 marks usedSkill[2]. Wait only sets usedWaitFlag and keeps
 			// the operation.
-			int idx = (int)(slot.operation - SlotOperation.Skill1);
+			int idx = (int)(slot.operation - SlotOperation.Skl1);
 			slot.Status.usedSkill[idx] = true;
 			slot.operation = SlotOperation.Atk;
 		}

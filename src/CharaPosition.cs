@@ -21,5 +21,7 @@ public enum CharaPosition
 	EnemyBack4 = 259,
 	EnemyBack5 = 260,
 	PlayerMax = 6,
-	EnemyMax = 5
+	EnemyMax = 5,
+	// Added to a player slot index (0-5) to give that slot's position, as the leader marker.
+	MARKER_LEADERMASK = PlayerFront1
 }

@@ -17,6 +17,8 @@ public class DungeonBlock : MonoBehaviour {
         DOOR = 0,
         WARP,
         EVT_OBJ,
+        ARROW,
+        WALL,
         MAX,
     }
 	/// <summary>

@@ -7,6 +7,15 @@ using Common;
 /// </summary>
 public class DungeonDirector : DirectorBase
 {
+	// ダンジョンLuaのローカルフラグ
+	public static class DungeonLua
+	{
+		public enum LocalFlagType
+		{
+			EXIT_REQ,
+		}
+	}
+
 	private CharaManager m_charaManager = null;
 	private DungeonEntry m_dungeonEntry = null;
 	

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Valrara.EForce.RPGUI;
 
 public class DungeonEntry : MonoBehaviour
 {
@@ -62,10 +61,10 @@ public class DungeonEntry : MonoBehaviour
 
 	private int					m_mapNum				= 0;
 	private int					m_activeNum				= 0;
-	private SystemIO.UniqueID	m_bgParamLoadId			= SystemIO.UniqueID.INVALID;
+	private SystemIO.UniqueID	m_bgParamLoadId			= SystemIO.UniqueID.invalid;
 
-	private SystemIO.UniqueID	m_footLSeLoadId			= SystemIO.UniqueID.INVALID;
-	private SystemIO.UniqueID	m_footRSeLoadId			= SystemIO.UniqueID.INVALID;
+	private SystemIO.UniqueID	m_footLSeLoadId			= SystemIO.UniqueID.invalid;
+	private SystemIO.UniqueID	m_footRSeLoadId			= SystemIO.UniqueID.invalid;
 
 	private float				m_moveTime				= 0.0f;
 
@@ -1030,7 +1029,7 @@ public class DungeonEntry : MonoBehaviour
 				
 				if(object3d != null)
 				{
-					object3d.SetObjectActive(DungeonBlock.ObjectType.ARROW, false);
+					object3d.SetObjectActive((int)DungeonBlock.ObjectType.ARROW, false);
 				}
 			}
 		}
@@ -1619,18 +1618,18 @@ public class DungeonEntry : MonoBehaviour
 				}
 
 				// 前方向に矢印が存在しており、ボタンが無効じゃなければボタンを有効化
-				if((data.arw & (1 << (int)nowDir)) != 0 && m_frontEnable == true)
+				if(((int)data.arw & (1 << (int)nowDir)) != 0 && m_frontEnable == true)
 				{
 					m_dungeonMainScript.Call("ShowPushFront", null);
 					m_pushButtonNum++;
 				}
 				
-				if((data.arw & (1 << (int)rightDir)) != 0 && m_rightEnable == true)
+				if(((int)data.arw & (1 << (int)rightDir)) != 0 && m_rightEnable == true)
 				{
 					m_dungeonMainScript.Call("ShowPushRight", null);
 					m_pushButtonNum++;
 				}
-				if((data.arw & (1 << (int)leftDir)) != 0 && m_leftEnable == true)
+				if(((int)data.arw & (1 << (int)leftDir)) != 0 && m_leftEnable == true)
 				{
 					m_dungeonMainScript.Call("ShowPushLeft", null);
 					m_pushButtonNum++;
@@ -1654,7 +1653,7 @@ public class DungeonEntry : MonoBehaviour
 				// 2 and returns true.
 				for(int i = 0; i < 4; i++)
 				{
-					if((data.arw & (1 << i)) != 0)
+					if(((int)data.arw & (1 << i)) != 0)
 					{
 						num++;
 					}
@@ -2517,11 +2516,11 @@ public class DungeonEntry : MonoBehaviour
 					// 無効化
 					if(! GetDoorEnable(obj.blockData.doorId))
 					{
-						obj.SetObjectActive(DungeonBlock.ObjectType.WALL, false);
+						obj.SetObjectActive((int)DungeonBlock.ObjectType.WALL, false);
 					}
 					else
 					{
-						obj.SetObjectActive(DungeonBlock.ObjectType.WALL, true);
+						obj.SetObjectActive((int)DungeonBlock.ObjectType.WALL, true);
 					}
 				}
 			}

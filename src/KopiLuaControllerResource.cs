@@ -12,7 +12,7 @@ public class KopiLuaControllerResource
 	// LUAコードの実行済み判定
 	bool m_is_docode = false;
 	// ロードのリクエストID
-	SystemIO.UniqueID m_loadID = null;
+	SystemIO.UniqueID m_loadID = SystemIO.UniqueID.invalid;
 
 	public KopiLuaControllerResource()
 	{
@@ -28,7 +28,7 @@ public class KopiLuaControllerResource
 	}
 
 	// 初期化
-	public void Init( string obj_bame, string res_path, GameObject parentObject )
+	public void Init( string obj_bame, string res_path, GameObject parentObject = null )
 	{
 		// Init only takes effect once; later calls are ignored until Destroy clears m_object, so
 		// the path and controller stay as first set.

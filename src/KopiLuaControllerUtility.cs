@@ -7,7 +7,7 @@ using System.Text;
 using UnityEngine;
 
 using LuaInterface;
-using SystemTask;
+using static SystemTask;
 
 using Common;
 //----------------------------
@@ -37,7 +37,7 @@ public class KopiLuaControllerUtility
     //------------------------------
     public static string LUA_DIR = "Res/";
 
-    public CharaManager     createReplayCharaManager(Dictionary<Common.CharaPosition,BattleCharaData> characters,int formation,int leaderPos)
+    public CharaManager     createReplayCharaManager(Dictionary<CharaPosition,BattleCharaData> characters,int formation,int leaderPos)
     {
         // A new GameObject is made on every call, and the caller owns destroying it.
         GameObject charaManagerObj = new GameObject("CharaManager");
@@ -48,16 +48,16 @@ public class KopiLuaControllerUtility
         // Each entry is sorted by its position segment. Player characters use "2DChara/img_s/s" +
         // resource_name, so "012" gives "2DChara/img_s/s012". Enemies use "2DChara/Battle/b" +
         // resource_name. Positions in neither segment are dropped.
-        foreach( KeyValuePair<Common.CharaPosition,BattleCharaData> character in characters )
+        foreach( KeyValuePair<CharaPosition,BattleCharaData> character in characters )
         {
             switch( CharaManager.getSegment(character.Key) )
             {
-                case Common.CharaPosition.SegmentPlayer:
+                case CharaPosition.SegmentPlayer:
                     {
                         players.Add(new CharaManager.AddPlayerInf(	character.Key,character.Value,"2DChara/img_s/s" + character.Value.resource_name) );
                         break;
                     }
-                case Common.CharaPosition.SegmentEnemy:
+                case CharaPosition.SegmentEnemy:
                     {
                         enemys.Add(new CharaManager.AddEnemyInf( character.Key,character.Value, true, "2DChara/Battle/b" + character.Value.resource_name,character.Value.aiType) );
                         break;
@@ -79,7 +79,7 @@ public class KopiLuaControllerUtility
     }
 
     // ドロップアイテム情報を一時的に持つオブジェクトを作成する
-    public ResultItemDropData CreateResultItemDropData(Common.CommonID id, int num)
+    public ResultItemDropData CreateResultItemDropData(CommonID id, int num)
     {
         return new ResultItemDropData() { id = id, num = num};
     }
@@ -98,7 +98,7 @@ public class KopiLuaControllerUtility
     // ダンジョン初期化
     public void InitDungeon()
     {
-        Common.DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as Common.DungeonDirector;
+        DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as DungeonDirector;
         if (null != dungeonDir)
         {
             dungeonDir.InitDungeon();
@@ -108,7 +108,7 @@ public class KopiLuaControllerUtility
     // ダンジョンのエントリー情報をリセット
     public void ResetDungeonEntry()
     {
-        Common.DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as Common.DungeonDirector;
+        DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as DungeonDirector;
         if (null != dungeonDir)
         {
             dungeonDir.ResetDungeonEntry();
@@ -139,7 +139,7 @@ public class KopiLuaControllerUtility
     // ダンジョン継続データを保存する
     public void SaveDungeonContinueGameData()
     {
-        Common.DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as Common.DungeonDirector;
+        DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as DungeonDirector;
         if (null != dungeonDir)
         {
             dungeonDir.SaveDungeonContinueGameData();
@@ -147,9 +147,9 @@ public class KopiLuaControllerUtility
     }
 
     // ダンジョンエントリー情報を取得
-    public Common.DungeonEntry GetDungeonEntry()
+    public DungeonEntry GetDungeonEntry()
     {
-        Common.DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as Common.DungeonDirector;
+        DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as DungeonDirector;
         if (null != dungeonDir)
         {
             // Returns null when the active director is not a dungeon director.
@@ -163,7 +163,7 @@ public class KopiLuaControllerUtility
     // ダンジョンイベント関数の実行を開始
     public void EntryDungeonEventFunction(int eventType, string funcName, int funcType)
     {
-        Common.DungeonEntry dungeonEntry = GetDungeonEntry();
+        DungeonEntry dungeonEntry = GetDungeonEntry();
         if (null != dungeonEntry)
         {
             dungeonEntry.EntryEventFunc(eventType, funcName, funcType);
@@ -179,12 +179,12 @@ public class KopiLuaControllerUtility
     // ダンジョン終了フラグセット
     public void SetDungeonExit()
     {
-        Common.DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as Common.DungeonDirector;
+        DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as DungeonDirector;
         if (null != dungeonDir)
         {
             // The exit is only requested through a local flag on the dungeon's Lua. The dungeon
             // itself acts on it later.
-            dungeonDir.GetLua().lua.SetLocalFlag((int)Common.DungeonDirector.DungeonLua.LocalFlagType.EXIT_REQ, true);
+            dungeonDir.GetLua().lua.SetLocalFlag((int)DungeonDirector.DungeonLua.LocalFlagType.EXIT_REQ, true);
         }
     }
 
@@ -192,7 +192,7 @@ public class KopiLuaControllerUtility
     public void SetDungeonSaveResultData()
     {
         // The comeback state is set before saving, so the saved game data already carries RESULT.
-        Common.GlobalWork.gameData.m_comebackState = Common.ComeBackState.RESULT;
+        Common.GlobalWork.gameData.m_comebackState = ComeBackState.RESULT;
         Common.GlobalSave.SaveGameData();
     }
 
@@ -288,7 +288,7 @@ public class KopiLuaControllerUtility
         // Results are applied only while the active director is a DungeonDirector. Otherwise all
         // fourteen results are dropped, including the enemy, skill, drop and item lists that go to
         // GlobalWork.
-        Common.DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as Common.DungeonDirector;
+        DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as DungeonDirector;
         if (null != dungeonDir)
         {
             dungeonDir.SetDungeonMapData(      req.getResult<MapBlockData[]>(id, "json_map_data"));
@@ -384,9 +384,9 @@ public class KopiLuaControllerUtility
     {
         int num = 0;
 
-        foreach (Common.DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
+        foreach (DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
         {
-            if (resultData.m_type == (int)Common.DungeonDefine.DUNGEON_REWARD_TYPE.EXP)
+            if (resultData.m_type == (int)DungeonResultItemType.EXP)
             {
                 // Each EXP entry adds its m_param0, cast from long to int. No EXP entries, or an
                 // empty list, gives 0.
@@ -401,9 +401,9 @@ public class KopiLuaControllerUtility
     {
         int num = 0;
 
-        foreach (Common.DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
+        foreach (DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
         {
-            if (resultData.m_type == (int)Common.DungeonDefine.DUNGEON_REWARD_TYPE.GOLD)
+            if (resultData.m_type == (int)DungeonResultItemType.MONEY)
             {
                 num += (int)resultData.m_param0;
             }
@@ -416,9 +416,9 @@ public class KopiLuaControllerUtility
     {
         int point = 0;
 
-        foreach (Common.DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
+        foreach (DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
         {
-            if (resultData.m_type == (int)Common.DungeonDefine.DUNGEON_REWARD_TYPE.FRIEND_POINT)
+            if (resultData.m_type == (int)DungeonResultItemType.FRIEND_POINT)
             {
                 point += (int)resultData.m_param0;
             }
@@ -431,15 +431,15 @@ public class KopiLuaControllerUtility
     {
         int num = 0;
 
-        foreach (Common.DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
+        foreach (DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
         {
-            if (resultData.m_type == (int)Common.DungeonDefine.DUNGEON_REWARD_TYPE.ITEM)
+            if (resultData.m_type == (int)DungeonResultItemType.ITEM)
             {
                 // For ITEM entries, m_param0 holds the item id and m_param1 holds the count. The
                 // count goes into this total only for non-event items, while
                 // GetDungeonResultEventItemNum takes the rest. Together the two cover every ITEM
                 // entry exactly once.
-                if (!IsEventItem(new Common.CommonID(resultData.m_param0)))
+                if (!IsEventItem(new CommonID(resultData.m_param0)))
                 {
                     num += (int)resultData.m_param1;
                 }
@@ -453,11 +453,11 @@ public class KopiLuaControllerUtility
     {
         int num = 0;
 
-        foreach (Common.DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
+        foreach (DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
         {
-            if (resultData.m_type == (int)Common.DungeonDefine.DUNGEON_REWARD_TYPE.ITEM)
+            if (resultData.m_type == (int)DungeonResultItemType.ITEM)
             {
-                if (IsEventItem(new Common.CommonID(resultData.m_param0)))
+                if (IsEventItem(new CommonID(resultData.m_param0)))
                 {
                     num += (int)resultData.m_param1;
                 }
@@ -471,9 +471,9 @@ public class KopiLuaControllerUtility
     {
         int num = 0;
 
-        foreach (Common.DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
+        foreach (DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
         {
-            if (resultData.m_type == (int)Common.DungeonDefine.DUNGEON_REWARD_TYPE.MONSTER)
+            if (resultData.m_type == (int)DungeonResultItemType.MONSTER)
             {
                 // This counts entries, not amounts. Each MONSTER entry whose m_param1 equals the
                 // rarity adds 1.
@@ -491,7 +491,7 @@ public class KopiLuaControllerUtility
     {
         int num = 0;
 
-        foreach (Common.DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
+        foreach (DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
         {
             if (resultData.m_type == type)
             {
@@ -506,7 +506,7 @@ public class KopiLuaControllerUtility
     {
         int num = 0;
 
-        foreach (Common.DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
+        foreach (DungeonResultData resultData in Common.GlobalWork.gameData.m_dungeon.m_resultList)
         {
             if (resultData.m_type == type)
             {
@@ -525,7 +525,7 @@ public class KopiLuaControllerUtility
         return num;
     }
 
-    public List<Common.DungeonResultData> GetDungeonResultDataList()
+    public List<DungeonResultData> GetDungeonResultDataList()
     {
         return Common.GlobalWork.gameData.m_dungeon.m_resultList;
     }
@@ -533,16 +533,16 @@ public class KopiLuaControllerUtility
     // ダンジョンリザルトデータを追加
     public void AddDungeonResultData(int type, long param0, long param1)
     {
-        Common.GlobalWork.AddDungeonResultData(new Common.DungeonResultData() { m_type = type, m_param0 = param0, m_param1 = param1 });
+        Common.GlobalWork.AddDungeonResultData(new DungeonResultData() { m_type = type, m_param0 = param0, m_param1 = param1 });
     }
-    public void AddDungeonResultDataCommonID(int type, Common.CommonID param0, long param1)
+    public void AddDungeonResultDataCommonID(int type, CommonID param0, long param1)
     {
         // The CommonID is stored through ReplaceType in m_param0. The item counters rebuild it
         // with new CommonID(m_param0) before calling IsEventItem.
-        Common.GlobalWork.AddDungeonResultData(new Common.DungeonResultData() { m_type = type, m_param0 = param0.ReplaceType, m_param1 = param1 });
+        Common.GlobalWork.AddDungeonResultData(new DungeonResultData() { m_type = type, m_param0 = param0.ReplaceType, m_param1 = param1 });
     }
 
-    public bool IsEventItem(Common.CommonID id)
+    public bool IsEventItem(CommonID id)
     {
         // イベント情報取得
         int labyrinth = id.GetData(40, 16);
@@ -564,7 +564,7 @@ public class KopiLuaControllerUtility
     public void SetOpenLabyrinth( int world,int area,int labyrinth )
     {
 
-        Common.CommonID openLabyrinth = new Common.CommonID();
+        CommonID openLabyrinth = new CommonID();
         Common.Utility.SetLabyrinthID( openLabyrinth,world,area,labyrinth );
 
         // The id is appended without checking, so opening the same labyrinth twice stores it
@@ -636,13 +636,13 @@ public class KopiLuaControllerUtility
                     case (int)Common.DungeonDefine.DUNGEON_RESULT_ICON.GOLD:
                         // Each result icon type loads its own fixed item image. An undefined type
                         // loads nothing and leaves the icon as it was.
-                        chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath("_22", Common.CharaResourceKind.ITEM_M));
+                        chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath("_22", CharaResourceKind.ITEM_M));
                         break;
                     case (int)Common.DungeonDefine.DUNGEON_RESULT_ICON.ITEM:
-                        chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath("_24", Common.CharaResourceKind.ITEM_M));
+                        chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath("_24", CharaResourceKind.ITEM_M));
                         break;
                     case (int)Common.DungeonDefine.DUNGEON_RESULT_ICON.EVENT_ITEM:
-                        chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath("_23", Common.CharaResourceKind.ITEM_M));
+                        chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath("_23", CharaResourceKind.ITEM_M));
                         break;
                     default:
                         DebugString("LoadRequestChara2DDungeonMonsterIcon:DungeonMonsterResultIcon に未定義の値が設定されました( " + type + " )");
@@ -656,7 +656,7 @@ public class KopiLuaControllerUtility
     // 戦闘結果：獲得EXP取得
     public int GetBattleResultExp()
     {
-        Common.DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as Common.DungeonDirector;
+        DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as DungeonDirector;
         if (null != dungeonDir)
         {
             // Outside a dungeon these battle result getters return 0, and GetBattlePartyData
@@ -670,7 +670,7 @@ public class KopiLuaControllerUtility
     // 戦闘結果：獲得ゴールド取得
     public int GetBattleResultGold()
     {
-        Common.DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as Common.DungeonDirector;
+        DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as DungeonDirector;
         if (null != dungeonDir)
         {
             return dungeonDir.dungeonEntry.GetBattleResultGold();
@@ -682,7 +682,7 @@ public class KopiLuaControllerUtility
     // 戦闘結果：モンスター獲得数取得
     public int GetBattleResultMonster(int rarity)
     {
-        Common.DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as Common.DungeonDirector;
+        DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as DungeonDirector;
         if (null != dungeonDir)
         {
             return dungeonDir.dungeonEntry.GetBattleResultMonster(rarity);
@@ -694,7 +694,7 @@ public class KopiLuaControllerUtility
     // ダンジョン戦闘中のパーティーデータ取得
     public PartyData GetBattlePartyData()
     {
-        Common.DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as Common.DungeonDirector;
+        DungeonDirector dungeonDir = SystemManager.Instance.GetActiveDirector() as DungeonDirector;
         if (null != dungeonDir)
         {
             return dungeonDir.dungeonEntry.GetBattlePartyData();
@@ -710,7 +710,7 @@ public class KopiLuaControllerUtility
 
     //------------------------------
     // 戦闘結果データ取得
-    public List<Common.BattleResultData> GetDungeonBattleResultDataList()
+    public List<BattleResultData> GetDungeonBattleResultDataList()
     {
         return Common.GlobalWork.gameData.m_dungeon.m_battleResultData;
     }
@@ -776,12 +776,12 @@ public class KopiLuaControllerUtility
 
     public string GetNetHelpUrl()
     {
-        return NetworkWork.Instance.GetUrl(Network.NETWORK_URL.HELP);
+        return NetworkWork.Instance.GetUrl(NETWORK_URL.HELP);
     }
 
     public string GetNetInformationUrl()
     {
-        return NetworkWork.Instance.GetUrl(Network.NETWORK_URL.INFORMATION_INDEX);
+        return NetworkWork.Instance.GetUrl(NETWORK_URL.INFORMATION_INDEX);
     }
 
     //------------------------------
@@ -1293,7 +1293,7 @@ public class KopiLuaControllerUtility
     }
 
     // 設定情報セット通信（push, twitter, facebook の状態が選択可能）
-    public Network.NetworkRequestSetOption NetRequestSetOption(int push, int twitter, int facebook)
+    public NetworkRequestSetOption NetRequestSetOption(int push, int twitter, int facebook)
     {
         // Each option is sent as three states: 1 means true, 2 means false, and any other number
         // means null. For example, (1, 0, 2) sends push = true, twitter = null and facebook =
@@ -1320,13 +1320,13 @@ public class KopiLuaControllerUtility
             facebookBool = false;
         }
 
-        return new Network.NetworkRequestSetOption(pushBool, twitterBool, facebookBool);
+        return new NetworkRequestSetOption(pushBool, twitterBool, facebookBool);
     }
 
     // 設定情報リクエスト通信
-    public Network.NetworkRequestGetOption NetRequestGetOption()
+    public NetworkRequestGetOption NetRequestGetOption()
     {
-        return new Network.NetworkRequestGetOption();
+        return new NetworkRequestGetOption();
     }
 
     public NetReqDistributeStatusPoint NetRequestDistributeStatusPoint(int pw, int bp)
@@ -1403,9 +1403,9 @@ public class KopiLuaControllerUtility
         return table.ConvertObject<List<CommandOder>>();
     }
 
-    public Dictionary<Common.CharaPosition , BattleCharaData> JsonTableToBattleCharaDataTable(JsonTable table)
+    public Dictionary<CharaPosition , BattleCharaData> JsonTableToBattleCharaDataTable(JsonTable table)
     {
-        return table.ConvertObject<Dictionary<Common.CharaPosition , BattleCharaData>>();
+        return table.ConvertObject<Dictionary<CharaPosition , BattleCharaData>>();
     }
 
     // アセットリストバージョン通信
@@ -2576,7 +2576,7 @@ public class KopiLuaControllerUtility
     private void _UICameraSetEnabled(SystemSceneInfo.ELayer layer, bool enable)
     {
         // A layer without a UI camera is silently skipped.
-        Common.UICamera uiCam = SystemManager.Instance.GetSystemSceneInfo().GetUICamera(layer);
+        UICamera uiCam = SystemManager.Instance.GetSystemSceneInfo().GetUICamera(layer);
         if (uiCam == null)
         {
             return;
@@ -2637,7 +2637,7 @@ public class KopiLuaControllerUtility
         // relies on the layer values running from 0 without gaps.
         for (int i = 0; i < (int)SystemSceneInfo.ELayer.MAX; i++)
         {
-            Common.UICamera uiCam = SystemManager.Instance.GetSystemSceneInfo().GetUICamera((SystemSceneInfo.ELayer)i);
+            UICamera uiCam = SystemManager.Instance.GetSystemSceneInfo().GetUICamera((SystemSceneInfo.ELayer)i);
             if (uiCam != null)
             {
                 uiCam.enabled = enable;
@@ -2648,7 +2648,7 @@ public class KopiLuaControllerUtility
     //----------------------------
     public void InputManagerSetEnabled(bool enable)
     {
-        Common.InputManager input = SystemManager.Instance.GetInputManager();
+        InputManager input = SystemManager.Instance.GetInputManager();
         if (input != null)
         {
             input.enabled = enable;
@@ -4349,7 +4349,7 @@ public class KopiLuaControllerUtility
             Chara2D chara = obj.GetComponent<Chara2D>();
             if (null != chara)
             {
-                chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath(resName, Common.CharaResourceKind.IMAGE_S));
+                chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath(resName, CharaResourceKind.IMAGE_S));
             }
             else
             {
@@ -4370,7 +4370,7 @@ public class KopiLuaControllerUtility
             Chara2D chara = obj.GetComponent<Chara2D>();
             if (null != chara)
             {
-                chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath(resName, Common.CharaResourceKind.IMAGE_L));
+                chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath(resName, CharaResourceKind.IMAGE_L));
             }
             else
             {
@@ -4392,21 +4392,21 @@ public class KopiLuaControllerUtility
             Chara2D chara = obj.GetComponent<Chara2D>();
             if (null != chara)
             {
-                chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath(path, (Common.CharaResourceKind)type));
+                chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath(path, (CharaResourceKind)type));
             }
         }
     }
 
     //----------------------------
     // Chara2D専用、事前にロード
-    public void LoadRequestChara2DResource(Common.CharaData data, GameObject obj, int type)
+    public void LoadRequestChara2DResource(CharaData data, GameObject obj, int type)
     {
         if (data != null && obj != null)
         {
             Chara2D chara = obj.GetComponent<Chara2D>();
             if (null != chara)
             {
-                chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath(data.resource_name, (Common.CharaResourceKind)type));
+                chara.RequestLoad(Common.GlobalWork.GetCharaResourcePath(data.resource_name, (CharaResourceKind)type));
             }
         }
     }
@@ -4451,7 +4451,7 @@ public class KopiLuaControllerUtility
     // タイプ指定ありのアセットリスト用のロードリクエスト
     public SystemIO.UniqueID LoadTextureFromType(string path, int type)
     {
-        return LoadTexture(Common.GlobalWork.GetCharaResourcePath(path, (Common.CharaResourceKind)type));
+        return LoadTexture(Common.GlobalWork.GetCharaResourcePath(path, (CharaResourceKind)type));
     }
 
     //----------------------------
@@ -5138,15 +5138,15 @@ public class KopiLuaControllerUtility
 
     //----------------------------
     // ポジションキャスト用
-	public int GetSide(Common.CharaPosition pos) {
-        Common.CharaPosition side = Common.CharaManager.getSegment(pos);
+	public int GetSide(CharaPosition pos) {
+        CharaPosition side = CharaManager.getSegment(pos);
 
         // Player segment maps to the left side and enemy segment to the right. Any other position
         // returns -1.
-        if (side == Common.CharaPosition.SegmentPlayer) {
+        if (side == CharaPosition.SegmentPlayer) {
             return (int)Common.CharaDefine.SIDE.LEFT;
         }
-        else if (side == Common.CharaPosition.SegmentEnemy) {
+        else if (side == CharaPosition.SegmentEnemy) {
             return (int)Common.CharaDefine.SIDE.RIGHT;
         }
 
@@ -5213,7 +5213,7 @@ public class KopiLuaControllerUtility
 
     //----------------------------
     // 敵側にだけ存在している可能性もあるので、そこで確認を取る
-	public CharaData GetEnemyCharaDataFromMonsterID(Common.CommonID id) {
+	public CharaData GetEnemyCharaDataFromMonsterID(CommonID id) {
         CharaData data = Common.GlobalWork.GetEnemyCharaFromMonsterID(id);
 
         return data;

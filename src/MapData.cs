@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
-using SystemIO;
+using static SystemIO;
 
 // イベント情報データ
 public class MapEventData : JsonTable

@@ -1,5 +1,5 @@
 using System;
-using SystemIO;
+using static SystemIO;
 
 public class Message
 {

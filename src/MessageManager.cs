@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SystemIO;
+using static SystemIO;
 
 /// <summary>
 /// 文章を管理するクラス
@@ -51,7 +51,7 @@ public class MessageManager
 	/// </summary>
 	public void RequestDownLoad()
 	{
-		SystemIO.SystemIO sys	= SystemManager.Instance.GetIO();
+		SystemIO sys	= SystemManager.Instance.GetIO();
 
 		List<SResourceData> list	= ResourceMessagePath.updateList;
 
@@ -84,7 +84,7 @@ public class MessageManager
 		{
 			SResourceMessageData	data	= ResourceMessagePath.Get((EResourceMessage)msgId);
 
-			EResourceLocation		location= SystemIO.SystemIO.GetResidentDataLocation(data.path);
+			EResourceLocation		location= SystemIO.GetResidentDataLocation(data.path);
 			m_loadIdList[msgId] = SystemManager.Instance.GetIO().RequestLoad(data.path, EResourceDataType.TEXT, location, false);
 		}
 	}
@@ -179,7 +179,7 @@ public class MessageManager
 		SResourceMessageData	data	= ResourceMessagePath.Get(EResourceMessage.SYSTEM);
 		String msg;
 		// 文字列がないとき
-		UnityEngine.TextAsset textAsset = SystemIO.SystemIO.ResourceLoad(data.path) as UnityEngine.TextAsset;
+		UnityEngine.TextAsset textAsset = SystemIO.ResourceLoad(data.path) as UnityEngine.TextAsset;
 		if( null == textAsset)
 		{
 			return null;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SystemIO;
+using static SystemIO;
 
 
 public struct SResourceMessageData
@@ -28,6 +28,40 @@ public static class ResourceMessagePath
 	static readonly SResourceMessageData[] s_m_aData = new SResourceMessageData[(int)EResourceMessage.MAX]
 	{
 		new SResourceMessageData(EResourceMessage.SYSTEM, "system/system_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.TITLE, "title/title_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.FRIEND, "friend/friend_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.SACRIFICE, "sacrifice/sacrifice_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.FORMATION, "formation/formation_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.MYPAGE, "mypage/mypage_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.SUMMON, "summon/summon_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.MISSION, "mission/mission_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.ITEM, "item/item_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.SALE, "sale/sale_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.COLLECTION, "collection/collection_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.SHOP, "shop/shop_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.OPTION, "option/option_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.PROFILE, "profile/profile_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.SEARCH, "search/search_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.BATTLE, "battle/battle_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.SP_SHOP, "sp_shop/sp_shop_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.DUNGEON, "dungeon/dungeon_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.TIPS_TITLE, "tips_title/tips_title_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.TIPS_CONTENT, "tips_content/tips_content_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.PRESENT, "present/present_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.BONUS, "bonus/bonus_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.TUTORIAL, "tutorial/tutorial_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.INFORMATION, "information/information_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.COMMON, "common/common_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.TRADE_PRESENT, "trade_present/trade_present_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.BATTLECHALLENGE, "battlechallenge/battlechallenge_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.RANKING, "ranking/ranking_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.STAFF, "staff/staff_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.CLAN, "clan/clan_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.ROOKIE_CHALLENGE, "rookie_challenge/rookie_challenge_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.LOGIN_BINGO, "bingo/bingo_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.SERIAL_CAMPAIGN, "serial_campaign/serial_campaign_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.COME_BACK, "comeback/comeback_msg", EResourceDataType.TEXT),
+		new SResourceMessageData(EResourceMessage.ROOKIE_STAMP, "rookie_stamp/rookie_stamp_msg", EResourceDataType.TEXT),
 	};
 
 	/// <summary>

@@ -323,7 +323,7 @@ public class MyPageFriendMenu : MonoBehaviour
 				switch (result) {
 				// Only SUCCESS fills in the id and nickname. Any other result leaves both as empty
 				// strings.
-				case SearchFriendResult.SUCCESS:
+				case SearchFriendResult.SEARCH_FRIEND_RESULT_OK:
 						m_canRequestFriend.friendId = m_canRequestFriendReq.GetCheckPlayerId();
 						m_canRequestFriend.nickname = m_canRequestFriendReq.GetResultPlayerName();
 						break;
@@ -354,7 +354,7 @@ public class MyPageFriendMenu : MonoBehaviour
 				m_requestingCount += successCount;
 		
 				foreach (NetworkResultFriendRequestState data in resultState) {
-						if ((int)data.searchResult == (int)SearchFriendResult.SUCCESS) {
+						if ((int)data.searchResult == (int)SearchFriendResult.SEARCH_FRIEND_RESULT_OK) {
 								m_requestingFriendIdArray.Add(data.friendId);
 						}	
 				}
@@ -391,7 +391,7 @@ public class MyPageFriendMenu : MonoBehaviour
 				m_requestingCount += successCount;
 		
 				foreach (NetworkResultFriendRequestState data in resultState) {
-						if ((int)data.searchResult == (int)SearchFriendResult.SUCCESS) {
+						if ((int)data.searchResult == (int)SearchFriendResult.SEARCH_FRIEND_RESULT_OK) {
 								m_requestingFriendIdArray.Add(data.friendId);
 						}	
 				}

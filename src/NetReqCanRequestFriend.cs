@@ -63,7 +63,7 @@ public class NetReqCanRequestFriend : INetBase
 			}
 
 			m_result = (SearchFriendResult)data.GetObject<int>("searchResult");
-			if (m_result == SearchFriendResult.Possible)
+			if (m_result == SearchFriendResult.SEARCH_FRIEND_RESULT_OK)
 			{
 				m_nickname = data.GetObject<string>("nickname");
 			}

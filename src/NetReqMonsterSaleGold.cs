@@ -1,4 +1,3 @@
-using SimpleJSON;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,11 +34,11 @@ public class NetReqMonsterSaleGold : INetBase
 			if (!jsonTable.IsKey("result"))
 			{
 				UnityEngine.Debug.LogError("モンスター売却で取得できるゴールドを取得・返値エラー");
-				return INetBase.RESULT_STATUS.BREAK_END;
+				return RESULT_STATUS.BREAK_END;
 			}
 			this.m_result = jsonTable.GetObject<List<NetworkResultMonsterSaleGold>>("result");
 		}
 		NetReqParam.ClearCache();
-		return INetBase.RESULT_STATUS.NEXT;
+		return RESULT_STATUS.NEXT;
 	}
 }

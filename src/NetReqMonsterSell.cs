@@ -1,4 +1,3 @@
-using SimpleJSON;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,6 +34,6 @@ public class NetReqMonsterSell : INetBase
 			UnityEngine.Debug.Log("MONSTER_SELL:" + text);
 		}
 		NetReqParam.ClearCache();
-		return INetBase.RESULT_STATUS.NEXT;
+		return RESULT_STATUS.NEXT;
 	}
 }

@@ -1,4 +1,3 @@
-using SimpleJSON;
 using UnityEngine;
 
 public class NetReqPurchaseShopItem : INetBase
@@ -47,12 +46,12 @@ public class NetReqPurchaseShopItem : INetBase
 			if (!jsonTable.IsKey("result"))
 			{
 				UnityEngine.Debug.LogError("ショップ：アイテム購入・返値エラー");
-				return INetBase.RESULT_STATUS.BREAK_END;
+				return RESULT_STATUS.BREAK_END;
 			}
 			this.m_result = jsonTable.GetObject<NetworkGetPurchaseShopItem>("result");
 			this.m_result.sp = jsonTable.GetObject<int>("sp");
 		}
 		NetReqParam.ClearCache();
-		return INetBase.RESULT_STATUS.NEXT;
+		return RESULT_STATUS.NEXT;
 	}
 }

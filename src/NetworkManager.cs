@@ -5,8 +5,6 @@ using System.Collections;
 using UnityEngine;
 using LitJson;
 
-public delegate void RequestCallback(ref ReqData reqData);
-public delegate void ResponseCallback(ResponseHeader header, string dataText, ref RESULT_STATUS status);
 
 
 public class ReqData
@@ -767,7 +765,7 @@ public class NetReqCommon : NetworkRequestCommonInterface
 		if (receiveSign.CompareTo(sendSign) != 0)
 		{
 			header = new ResponseHeader();
-			header.id = (int)NETWORK_RESPONSE_ID.ERROR_SIGN; // サイン不一致。
+			header.id = (int)NETWORK_RESPONSE_ID.ERROR_SIGNATURE; // サイン不一致。
 			header.description = "RES:" + receiveSign + " CMP:" + sendSign;
 			Debug.Log("ERROR_UNKNOWN ParseResponseData desc=" + header.description);
 			return resultStatus(header);

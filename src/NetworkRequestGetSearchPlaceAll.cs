@@ -1,4 +1,3 @@
-using SimpleJSON;
 using UnityEngine;
 
 public class NetworkRequestGetSearchPlaceAll : INetBase
@@ -34,10 +33,10 @@ public class NetworkRequestGetSearchPlaceAll : INetBase
 			if (!jsonTable.IsKey("result"))
 			{
 				UnityEngine.Debug.LogError("調査場所一覧取得・返値エラー");
-				return INetBase.RESULT_STATUS.BREAK_END;
+				return RESULT_STATUS.BREAK_END;
 			}
 			this.m_result = jsonTable.GetObject<NetworkResultGetSearchPlaceAll>("result");
 		}
-		return INetBase.RESULT_STATUS.NEXT;
+		return RESULT_STATUS.NEXT;
 	}
 }

@@ -1,4 +1,3 @@
-using SimpleJSON;
 using UnityEngine;
 
 public class NetworkRequestGetSearcherList : INetBase
@@ -35,10 +34,10 @@ public class NetworkRequestGetSearcherList : INetBase
 			if (!jsonTable.IsKey("result"))
 			{
 				UnityEngine.Debug.LogError("調査士一覧取得・返値エラー");
-				return INetBase.RESULT_STATUS.BREAK_END;
+				return RESULT_STATUS.BREAK_END;
 			}
 			this.m_result = jsonTable.GetObject<NetworkResultGetSearcherList>("result");
 		}
-		return INetBase.RESULT_STATUS.NEXT;
+		return RESULT_STATUS.NEXT;
 	}
 }

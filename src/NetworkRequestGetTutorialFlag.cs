@@ -1,4 +1,3 @@
-using SimpleJSON;
 using UnityEngine;
 
 public class NetworkRequestGetTutorialFlag : INetBase
@@ -42,6 +41,6 @@ public class NetworkRequestGetTutorialFlag : INetBase
 			UnityEngine.Debug.Log("GET_TUTORIAL_FLAG:" + text);
 			this.m_result = jsonTable.GetInt(this.m_name);
 		}
-		return INetBase.RESULT_STATUS.NEXT;
+		return RESULT_STATUS.NEXT;
 	}
 }

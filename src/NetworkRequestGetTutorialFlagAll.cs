@@ -1,4 +1,3 @@
-using SimpleJSON;
 using UnityEngine;
 
 public class NetworkRequestGetTutorialFlagAll : INetBase
@@ -33,6 +32,6 @@ public class NetworkRequestGetTutorialFlagAll : INetBase
 			UnityEngine.Debug.Log("GET_TUTORIAL_FLAG_ALL:" + text);
 			this.m_result = jsonTable.ConvertObject<TutorialData>();
 		}
-		return INetBase.RESULT_STATUS.NEXT;
+		return RESULT_STATUS.NEXT;
 	}
 }

@@ -1,4 +1,3 @@
-using SimpleJSON;
 using UnityEngine;
 
 public class NetworkRequestSetTutorialFlag : INetBase
@@ -37,6 +36,6 @@ public class NetworkRequestSetTutorialFlag : INetBase
 			string text = instance.DecryptRc4Text(dataText);
 			UnityEngine.Debug.Log("SET_TUTORIAL_FLAG:" + text);
 		}
-		return INetBase.RESULT_STATUS.NEXT;
+		return RESULT_STATUS.NEXT;
 	}
 }

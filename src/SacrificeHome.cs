@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SystemIO;
+using static SystemIO;
 
 public class SacrificeHome : MyPageDragDropMenuBase
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Elements;
 
 /// <summary>
 /// Backs the sale screen: sellable monsters, the ids picked for sale, and the server's gold price

@@ -7,5 +7,6 @@ public enum SlotDispType
 	/// </summary>
 	Model,
 	SimpleBord,
-	Player
+	Player,
+	Boss
 }

@@ -9,5 +9,7 @@ public enum SocialNetworkingState
 	LOGIN,
 	LOGIN_PROCESS,
 	LOGOUT_PROCESS,
-	POST_REQUEST
+	POST_REQUEST,
+	// Nothing requested yet.
+	NONE
 }

@@ -199,7 +199,7 @@ public class SystemManager
 
 		// ZaltevikID管理
 		GameObject aidmgr = new GameObject("ZaltevikIdManager");
-		s_m_zaltevikIdManager = aidmgr.AddComponent<ZaltevikIdManager>();
+		s_m_zaltevikIdManager = aidmgr.AddComponent<AteamIdManager>();
 
 		
 		// フォントマネージャ
@@ -266,7 +266,7 @@ public class SystemManager
 	}
 
 	// ZaltevikID管理.
-	public ZaltevikIdManager GetZaltevikIdManager()
+	public AteamIdManager GetZaltevikIdManager()
 	{
 		return s_m_zaltevikIdManager;
 	}
@@ -487,25 +487,25 @@ public class SystemManager
 	}
 	
 	// メッセージ取得.
-	public string GetTitleMessageNo(int mesNo) { return GetMessage((int)eMessageType.TITLE, mesNo); }
-	public string GetFriendMessageNo(int mesNo) { return GetMessage((int)eMessageType.FRIEND, mesNo); }
-	public string GetItemMessageNo(int mesNo) { return GetMessage((int)eMessageType.ITEM, mesNo); }
-	public string GetSaleMessageNo(int mesNo) { return GetMessage((int)eMessageType.SALE, mesNo); }
-	public string GetSacrificeMessageNo(int mesNo) { return GetMessage((int)eMessageType.SACRIFICE, mesNo); }
-	public string GetFormationMessageNo(int mesNo) { return GetMessage((int)eMessageType.FORMATION, mesNo); }
-	public string GetMyPageMessageNo(int mesNo) { return GetMessage((int)eMessageType.MYPAGE, mesNo); }
-	public string GetSummonMessageNo(int mesNo) { return GetMessage((int)eMessageType.SUMMON, mesNo); }
-	public string GetMissionMessageNo(int mesNo) { return GetMessage((int)eMessageType.MISSION, mesNo); }
-	public string GetCollectionMessageNo(int mesNo) { return GetMessage((int)eMessageType.COLLECTION, mesNo); }
-	public string GetShopMessageNo(int mesNo) { return GetMessage((int)eMessageType.SHOP, mesNo); }
-	public string GetOptionMessageNo(int mesNo) { return GetMessage((int)eMessageType.OPTION, mesNo); }
-	public string GetProfileMessageNo(int mesNo) { return GetMessage((int)eMessageType.PROFILE, mesNo); }
-	public string GetSearchMessageNo(int mesNo) { return GetMessage((int)eMessageType.SEARCH, mesNo); }
-	public string GetDungeonMessageNo(int mesNo) { return GetMessage((int)eMessageType.DUNGEON, mesNo); }
-	public string GetTutorialMessageNo(int mesNo) { return GetMessage((int)eMessageType.ARTHUR_COMMENT, mesNo); }
-	public string GetInformationMessageNo(int mesNo) { return GetMessage((int)eMessageType.INFORMATION, mesNo); }
-	public string GetPresentMessageNo(int mesNo) { return GetMessage((int)eMessageType.PRESENT, mesNo); }
-	public string GetBonusMessageNo(int mesNo) { return GetMessage((int)eMessageType.BONUS, mesNo); }
+	public string GetTitleMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.TITLE, mesNo); }
+	public string GetFriendMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.FRIEND, mesNo); }
+	public string GetItemMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.ITEM, mesNo); }
+	public string GetSaleMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.SALE, mesNo); }
+	public string GetSacrificeMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.SACRIFICE, mesNo); }
+	public string GetFormationMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.FORMATION, mesNo); }
+	public string GetMyPageMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.MYPAGE, mesNo); }
+	public string GetSummonMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.SUMMON, mesNo); }
+	public string GetMissionMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.MISSION, mesNo); }
+	public string GetCollectionMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.COLLECTION, mesNo); }
+	public string GetShopMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.SHOP, mesNo); }
+	public string GetOptionMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.OPTION, mesNo); }
+	public string GetProfileMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.PROFILE, mesNo); }
+	public string GetSearchMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.SEARCH, mesNo); }
+	public string GetDungeonMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.DUNGEON, mesNo); }
+	public string GetTutorialMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.TUTORIAL, mesNo); }
+	public string GetInformationMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.INFORMATION, mesNo); }
+	public string GetPresentMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.PRESENT, mesNo); }
+	public string GetBonusMessageNo(int mesNo) { return GetMessage((int)EResourceMessage.BONUS, mesNo); }
 
 	// メッセージ読み込み.
 	public void MessageLoad(int msgId)
@@ -868,7 +868,7 @@ public class SystemManager
 
 	private PurchaseManager s_m_purchaseManager = null;		// 課金マネージャ.
 	private FoxPluginApplication s_m_foxPlugin = null;		// Foxプラグインアプリケーション.
-	private ZaltevikIdManager s_m_zaltevikIdManager = null;		// ZaltevikIdManager.
+	private AteamIdManager s_m_zaltevikIdManager = null;		// ZaltevikIdManager.
 
 	private List<ReqLoadSceneData> m_reqLoadSceneList = null;	// リソース読み込みリクエスト管理リスト.
 

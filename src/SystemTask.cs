@@ -1723,14 +1723,14 @@ public class SystemTask : MonoBehaviour {
         }
         m_residentDataIDList.Clear();
         
-        SystemManager.Instance.GetMessageManager().Release((uint)ResourceMessagePath.EResourceID.TEXT_SYSTEM_MESSAGE);
+        SystemManager.Instance.GetMessageManager().Release((int)EResourceMessage.SYSTEM);
     }
     
     //! @brief 常駐データの読み込みを開始
     //! @return void
     private void LoadReqestResidentData(){
         
-        SystemManager.Instance.GetMessageManager().Load((uint)ResourceMessagePath.EResourceID.TEXT_SYSTEM_MESSAGE);
+        SystemManager.Instance.GetMessageManager().Load((int)EResourceMessage.SYSTEM);
         
         // Indexes in m_residentDataIDList match EResidentDataID only if the list was empty before
         // this loop.
@@ -1755,7 +1755,7 @@ public class SystemTask : MonoBehaviour {
     //! @return void
     private void LoadEndResidentData(){
 
-        SystemManager.Instance.SetSystemMessage(SystemManager.Instance.GetMessageManager().GetData((uint)ResourceMessagePath.EResourceID.TEXT_SYSTEM_MESSAGE));
+        SystemManager.Instance.SetSystemMessage(SystemManager.Instance.GetMessageManager().GetData((int)EResourceMessage.SYSTEM));
 
         m_loading.Set00aData();
     }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using SystemIO;
+using static SystemIO;
 
 public class TestEffAnim : MonoBehaviour {
 	private UniqueID m_loadId;

@@ -1,0 +1,73 @@
+// The start of the game in src/: Unity's part and no more. Starts the game server stand-in on loopback
+// and points the game at it (GAME_SERVER_URL), puts the game's Resources behind any folders the user
+// gave (GAME_RESOURCES), registers the scene builders, loads the boot scene "title" and runs the frame
+// loop until Application.Quit. Console input while it runs:
+//   click <object path>   sends OnClick to that object, as NGUI does on a tap (dialog buttons)
+//   gui <text>            presses the OnGUI button with that text
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+using LocalServer;
+using UnityEngine;
+using Stopwatch = System.Diagnostics.Stopwatch;
+
+namespace Host
+{
+	public static class Program
+	{
+		public static void Main()
+		{
+			using GameServer server = GameServer.Start();
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+			string own = Path.Combine(AppContext.BaseDirectory, "Resources");
+			string roots = Environment.GetEnvironmentVariable("GAME_RESOURCES");
+			Environment.SetEnvironmentVariable("GAME_RESOURCES", string.IsNullOrEmpty(roots) ? own : roots + Path.PathSeparator + own);
+			Debug.Log("Game server stand-in at " + server.BaseUrl);
+
+			Scenes.Register();
+			Application.LoadLevel("title");
+
+			ConcurrentQueue<string> input = new ConcurrentQueue<string>();
+			new Thread(() => { string line; while ((line = Console.ReadLine()) != null) input.Enqueue(line); }) { IsBackground = true }.Start();
+
+			// Frames run in real time, at the frame rate the game asked for (30 until it sets one).
+			Stopwatch clock = Stopwatch.StartNew();
+			double next = 0;
+			while (!EngineLoop.QuitRequested)
+			{
+				while (input.TryDequeue(out string line)) Command(line.Trim());
+				EngineLoop.Step();
+				next += 1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
+				double wait = next - clock.Elapsed.TotalSeconds;
+				if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
+				else next = clock.Elapsed.TotalSeconds;
+			}
+		}
+
+		static void Command(string line)
+		{
+			if (line.StartsWith("click "))
+			{
+				string path = line.Substring(6).Trim();
+				GameObject go = GameObject.Find(path);
+				if (go == null)
+				{
+					Debug.Log("click: no active object " + path);
+					return;
+				}
+				UICamera.currentTouch = new UICamera.MouseOrTouch { current = go };
+				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				UICamera.currentTouch = null;
+			}
+			else if (line.StartsWith("gui "))
+			{
+				EngineLoop.PressGuiButton(line.Substring(4));
+			}
+			else if (line.Length > 0)
+			{
+				Debug.Log("Commands: click <object path> | gui <text>");
+			}
+		}
+	}
+}

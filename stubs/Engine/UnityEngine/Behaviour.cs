@@ -1,0 +1,14 @@
+// Stands in for UnityEngine.Behaviour: a component that can be enabled or disabled.
+namespace UnityEngine
+{
+	public class Behaviour : Component
+	{
+		bool m_enabled = true;
+
+		public bool enabled
+		{
+			get { return m_enabled; }
+			set { if (m_enabled == value) return; m_enabled = value; if (m_gameObject != null) EngineLoop.Sync(m_gameObject); }
+		}
+	}
+}

@@ -1,0 +1,41 @@
+// Stand-in for UnityEngine.Input: a headless device with no touches, no mouse and idle axes. Keys are
+// pressed by the host or a test through SetKey (the Android back button is KeyCode.Escape).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class Input
+	{
+		private static readonly Dictionary<KeyCode, int> s_held = new Dictionary<KeyCode, int>();
+		private static readonly Gyroscope s_gyro = new Gyroscope();
+
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static int touchCount { get { return 0; } }
+		public static bool multiTouchEnabled { get; set; }
+		public static Gyroscope gyro { get { return s_gyro; } }
+
+		public static Touch GetTouch(int index)
+		{
+			throw new System.ArgumentException("Index out of bounds.");
+		}
+
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
+		public static float GetAxis(string axisName) { return 0f; }
+
+		/// <summary>Host/test side: holds a key down or lets it go. GetKeyDown reports it in the next frame.</summary>
+		public static void SetKey(KeyCode key, bool down)
+		{
+			if (!down) { s_held.Remove(key); }
+			else if (!s_held.ContainsKey(key)) { s_held[key] = EngineLoop.s_frame + 1; }
+		}
+
+		public static bool GetKey(KeyCode key) { return s_held.ContainsKey(key); }
+
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return s_held.TryGetValue(key, out int frame) && frame == EngineLoop.s_frame;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.KeyCode: the keys the code reads (values as Unity's).
+namespace UnityEngine
+{
+	public enum KeyCode
+	{
+		None = 0,
+		Escape = 27,
+		D = 100
+	}
+}

@@ -1,0 +1,48 @@
+// Stand-in for UnityEngine.Rect: 2D rectangle from x/y (min corner) with width and height.
+using System;
+
+namespace UnityEngine
+{
+	public struct Rect
+	{
+		private float m_x;
+		private float m_y;
+		private float m_width;
+		private float m_height;
+
+		public Rect(float left, float top, float width, float height)
+		{
+			m_x = left; m_y = top; m_width = width; m_height = height;
+		}
+
+		public float x { get { return m_x; } set { m_x = value; } }
+		public float y { get { return m_y; } set { m_y = value; } }
+		public float width { get { return m_width; } set { m_width = value; } }
+		public float height { get { return m_height; } set { m_height = value; } }
+
+		// Setting a min edge keeps the opposite edge where it is; setting a max edge keeps the min edge.
+		public float xMin { get { return m_x; } set { float max = xMax; m_x = value; m_width = max - m_x; } }
+		public float yMin { get { return m_y; } set { float max = yMax; m_y = value; m_height = max - m_y; } }
+		public float xMax { get { return m_x + m_width; } set { m_width = value - m_x; } }
+		public float yMax { get { return m_y + m_height; } set { m_height = value - m_y; } }
+
+		public bool Contains(Vector2 point)
+		{
+			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		}
+
+		public static bool operator ==(Rect lhs, Rect rhs)
+		{
+			return lhs.m_x == rhs.m_x && lhs.m_y == rhs.m_y && lhs.m_width == rhs.m_width && lhs.m_height == rhs.m_height;
+		}
+
+		public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }
+		public override bool Equals(object other) { return other is Rect r && this == r; }
+		public override int GetHashCode() { return HashCode.Combine(m_x, m_y, m_width, m_height); }
+
+		public override string ToString()
+		{
+			return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", m_x, m_y, m_width, m_height);
+		}
+	}
+}

@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.Touch and UnityEngine.TouchPhase: one finger's position and phase.
+namespace UnityEngine
+{
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4
+	}
+
+	public struct Touch
+	{
+		private Vector2 m_position;
+		private TouchPhase m_phase;
+
+		public Vector2 position { get { return m_position; } }
+		public TouchPhase phase { get { return m_phase; } }
+	}
+}

@@ -1,0 +1,287 @@
+// Stand-in for the game's server: an HTTP server on 127.0.0.1 that speaks the client's protocol
+// (NetworkManager/NetworkWork/NetReqAuth: signed frames, RC4 bodies, RSA-OAEP key exchange, a
+// session cookie) and answers every endpoint from the in-memory state in State.cs.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+
+namespace LocalServer
+{
+	/// <summary>An answer other than RESPONSE_OK: the id and its body (RC4, or plain for the ids the client reads as plain text).</summary>
+	public sealed class ApiError : Exception
+	{
+		public readonly int Id;
+		public readonly JsonNode Body;
+		public readonly bool Plain;
+		public ApiError(int id, string description, JsonNode body = null, bool plain = false) : base(description) { Id = id; Body = body; Plain = plain; }
+	}
+
+	public sealed partial class GameServer : IDisposable
+	{
+		// The client's constants (NetworkWork.cs SIGNATURE_KEY/APP_VERSION, PlatformConstraint.URL_PLATFORM).
+		public const string SignatureKey = "YOUR_SIGNATURE_KEY";
+		public const string AppVersion = "1.02.01";
+		public const string PlatformUrl = "http://app.example/en/android/index.php";
+		const string PathRoot = "/en/android/index.php/";
+
+		// Response ids (NETWORK_RESPONSE_ID.cs).
+		public const int OK = 0, ERROR_SIGNATURE = 101, ERROR_SEND_PARAMETER = 102, ERROR_APP_VERSION = 103,
+			ERROR_ASSET_LIST_VERSION = 108, ERROR_SESSION = 200, ERROR_PLAYER_NOT_CREATED = 400,
+			ERROR_MIGRATION_FAILED = 401, ERROR_TIME_OVER = 402, ERROR_COST_SHOTAGE = 403, ERROR_GET_PARAMETER = 404,
+			ERROR_ACCOUNT = 405, ERROR_DATA_NOT_EXIST = 407, ERROR_COUNT_OVER = 409;
+
+		readonly HttpListener m_listener = new HttpListener();
+		readonly object m_lock = new object();
+		readonly Dictionary<string, Session> m_sessions = new Dictionary<string, Session>();
+		readonly Dictionary<string, Func<Session, JsonNode, JsonNode>> m_handlers;
+
+		/// <summary>Where the server listens, e.g. "http://127.0.0.1:5123" (the value for GAME_SERVER_URL).</summary>
+		public string BaseUrl { get; private set; }
+		/// <summary>The base of the URLs handed out in the URL table. The client's own host by default, which the engine's WWW maps to BaseUrl.</summary>
+		public string PublicBase { get; set; } = PlatformUrl;
+		/// <summary>Files served under the DOWNLOAD URL (asset lists in AssetList.cs's format; a header version of 5000 or less lists nothing to fetch).</summary>
+		public readonly Dictionary<string, string> Files = new Dictionary<string, string> {
+			{ "AssetList.txt", "1,0\n" }, { "AssetMessageList.txt", "1,0\n" } };
+		public bool EnablePurchase { get; set; }
+
+		GameServer()
+		{
+			m_handlers = Handlers();
+			SeedWorld();
+		}
+
+		public static GameServer Start()
+		{
+			GameServer server = new GameServer();
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			server.BaseUrl = "http://127.0.0.1:" + port;
+			server.m_listener.Prefixes.Add(server.BaseUrl + "/");
+			server.m_listener.Start();
+			Task.Run(server.Loop);
+			return server;
+		}
+
+		public void Dispose()
+		{
+			if (m_listener.IsListening) m_listener.Stop();
+			m_listener.Close();
+		}
+
+		/// <summary>Drops every session: the next call of each client is answered ERROR_SESSION.</summary>
+		public void ExpireSessions()
+		{
+			lock (m_lock) m_sessions.Clear();
+		}
+
+		async Task Loop()
+		{
+			while (m_listener.IsListening) {
+				HttpListenerContext ctx;
+				try { ctx = await m_listener.GetContextAsync(); }
+				catch (Exception) { return; }
+				_ = Task.Run(() => Serve(ctx));
+			}
+		}
+
+		void Serve(HttpListenerContext ctx)
+		{
+			try {
+				string path = ctx.Request.Url.AbsolutePath;
+				string route = path.StartsWith(PathRoot) ? path.Substring(PathRoot.Length) : null;
+				if (route != null && route.StartsWith("dl/") && Files.TryGetValue(route.Substring(3), out string file)) {
+					Write(ctx, "text/plain", file);
+				} else if (route != null && route.StartsWith("page/")) {
+					Write(ctx, "text/html", "<html><body>" + WebUtility.HtmlEncode(route.Substring(5)) + "</body></html>");
+				} else if (route != null && ctx.Request.HttpMethod == "POST") {
+					Dictionary<string, string> form = ReadForm(ctx.Request);
+					string text;
+					lock (m_lock) {
+						try {
+							text = route == "auth/init" ? AuthInit(ctx, form) : Call(ctx, route, form);
+						} catch (Exception e) when (!(e is ApiError)) {
+							text = Frame(ERROR_SEND_PARAMETER, e.Message, string.Empty);
+						}
+					}
+					Write(ctx, "text/plain", text);
+				} else {
+					ctx.Response.StatusCode = 404;
+					ctx.Response.Close();
+				}
+			} catch (Exception e) {
+				Console.Error.WriteLine("GameServer: " + e);
+				try { ctx.Response.StatusCode = 500; ctx.Response.Close(); } catch (Exception) { }
+			}
+		}
+
+		static void Write(HttpListenerContext ctx, string type, string text)
+		{
+			byte[] bytes = Encoding.UTF8.GetBytes(text);
+			ctx.Response.ContentType = type + "; charset=utf-8";
+			ctx.Response.ContentLength64 = bytes.Length;
+			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			ctx.Response.Close();
+		}
+
+		static Dictionary<string, string> ReadForm(HttpListenerRequest req)
+		{
+			string body;
+			using (StreamReader reader = new StreamReader(req.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
+			Dictionary<string, string> form = new Dictionary<string, string>();
+			foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries)) {
+				string[] kv = pair.Split('=', 2);
+				form[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : string.Empty;
+			}
+			return form;
+		}
+
+		// ---- framing (NetReqCommon.ParseResponseData) ----
+
+		public static string Sign(string text)
+		{
+			using (HMACSHA1 hmac = new HMACSHA1(Encoding.UTF8.GetBytes(SignatureKey)))
+				return Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(text)));
+		}
+
+		static string Frame(int id, string description, string body)
+		{
+			JsonObject header = new JsonObject { ["id"] = id, ["description"] = description ?? string.Empty };
+			string rest = header.ToJsonString() + "\n" + body;
+			return Sign(rest) + "\n" + rest;
+		}
+
+		/// <summary>RC4 as RC4.cs does it: KSA + PRGA, fresh state per message.</summary>
+		public static byte[] Rc4(byte[] key, byte[] data)
+		{
+			byte[] s = Enumerable.Range(0, 256).Select(i => (byte)i).ToArray();
+			for (int i = 0, j = 0; i < 256; i++) {
+				j = (j + s[i] + key[i % key.Length]) & 255;
+				(s[i], s[j]) = (s[j], s[i]);
+			}
+			byte[] output = new byte[data.Length];
+			for (int x = 0, i = 0, j = 0; x < data.Length; x++) {
+				i = (i + 1) & 255;
+				j = (j + s[i]) & 255;
+				(s[i], s[j]) = (s[j], s[i]);
+				output[x] = (byte)(data[x] ^ s[(s[i] + s[j]) & 255]);
+			}
+			return output;
+		}
+
+		static string Encrypt(byte[] key, JsonNode body)
+		{
+			return Convert.ToBase64String(Rc4(key, Encoding.UTF8.GetBytes(body.ToJsonString())));
+		}
+
+		/// <summary>Reads a request body; strings holding JSON (JsonTable.CreateJsonText(true) nests that way) become containers.</summary>
+		static JsonNode Unnest(JsonNode node)
+		{
+			if (node is JsonObject obj) {
+				foreach (string k in obj.Select(p => p.Key).ToList()) obj[k] = Unnest(obj[k]?.DeepClone());
+			} else if (node is JsonArray arr) {
+				for (int i = 0; i < arr.Count; i++) arr[i] = Unnest(arr[i]?.DeepClone());
+			} else if (node is JsonValue v && v.TryGetValue(out string s) && s.Length > 0 && (s[0] == '{' || s[0] == '[')) {
+				try { return Unnest(JsonNode.Parse(s)); } catch (Exception) { }
+			}
+			return node;
+		}
+
+		// ---- handshake (NetReqAuth INIT) and every other call ----
+
+		string AuthInit(HttpListenerContext ctx, Dictionary<string, string> form)
+		{
+			if (!form.TryGetValue("data", out string data) || !form.TryGetValue("signature", out string sign) || Sign(data) != sign)
+				return Frame(ERROR_SIGNATURE, "signature", string.Empty);
+			JsonNode req = JsonNode.Parse(data);
+			if ((string)req["ver"] != AppVersion)
+				return Frame(ERROR_APP_VERSION, "version", new JsonObject { ["message"] = PublicBase + "/page/STORE" }.ToJsonString());
+			Session session = new Session { Key = RandomNumberGenerator.GetBytes(16) };
+			string sid = Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
+			m_sessions[sid] = session;
+			ctx.Response.AppendHeader("Set-Cookie", "SID=" + sid + "; path=/");
+			using RSA rsa = RSA.Create();
+			rsa.FromXmlString((string)req["pk"]);
+			JsonObject body = new JsonObject {
+				["hash"] = Convert.ToBase64String(rsa.Encrypt(session.Key, RSAEncryptionPadding.OaepSHA1)),
+				["url"] = Url("AUTH_AUTH"),
+				["create"] = Url("AUTH_CREATE_ACCOUNT"),
+			};
+			return Frame(OK, string.Empty, body.ToJsonString());
+		}
+
+		string Call(HttpListenerContext ctx, string key, Dictionary<string, string> form)
+		{
+			Cookie cookie = ctx.Request.Cookies["SID"];
+			if (cookie == null || !m_sessions.TryGetValue(cookie.Value, out Session session))
+				return Frame(ERROR_SESSION, "session", string.Empty);
+			JsonNode req = new JsonObject();
+			if (form.TryGetValue("data", out string data)) {
+				if (!form.TryGetValue("signature", out string sign) || Sign(data) != sign)
+					return Frame(ERROR_SIGNATURE, "signature", string.Empty);
+				try {
+					req = data.Length == 0 ? new JsonObject()
+						: Unnest(JsonNode.Parse(Encoding.UTF8.GetString(Rc4(session.Key, Convert.FromBase64String(data)))));
+				} catch (Exception) {
+					return Frame(ERROR_SEND_PARAMETER, "data", string.Empty);
+				}
+			}
+			if (!m_handlers.TryGetValue(key, out Func<Session, JsonNode, JsonNode> handler))
+				return Frame(ERROR_GET_PARAMETER, "unknown " + key, Encrypt(session.Key, new JsonObject()));
+			try {
+				return Frame(OK, string.Empty, Encrypt(session.Key, handler(session, req) ?? new JsonObject()));
+			} catch (ApiError e) {
+				string body = e.Plain ? e.Body.ToJsonString() : Encrypt(session.Key, e.Body ?? new JsonObject());
+				return Frame(e.Id, e.Message, body);
+			}
+		}
+
+		string Url(string key)
+		{
+			switch (key) {
+				case "DOWNLOAD": return PublicBase + "/dl";
+				case "HELP": case "INFORMATION_INDEX": case "WEB_VIEW": return PublicBase + "/page/" + key;
+				default: return PublicBase + "/" + key;
+			}
+		}
+
+		// ---- request readers ----
+
+		static string Str(JsonNode req, string key) { return Text(req is JsonObject o ? o[key] : null); }
+
+		static string Text(JsonNode n)
+		{
+			if (n == null) return null;
+			return n is JsonValue v && v.TryGetValue(out string s) ? s : n.ToJsonString();
+		}
+
+		static long Num(JsonNode req, string key, long fallback = 0) { return Val(req is JsonObject o ? o[key] : null, fallback); }
+
+		static long Val(JsonNode n, long fallback = 0)
+		{
+			string s = Text(n);
+			if (s == null) return fallback;
+			if (bool.TryParse(s, out bool b)) return b ? 1 : 0;
+			return long.TryParse(s, out long l) ? l : (long)double.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		static bool Flag(JsonNode req, string key) { return Num(req, key) != 0; }
+
+		static IEnumerable<string> List(JsonNode req, string key)
+		{
+			JsonNode n = req is JsonObject o ? o[key] : null;
+			if (n is JsonArray a) return a.Select(Text);
+			return Enumerable.Empty<string>();
+		}
+
+		static ApiError Fail(int id, string description) { return new ApiError(id, description); }
+	}
+}
