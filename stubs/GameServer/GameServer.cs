@@ -108,7 +108,7 @@ namespace LocalServer
 					lock (m_lock) {
 						try {
 							text = route == "auth/init" ? AuthInit(ctx, form) : Call(ctx, route, form);
-						} catch (Exception e) when (!(e is ApiError)) {
+						} catch (Exception e) {
 							text = Frame(ERROR_SEND_PARAMETER, e.Message, string.Empty);
 						}
 					}

@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace LocalServer
@@ -15,8 +17,7 @@ namespace LocalServer
 				{ "AUTH_CREATE_ACCOUNT", CreateAccount }, { "AUTH_AUTH", Auth }, { "AUTH_RESOURCE", Resource },
 				{ "AUTH_RESIST_ASSET_LIST_VERSION", (s, r) => AssetListVersion(r) },
 				{ "PLAYER_CREATE", PlayerCreate }, { "PLAYER_DELETE", PlayerDelete },
-				{ "PLAYER_MIGRATION", (s, r) => throw Fail(ERROR_MIGRATION_FAILED, "id service unreachable") },
-				{ "PLAYER_LOGIN_ATEAMID", (s, r) => throw Fail(ERROR_MIGRATION_FAILED, "id service unreachable") },
+				{ "PLAYER_MIGRATION", Migrate }, { "PLAYER_LOGIN_ATEAMID", IdLogin },
 				{ "PLAYER_HOME_LOGIN", (s, r) => HomeLogin(Me(s)) }, { "PLAYER_HOME_INFO", (s, r) => HomeInfo(Me(s)) },
 				{ "OPTION_GET", (s, r) => Options(Me(s)) }, { "OPTION_SET", (s, r) => SetOptions(Me(s), r) },
 				{ "GET_TUTORIAL_FLAG_ALL", (s, r) => new JsonObject(Me(s).Tutorial.Select(t => KeyValuePair.Create(t.Key, (JsonNode)t.Value))) },
@@ -32,7 +33,7 @@ namespace LocalServer
 				{ "SHOP_ITEM_ALL", (s, r) => ShopList(Me(s), Str(r, "shop_type")) }, { "PURCHASE_ITEM", (s, r) => Purchase(Me(s), r) },
 				{ "PURCHASE_INDEX", (s, r) => new JsonObject { ["list"] = M["products"].DeepClone() } },
 				{ "PURCHASE_REQUEST", (s, r) => PurchaseRequest(Me(s), r) }, { "PURCHASE_PROCESS", (s, r) => PurchaseProcess(Me(s)) },
-				{ "PURCHASE_COMPLETE", (s, r) => throw Fail(ERROR_DATA_NOT_EXIST, "no paid purchase") },
+				{ "PURCHASE_COMPLETE", (s, r) => PurchaseComplete(Me(s), r) },
 				{ "PRESENT_BOX_INDEX", (s, r) => PresentBox(Me(s)) }, { "PRESENT_BOX_RECEIVE", (s, r) => ReceivePresents(Me(s), r) },
 				{ "GET_INFORMATION_DATA", (s, r) => new JsonObject { ["result"] = M["information"].DeepClone() } },
 				{ "GET_MONSTER_COLLECTION_DATA", (s, r) => MonsterCollection(Me(s), r) },
@@ -135,6 +136,38 @@ namespace LocalServer
 			m_players.Remove(p);
 			s.Account.Player = null;
 			return null;
+		}
+
+		/// <summary>The id service's signed JSON: {"id", "issued_at", "signature": base64 HMAC-SHA256 of "id:issued_at" keyed by the app's consumer secret}.</summary>
+		static string SignedId(JsonNode r)
+		{
+			JsonNode signed = r["signed_json"];
+			string id = Str(signed, "id"), text = id + ":" + Str(signed, "issued_at");
+			using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(IdConsumerSecret)))
+				if (id == null || Str(signed, "signature") != Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(text))))
+					throw Fail(ERROR_MIGRATION_FAILED, "bad signed json");
+			return id;
+		}
+
+		/// <summary>Signing in with the id links it to this account's player, or (no player yet) takes over the player linked to it.</summary>
+		JsonNode IdLogin(Session s, JsonNode r)
+		{
+			if (s.Account?.Player == null) return Migrate(s, r);
+			string id = SignedId(r);
+			if (m_players.Any(p => p.LinkedId == id && p != s.Account.Player)) throw Fail(ERROR_COUNT_OVER, "id linked to another player");
+			s.Account.Player.LinkedId = id;
+			return null;
+		}
+
+		/// <summary>A new device takes over the player linked to the id; the old account is left without one.</summary>
+		JsonNode Migrate(Session s, JsonNode r)
+		{
+			string id = SignedId(r);
+			Player p = m_players.FirstOrDefault(x => x.LinkedId == id) ?? throw Fail(ERROR_MIGRATION_FAILED, "no player linked to " + id);
+			if (s.Account == null || s.Account.Player != null) throw Fail(ERROR_SEND_PARAMETER, "account has a player");
+			foreach (Account a in m_accounts) if (a.Player == p) a.Player = null;
+			s.Account.Player = p;
+			return new JsonObject { ["pid"] = p.Id.ToString() };
 		}
 
 		JsonNode HomeLogin(Player p)
@@ -248,7 +281,7 @@ namespace LocalServer
 
 		static int BonusRate(Player p) { return Math.Min(50, p.Friends.Count * 10); }
 
-		/// <summary>Feeding monsters to another: 50 exp a level of each (double for the same species), 100 gold a level less the bonus rate; shared skills level up.</summary>
+		/// <summary>Feeding monsters to another: 50 exp a level of each (double for the same species), 100 gold a level less the bonus rate, half again on a great success (1 in 10); a skill that a fed monster also has goes up a level.</summary>
 		JsonNode Sacrifice(Player p, JsonNode r, bool execute)
 		{
 			Monster target = Owned(p, Str(r, "powerup_monster_sequential_id"));
@@ -271,13 +304,17 @@ namespace LocalServer
 				p.Monsters.RemoveAll(fed.Contains);
 				target.Lv = after.Lv;
 				target.Exp = after.Exp;
+				int[] skills = t["skill_id"].AsArray().Select(n => (int)n).ToArray();
+				for (int i = 0; i < skills.Length; i++)
+					if (fed.Any(m => MasterMonster(m.MasterId)["skill_id"].AsArray().Any(n => (int)n == skills[i])))
+						target.SkillLv[i] = Math.Min(target.SkillLv[i] + 1, Skill(skills[i])["param"].AsArray().Count);
 				result["sacrificeType"] = same ? 1 : 0;
 				result["successType"] = great ? 2 : 1;
 				result["species"] = species;
 				result["lv_max"] = (int)t["lv_max"];
 				result["exp"] = after.Exp;
 				result["skillIdArray"] = c["skill_id"].DeepClone();
-				result["skillLevelArray"] = c["skill_lv"].DeepClone();
+				result["skillLevelArray"] = Arr(target.SkillLv.Select(l => (JsonNode)l));
 				result["levelNeedExpArray"] = Arr(Enumerable.Range(1, (int)t["lv_max"]).Select(l => (JsonNode)NeedExp(l)));
 			}
 			return new JsonObject { ["result"] = result };
@@ -343,6 +380,25 @@ namespace LocalServer
 			if (Find("products", "product_id", Str(r, "product_id") ?? string.Empty) == null) throw Fail(ERROR_DATA_NOT_EXIST, "product");
 			p.PendingPurchase = m_counter++;
 			return new JsonObject { ["sequence_id"] = p.PendingPurchase.ToString() };
+		}
+
+		/// <summary>A store receipt (the billing plug-in's data and its SHA-256 signature) for the pending request credits its SP once.</summary>
+		JsonNode PurchaseComplete(Player p, JsonNode r)
+		{
+			string data = Str(r, "inapp_purchase_data") ?? string.Empty;
+			using (SHA256 sha = SHA256.Create())
+				if (Str(r, "inapp_data_signature") != Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(data))))
+					throw Fail(ERROR_DATA_NOT_EXIST, "receipt signature");
+			JsonNode receipt = JsonNode.Parse(data);
+			JsonNode product = Find("products", "product_id", Str(receipt, "productId") ?? string.Empty);
+			string order = Str(receipt, "orderId");
+			if (product == null || Str(receipt, "developerPayload") != p.PendingPurchase.ToString() || Num(receipt, "purchaseState") != 0
+				|| order == null || !m_orders.Add(order))
+				throw Fail(ERROR_DATA_NOT_EXIST, "receipt");
+			p.Sp += (int)product["sp"];
+			p.PendingPurchase = 0;
+			return new JsonObject { ["sequence_id"] = Str(receipt, "developerPayload"), ["product_id"] = (string)product["product_id"],
+				["transaction_id"] = order, ["purchase_at"] = Num(receipt, "purchaseTime") / 1000, ["sp"] = p.Sp };
 		}
 
 		static JsonNode PurchaseProcess(Player p)

@@ -12,7 +12,7 @@ namespace LocalServer
 
 	sealed class Account { public string Id; public string DeviceId; public Player Player; }
 
-	sealed class Monster { public long Seq; public long MasterId; public int Lv = 1; public int Exp; }
+	sealed class Monster { public long Seq; public long MasterId; public int Lv = 1; public int Exp; public int[] SkillLv; }
 
 	sealed class BbsMessage { public int Seq; public Player Writer; public string Body; public DateTime At; }
 
@@ -28,7 +28,7 @@ namespace LocalServer
 
 	sealed class Player
 	{
-		public uint Id; public string Nickname; public string Password;
+		public uint Id; public string Nickname; public string Password, LinkedId;
 		public int Lv = 1, Exp, Gold = 1000, Power = 10, PowerMax = 10, Bp = 3, BpMax = 3, RemainPoint, Sp = 10, Fp;
 		public List<Monster> Monsters = new List<Monster>();
 		public long[] Party = { -1, -1, -1, -1, -1 };
@@ -68,6 +68,8 @@ namespace LocalServer
 		// friend point for meeting a friend, download timeout.
 		static readonly int[] ServerState = { 9999999, 5, 100, 25, 25, 25, 25, 10, 0 };
 		const int MaxFriends = 20;
+		// The id service consumer secret of the client build (AteamIdManager.createConfig).
+		const string IdConsumerSecret = "YOUR_CONSUMER_SECRET";
 
 		static string[] Enum(string names) { return names.Split(' '); }
 
@@ -75,6 +77,7 @@ namespace LocalServer
 		readonly Random m_random = new Random(1);
 		readonly List<Account> m_accounts = new List<Account>();
 		readonly List<Player> m_players = new List<Player>();
+		readonly HashSet<string> m_orders = new HashSet<string>();
 		long m_seq = 1;
 		int m_counter = 1;
 
@@ -107,7 +110,7 @@ namespace LocalServer
 		Monster AddMonster(Player p, long masterId)
 		{
 			if (p.Monsters.Count >= ServerState[2]) throw Fail(ERROR_COUNT_OVER, "monster box full");
-			Monster m = new Monster { Seq = m_seq++, MasterId = masterId };
+			Monster m = new Monster { Seq = m_seq++, MasterId = masterId, SkillLv = MasterMonster(masterId)["skill_lv"].AsArray().Select(n => (int)n).ToArray() };
 			p.Monsters.Add(m);
 			p.Collected.Add(masterId);
 			return m;
@@ -192,6 +195,7 @@ namespace LocalServer
 			c["location"] = slot;
 			c["is_leader"] = slot >= 0 && slot == owner.Leader;
 			c["is_sellable"] = slot < 0;
+			c["skill_lv"] = Arr(m.SkillLv.Select(l => (JsonNode)l));
 			return c;
 		}
 

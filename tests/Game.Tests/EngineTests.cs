@@ -21,12 +21,14 @@ public class EngineTests : IDisposable
     {
         EngineLoop.Reset();
         Directory.CreateDirectory(Path.Combine(m_resources, "Res"));
-        Environment.SetEnvironmentVariable("GAME_RESOURCES", m_resources);
+        Environment.SetEnvironmentVariable("GAME_RESOURCES",
+            m_resources + Path.PathSeparator + Path.Combine(AppContext.BaseDirectory, "Resources"));
     }
 
     public void Dispose()
     {
         EngineLoop.Reset();
+        ForgetSystemManager();   // its objects are gone: the next user builds it afresh
         Environment.SetEnvironmentVariable("GAME_RESOURCES", m_oldResources);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_oldServer);
         Directory.Delete(m_resources, true);
@@ -156,12 +158,15 @@ public class EngineTests : IDisposable
         });
     }
 
-    // SystemManager.Instance afresh, with the system fonts and the fade and loading scenes it looks up,
-    // run until its fade has started (SystemTask's Update does nothing before that).
+    static void ForgetSystemManager()
+    {
+        typeof(SystemManager).GetField("s_m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    // SystemManager.Instance afresh, with the fade and loading scenes it looks up, run until its fade
+    // has started (SystemTask's Update does nothing before that).
     SystemManager BootSystemManager()
     {
-        foreach (string font in new[] { "sysFont", "sysFont_L", "sysFont_S" })
-            WritePrefab("UIData/font/" + font, ".: UISysFont");
         WritePrefab("Scene/UI_fade", ".:");
         WritePrefab("Scene/UI_masterFade(2D)", "Camera/Anchor/Panel/fade: UISprite\nCamera/Anchor/Panel/activity: UISprite");
         foreach (string fade in new[] { "UI_halfFade(2D)", "UI_below_h_Fade(2D)", "UI_masterWhiteFade(2D)" })
@@ -177,7 +182,7 @@ public class EngineTests : IDisposable
             "Scene/UI_below_h_Fade(2D)", "Scene/UI_masterWhiteFade(2D)", "Scene/UI_activeFade(2D)");
         RegisterPrefabScene("UI_loading", "Scene/UI_loading", "Scene/UI_loading(2D)");
 
-        typeof(SystemManager).GetField("s_m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        ForgetSystemManager();
         NetworkWork.Instance.responseId = NETWORK_RESPONSE_ID.NONE;
         SystemManager manager = SystemManager.Instance;
         Assert.True(EngineLoop.RunUntil(() => manager.IsFadeStart(), 10));

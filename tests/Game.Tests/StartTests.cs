@@ -16,18 +16,23 @@ public class StartTests : IDisposable
     public StartTests()
     {
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_server.BaseUrl);
-        EngineLoop.Reset();
-        // A first start: the singletons that the boot scene's director creates are made anew.
-        foreach (Type type in new[] { typeof(SystemManager), typeof(NetworkWork), typeof(KopiLuaControllerUtility) })
-            type.GetField("s_m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        FreshGame();
         Console.SetOut(m_out);
     }
 
     public void Dispose()
     {
         Console.SetOut(m_oldOut);
-        EngineLoop.Reset();
+        FreshGame();
         m_server.Dispose();
+    }
+
+    // A first start: no objects, and the singletons that the boot scene's director creates made anew.
+    static void FreshGame()
+    {
+        EngineLoop.Reset();
+        foreach (Type type in new[] { typeof(SystemManager), typeof(NetworkWork), typeof(KopiLuaControllerUtility) })
+            type.GetField("s_m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
     [Fact]

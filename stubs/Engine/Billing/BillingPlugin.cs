@@ -55,7 +55,7 @@ public static class BillingPlugin
 		callback(purchaseData != null);
 	}
 
-	public static string Sign(string purchaseData)
+	static string Sign(string purchaseData)
 	{
 		using (SHA256 sha = SHA256.Create()) {
 			return Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(purchaseData)));

@@ -182,6 +182,9 @@ namespace LuaInterface
 				if (ctor != null)
 					return DynValue.NewCallback((ctx, args) => ctor.Callback.Invoke(ctx, args.GetArray(1)));
 			}
+			// The same object pushed twice is equal, as LuaInterface reuses its userdata.
+			if (metaname == "__eq")
+				return DynValue.NewCallback((ctx, args) => DynValue.NewBoolean(Equals(args[0].ToObject(), args[1].ToObject())));
 			return Wrap(m_inner.MetaIndex(script, obj, metaname));
 		}
 

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.AnimationClip: clip length, frame rate, wrap mode and events. Art is missing, so
-// a clip has no curves and its length is 0.
+// Stand-in for UnityEngine.AnimationClip, AnimationEvent and WrapMode: a clip keeps its frame rate, wrap mode
+// and events. Art is missing, so a clip has no curves and its length is 0.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -36,10 +36,6 @@ namespace UnityEngine
 	public enum WrapMode
 	{
 		Default = 0,
-		Once = 1,
-		Clamp = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8
+		Loop = 2
 	}
 }

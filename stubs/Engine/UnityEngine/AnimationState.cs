@@ -17,8 +17,7 @@ namespace UnityEngine
 		}
 
 		public AnimationClip clip { get; private set; }
-		public string name { get; set; }
-		public WrapMode wrapMode { get; set; }
+		public string name { get; private set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
 
 		/// <summary>Seconds into the clip; it runs on with Time.time while the state plays.</summary>
@@ -45,9 +44,8 @@ namespace UnityEngine
 			get
 			{
 				if (!m_enabled) { return false; }
-				WrapMode mode = wrapMode != WrapMode.Default ? wrapMode
-					: clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : m_owner.wrapMode;
-				if (mode == WrapMode.Loop || mode == WrapMode.PingPong || mode == WrapMode.ClampForever) { return true; }
+				WrapMode mode = clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : m_owner.wrapMode;
+				if (mode == WrapMode.Loop) { return true; }
 				float t = time;
 				if (m_speed >= 0f ? t < length : t > 0f) { return true; }
 				Stop();

@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.Color: RGBA float colour value type with Unity's named colours and operators.
-using System;
-
+// Stand-in for UnityEngine.Color: RGBA float colour value type with Unity's named colours.
 namespace UnityEngine
 {
 	public struct Color
@@ -20,12 +18,6 @@ namespace UnityEngine
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-
-		public static bool operator ==(Color lhs, Color rhs) { return lhs.r == rhs.r && lhs.g == rhs.g && lhs.b == rhs.b && lhs.a == rhs.a; }
-		public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }
-
-		public override bool Equals(object other) { return other is Color c && this == c; }
-		public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
 
 		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}

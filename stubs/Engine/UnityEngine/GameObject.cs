@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal bool m_keepOnLoad;
 		internal readonly bool m_isAsset;   // a prefab loaded by Resources: not in the scene, never updated
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 
 		internal GameObject(string name, bool isAsset)
@@ -27,7 +26,6 @@ namespace UnityEngine
 		public Transform transform { get { return (Transform)m_components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
-		public string tag { get; set; } = "Untagged";
 		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy { get { return !m_isAsset && !m_destroyed && ActiveChain; } }
 		internal bool ActiveChain
@@ -60,7 +58,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
 			return null;
@@ -81,7 +79,7 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+		internal T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
 		{
 			var list = new List<T>();
 			Collect(this, includeInactive, list);
@@ -95,9 +93,7 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.m_children) Collect(child.gameObject, includeInactive, list);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options, false); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver, true); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, options, true); }
 
 		void SendMessage(string methodName, object value, SendMessageOptions options, bool hasValue)
@@ -106,14 +102,15 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options, false); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { BroadcastMessage(methodName, parameter, options, true); }
 
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		void BroadcastMessage(string methodName, object parameter, SendMessageOptions options, bool hasValue)
 		{
 			var targets = new List<GameObject>();
 			CollectActive(this, targets);
 			bool any = false;
-			foreach (GameObject go in targets) any |= EngineLoop.Deliver(go, methodName, parameter, true);
+			foreach (GameObject go in targets) any |= EngineLoop.Deliver(go, methodName, parameter, hasValue);
 			if (!any && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}

@@ -16,9 +16,7 @@ namespace UnityEngine
 
 	public enum LightmapsMode
 	{
-		NonDirectional = 0,
-		Dual = 1,
-		Directional = 2
+		NonDirectional = 0
 	}
 
 	public sealed class LightProbes : Object

@@ -41,10 +41,10 @@ namespace UnityEngine
 		public static Object Instantiate(Object original)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			if (original is GameObject go) return CloneTree(go, null);
+			if (original is GameObject go) return CloneTree(go);
 			if (original is Component c)
 			{
-				GameObject copy = CloneTree(c.gameObject, null);
+				GameObject copy = CloneTree(c.gameObject);
 				int index = c.gameObject.m_components.IndexOf(c);
 				return copy.m_components[index];
 			}
@@ -61,29 +61,12 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			var found = new List<Object>();
-			foreach (GameObject go in EngineLoop.SceneObjects())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) found.Add(go);
-				foreach (Component c in go.m_components) if (type.IsInstanceOfType(c)) found.Add(c);
-			}
-			return found.ToArray();
-		}
 
 		// A copy of a non-scene object (texture, material, text): its fields as they are.
 		internal virtual Object CloneAsset() { Object o = (Object)MemberwiseClone(); o.m_destroyed = false; return o; }
 
 		// Copies a GameObject tree with its components; references into the tree point to the copies.
-		static GameObject CloneTree(GameObject original, Transform parent)
+		static GameObject CloneTree(GameObject original)
 		{
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject copy = CopyObjects(original, map);
@@ -98,7 +81,6 @@ namespace UnityEngine
 			var copy = new GameObject(original.name, false);
 			copy.m_activeSelf = original.m_activeSelf;
 			copy.layer = original.layer;
-			copy.tag = original.tag;
 			map[original] = copy;
 			Transform ot = original.transform, ct = copy.transform;
 			ct.m_localPosition = ot.m_localPosition; ct.m_localRotation = ot.m_localRotation; ct.m_localScale = ot.m_localScale;
@@ -106,7 +88,7 @@ namespace UnityEngine
 			for (int i = 1; i < original.m_components.Count; i++)
 			{
 				Component oc = original.m_components[i];
-				Component cc = (Component)oc.MemberwiseClone();
+				Component cc = CloneComponent(oc);
 				cc.ResetEngineState(copy);
 				copy.m_components.Add(cc);
 				map[oc] = cc;
@@ -119,6 +101,31 @@ namespace UnityEngine
 			return copy;
 		}
 
+		// As Unity copies a component: a script's serialized fields (public or [SerializeField], of a type
+		// Unity serializes) go to a fresh instance, its other fields keep their initial values; the state of
+		// an engine-side component (a stand-in in this assembly) is copied whole.
+		static Component CloneComponent(Component original)
+		{
+			Type type = original.GetType();
+			if (type.Assembly == typeof(Object).Assembly) return (Component)original.MemberwiseClone();
+			var copy = (Component)Activator.CreateInstance(type, true);
+			for (Type t = type; t != null; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (t.Assembly == typeof(Object).Assembly || (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
+						&& (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serialized(f.FieldType)))
+						f.SetValue(copy, f.GetValue(original));
+			return copy;
+		}
+
+		static bool Serialized(Type t)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return t.GetArrayRank() == 1 && Serialized(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(t.GetGenericArguments()[0]);
+			if (t.IsGenericType || t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t)) return false;
+			return t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Namespace == "UnityEngine");
+		}
+
 		static void RemapFields(Component c, Dictionary<Object, Object> map)
 		{
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
@@ -127,7 +134,7 @@ namespace UnityEngine
 				{
 					object v = f.GetValue(c);
 					if (v is Object o) { if (map.TryGetValue(o, out Object m)) f.SetValue(c, m); }
-					else if (v is Array a && !f.FieldType.GetElementType().IsPrimitive)
+					else if (v is Array a)
 					{
 						Array na = (Array)a.Clone();
 						for (int i = 0; i < na.Length; i++)

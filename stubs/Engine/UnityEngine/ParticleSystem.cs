@@ -9,8 +9,6 @@ namespace UnityEngine
 		public bool loop { get; set; } = true;
 		public bool isStopped { get { return m_stopped || !loop; } }
 
-		public void Play() { Play(true); }
-
 		public void Play(bool withChildren)
 		{
 			m_stopped = false;

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Rect: 2D rectangle from x/y (min corner) with width and height.
-using System;
-
 namespace UnityEngine
 {
 	public struct Rect
@@ -30,15 +28,6 @@ namespace UnityEngine
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		}
-
-		public static bool operator ==(Rect lhs, Rect rhs)
-		{
-			return lhs.m_x == rhs.m_x && lhs.m_y == rhs.m_y && lhs.m_width == rhs.m_width && lhs.m_height == rhs.m_height;
-		}
-
-		public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }
-		public override bool Equals(object other) { return other is Rect r && this == r; }
-		public override int GetHashCode() { return HashCode.Combine(m_x, m_y, m_width, m_height); }
 
 		public override string ToString()
 		{

@@ -4,7 +4,7 @@ namespace UnityEngine
 	public sealed class RenderSettings : Object
 	{
 		public static bool fog { get; set; }
-		public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+		public static FogMode fogMode { get; set; }
 		public static Color fogColor { get; set; }
 		public static float fogDensity { get; set; }
 		public static float fogStartDistance { get; set; }
@@ -16,8 +16,6 @@ namespace UnityEngine
 
 	public enum FogMode
 	{
-		Linear = 1,
-		Exponential = 2,
-		ExponentialSquared = 3
+		Linear = 1
 	}
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
 		private Material m_sharedMaterial = new Material();
 		private bool m_ownMaterial;
 
-		public bool enabled { get; set; } = true;
-
 		public Material material
 		{
 			get
@@ -23,11 +21,7 @@ namespace UnityEngine
 			set { m_sharedMaterial = value; m_ownMaterial = true; }
 		}
 
-		public Material sharedMaterial
-		{
-			get { return m_sharedMaterial; }
-			set { m_sharedMaterial = value; m_ownMaterial = false; }
-		}
+		public Material sharedMaterial { get { return m_sharedMaterial; } }
 
 		internal override void ResetEngineState(GameObject owner)
 		{

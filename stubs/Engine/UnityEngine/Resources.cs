@@ -36,8 +36,6 @@ namespace UnityEngine
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (s_loaded.TryGetValue((path, systemTypeInstance), out Object cached) && cached) return cached;

@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.Vector2: 2D vector value type with Unity's operators and conversions.
-using System;
-
+// Stand-in for UnityEngine.Vector2: 2D vector value type with the operators and the Vector3 conversion the code uses.
 namespace UnityEngine
 {
 	public struct Vector2
@@ -13,25 +11,15 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
-		public float sqrMagnitude { get { return x * x + y * y; } }
-		public float magnitude { get { return Mathf.Sqrt(sqrMagnitude); } }
+		public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
 
 		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static bool operator ==(Vector2 lhs, Vector2 rhs) { return (lhs - rhs).sqrMagnitude < 9.99999944E-11f; }
-		public static bool operator !=(Vector2 lhs, Vector2 rhs) { return !(lhs == rhs); }
 
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-
-		public override bool Equals(object other)
-		{
-			return other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
-		}
-
-		public override int GetHashCode() { return HashCode.Combine(x, y); }
 
 		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 	}

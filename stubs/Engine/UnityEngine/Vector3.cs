@@ -18,8 +18,7 @@ namespace UnityEngine
 
 		public void Set(float new_x, float new_y, float new_z) { x = new_x; y = new_y; z = new_z; }
 
-		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-		public float magnitude { get { return Mathf.Sqrt(sqrMagnitude); } }
+		public float magnitude { get { return Mathf.Sqrt(x * x + y * y + z * z); } }
 
 		public Vector3 normalized
 		{

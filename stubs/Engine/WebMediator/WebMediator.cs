@@ -1,5 +1,5 @@
 // Stands in for WebMediator, the web-view plug-in, and its WebMediatorMessage. No page is shown: the view keeps
-// its URL, margins and visibility. A page talks to the game by loading a "unity:" URL
+// its URL and visibility (margins are logged). A page talks to the game by loading a "unity:" URL
 // ("unity:/path?key=value&..."); such a load is not a page but a message, queued for PollMessage.
 using System;
 using System.Collections;

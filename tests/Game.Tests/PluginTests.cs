@@ -1,0 +1,128 @@
+using System;
+using System.Reflection;
+using LocalServer;
+using UnityEngine;
+using Xunit;
+
+// The jobs that run through the plug-in stand-ins (stubs/Engine: Prime31, AteamID, Billing), driven through
+// the game's own classes and the frame loop, with the game server stand-in on loopback.
+public class PluginTests : IDisposable
+{
+    static readonly GameServer s_server = GameServer.Start();
+
+    public PluginTests()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", s_server.BaseUrl);
+        EngineLoop.Reset();
+    }
+
+    public void Dispose()
+    {
+        BillingPlugin.TestResult = BillingPlugin.Result.CANCELLED;
+        EngineLoop.Reset();
+    }
+
+    static void Finish(Func<bool> done)
+    {
+        Assert.True(EngineLoop.RunUntil(() => done() && NetworkManager.Instance.isEnd, 2000));
+    }
+
+    // A fresh SystemManager (a process-wide singleton whose objects EngineLoop.Reset destroyed): it makes
+    // NetworkManager, PurchaseManagerForAndroid and the util object the scripts call.
+    static void FreshSystem()
+    {
+        typeof(SystemManager).GetField("s_m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        SystemManager.Instance.GetIO();
+    }
+
+    // The handshake on a device with no account: a new account, then a new player named nickname
+    // (null: none, the server answers 400 with the create and migration addresses).
+    static void SignUp(string nickname)
+    {
+        NetworkWork.Instance.accountId = string.Empty;
+        NetReqAuth auth = new NetReqAuth();
+        Finish(auth.isEnd);
+        Assert.Equal(NETWORK_RESPONSE_ID.ERROR_PLAYER_NOT_CREATED, NetworkWork.Instance.responseId);
+        if (nickname == null) return;
+        NetReqPlayerCreate create = new NetReqPlayerCreate(nickname, "pass", 0);
+        Finish(create.isEnd);
+        auth = new NetReqAuth();
+        Finish(auth.isEnd);
+        Assert.Equal(NETWORK_RESPONSE_ID.RESPONSE_OK, NetworkWork.Instance.responseId);
+    }
+
+    static MyPageShopSoulPointMenu ShopAfterLogin()
+    {
+        FreshSystem();
+        s_server.EnablePurchase = true;
+        SignUp("Buyer");
+        return new GameObject("shop").AddComponent<MyPageShopSoulPointMenu>();
+    }
+
+    [Fact]
+    public void PurchaseComesBackCancelledWhenNobodyPays()
+    {
+        MyPageShopSoulPointMenu shop = ShopAfterLogin();
+        Assert.True(shop.IsPurchaseEnable());
+
+        shop.PurchaseProduct("sp_10");
+        Assert.True(EngineLoop.RunUntil(shop.IsPurchaseEnd, 2000));
+        Assert.Equal((int)PURCHASE_ERROR.CANCELLED, shop.GetPurchaseError());
+    }
+
+    [Fact]
+    public void PurchaseThatTheTestPaysIsCompletedByTheServer()
+    {
+        MyPageShopSoulPointMenu shop = ShopAfterLogin();
+        BillingPlugin.TestResult = BillingPlugin.Result.PURCHASED;
+
+        shop.PurchaseProduct("sp_10");
+        Assert.True(EngineLoop.RunUntil(shop.IsPurchaseEnd, 2000));
+        Assert.Equal((int)PURCHASE_ERROR.NONE, shop.GetPurchaseError());
+    }
+
+    [Fact]
+    public void TwitterEnableLogsInThenAPostGoesBackToLogin()
+    {
+        SocialNetworkingManager sns = SocialNetworkingManager.Instance;
+        sns.DisableTwitter();
+        Assert.False(sns.PostMessageTwitter("too early"));
+
+        sns.EnableTwitter();
+        Assert.True(EngineLoop.RunUntil(() => sns.StateTwitter == SocialNetworkingState.LOGIN_PROCESS, 5));
+        Assert.True(EngineLoop.RunUntil(() => sns.IsEndTwitter, 5));
+        Assert.Equal(SocialNetworkingState.LOGIN, sns.StateTwitter);
+
+        Assert.True(sns.PostMessageTwitter("cleared the dungeon"));
+        Assert.Equal(SocialNetworkingState.POST_REQUEST, sns.StateTwitter);
+        Assert.False(sns.PostMessageTwitter("twice"));
+        Assert.True(EngineLoop.RunUntil(() => sns.StateTwitter == SocialNetworkingState.LOGIN, 5));
+        Assert.False(sns.IsErrorTwitter);
+    }
+
+    [Fact]
+    public void IdLoginLinksThePlayerAndMigrationTakesItToANewDevice()
+    {
+        FreshSystem();
+        SignUp("Traveller");
+        string playerId = NetworkWork.Instance.playerId;
+        AteamIdManager ids = SystemManager.Instance.GetZaltevikIdManager();
+        ids.Login();
+        Assert.True(EngineLoop.RunUntil(() => ids.isEnd, 5));
+        Assert.Equal((int)AteamIdManager.resultStatus.OK, ids.status);
+        Assert.True(ids.IsActive());
+
+        KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+        util.NetReqPlayerZaltevikIdLogin(ids.signedJson);
+        Finish(() => true);
+        Assert.Equal(NETWORK_RESPONSE_ID.RESPONSE_OK, NetworkWork.Instance.responseId);
+
+        SignUp(null);
+        util.NetReqPlayerMigration(ids.signedJson);
+        Finish(() => true);
+        Assert.Equal(NETWORK_RESPONSE_ID.RESPONSE_OK, NetworkWork.Instance.responseId);
+        NetReqAuth auth = new NetReqAuth();
+        Finish(auth.isEnd);
+        Assert.Equal(playerId, NetworkWork.Instance.playerId);
+    }
+}
