@@ -1,7 +1,8 @@
 // The start of the game in src/: Unity's part and no more. Starts the game server stand-in on loopback
 // and points the game at it (GAME_SERVER_URL), puts the game's Resources behind any folders the user
-// gave (GAME_RESOURCES), registers the scene builders, loads the boot scene "title" and runs the frame
-// loop until Application.Quit. Console input while it runs:
+// gave (GAME_RESOURCES), registers the scene builders, loads the boot scene (the first argument, default
+// "title"; the others are listed in Scenes.Register) and runs the frame loop until Application.Quit.
+// Console input while it runs:
 //   click <object path>   sends OnClick to that object, as NGUI does on a tap (dialog buttons)
 //   gui <text>            presses the OnGUI button with that text
 using System;
@@ -16,7 +17,7 @@ namespace Host
 {
 	public static class Program
 	{
-		public static void Main()
+		public static void Main(string[] args)
 		{
 			using GameServer server = GameServer.Start();
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
@@ -25,8 +26,10 @@ namespace Host
 			Environment.SetEnvironmentVariable("GAME_RESOURCES", string.IsNullOrEmpty(roots) ? own : roots + Path.PathSeparator + own);
 			Debug.Log("Game server stand-in at " + server.BaseUrl);
 
+			string scene = args.Length > 0 ? args[0] : "title";
 			Scenes.Register();
-			Application.LoadLevel("title");
+			Scenes.Serve(scene, server);
+			Application.LoadLevel(scene);
 
 			ConcurrentQueue<string> input = new ConcurrentQueue<string>();
 			new Thread(() => { string line; while ((line = Console.ReadLine()) != null) input.Enqueue(line); }) { IsBackground = true }.Start();

@@ -1,6 +1,7 @@
 // The scenes that Unity would load from the build: blank placeholder objects with only the names and
 // components the game looks up. Registered with the engine stand-in, so Application.LoadLevel* builds them.
 using System;
+using System.Reflection;
 using UnityEngine;
 using SceneInfo = SystemTask.SystemSceneInfo;
 
@@ -20,11 +21,19 @@ namespace Host
 			EngineLoop.RegisterScene("*", Director<DirectorBase>);
 			EngineLoop.RegisterScene("UI_fade", Fade);
 			EngineLoop.RegisterScene("UI_loading", Loading);
+			RegisterApart();
 		}
 
 		// A game scene: the layer roots that SystemSceneInfo finds (the director's Awake looks them up),
 		// then the director.
 		static void Director<T>() where T : DirectorBase
+		{
+			Layers();
+			new GameObject("Director").AddComponent<T>();
+		}
+
+		// The layer roots with their cameras and panels.
+		static void Layers()
 		{
 			for (int i = 0; i < (int)SceneInfo.ELayer.MAX; i++)
 			{
@@ -35,7 +44,6 @@ namespace Host
 					Child(layer, "Camera/Anchor/Panel");
 				}
 			}
-			new GameObject("Director").AddComponent<T>();
 		}
 
 		// The overlays Fade looks for, each with its widget; the master fade also holds the activity text.
@@ -58,6 +66,118 @@ namespace Host
 			Child(root, LOADING_PANEL + "/loading_long/loading_font_02", typeof(UISysLabel));
 			Child(root, LOADING_PANEL + "/loading_long/ioading_waku", typeof(UISprite));
 			Child(root, LOADING_PANEL + "/loading_lantern", typeof(UISprite));
+		}
+
+		// ---- The scenes of the components that stand apart from the game's flow (jobs.md C), each
+		// started by its name: `dotnet run --project host -- <scene>`. Each holds its component and what
+		// the component reads, no more.
+
+		static void RegisterApart()
+		{
+			EngineLoop.RegisterScene("viewbattle", ViewBattle);
+			EngineLoop.RegisterScene("viewer", Viewer);
+			EngineLoop.RegisterScene("snstest", SnsTest);
+			EngineLoop.RegisterScene("testeffanim", () => new GameObject("TestEffAnim").AddComponent<TestEffAnim>());
+			EngineLoop.RegisterScene("luaresource", LuaResource);
+			EngineLoop.RegisterScene("lightprobes", () => new GameObject("LightProbes").AddComponent<LightProbesPointParam>());
+			EngineLoop.RegisterScene("inventory", Inventory);
+		}
+
+		// What the server serves a scene beyond the game's own. TestEffAnim's clip is in the asset list, so
+		// the start downloads it (TestEffAnim waits for a download) and TestEffAnim then loads it. The
+		// battle viewer's bosses (a camera rig holding the model and its clips) and its players' effect.
+		public static void Serve(string scene, LocalServer.GameServer server)
+		{
+			if (scene == "testeffanim")
+			{
+				server.Files["AssetList.txt"] = "5001,0\n13,UIData/prefab/00/anim_DLgauge,5,1\n";
+				server.Files["UIData/prefab/00/anim_DLgauge.assetbundle"] = "# AnimationClip\n";
+			}
+			else if (scene == "viewbattle")
+			{
+				foreach (string boss in new[] { "_05202300", "_05202300_Test2", "_05202300_Test3" })
+					server.Files["3DChara/Boss/" + boss + ".assetbundle"] = "# prefab\n.:\ncamera: BossCamera, Animation camera_default\n"
+						+ "camera/model: BossChara, Animation enter fw at_01 at_02 dmg_01 dmg_02 die";
+				server.Files["Effect/Cmn_hit_10_red.assetbundle"] = "# prefab\n.:";
+			}
+		}
+
+		// The battle viewer puts its battle on the layers (the system's scene info looks them up).
+		static void ViewBattle()
+		{
+			Layers();
+			new GameObject("ViewBattleDirector").AddComponent<ViewBattleDirector>();
+		}
+
+		// The model viewer: its camera, the swipe menu holding the models by name, and a boss with its
+		// clips (BossChara sorts them by name prefix) below a rig.
+		static void Viewer()
+		{
+			Camera camera = new GameObject("Camera").AddComponent<Camera>();
+			camera.transform.position = new Vector3(0f, 1f, -10f);
+			UISwipeMenu menu = new GameObject("Menu").AddComponent<UISwipeMenu>();
+			foreach (string[] names in ViewerDirector.VIEW_OBJECT_NAME)
+				foreach (string name in names) Child(menu.gameObject, name);
+			Animation clips = Child(new GameObject("Boss"), "Model", typeof(Animation)).animation;
+			foreach (string name in new[] { "enter", "fw", "at_01", "at_02", "dmg_01", "dmg_02", "die" })
+				clips.AddClip(new AnimationClip { name = name }, name);
+			BossChara boss = clips.gameObject.AddComponent<BossChara>();
+			ViewerDirector viewer = new GameObject("ViewerDirector").AddComponent<ViewerDirector>();
+			Serialized(viewer, "m_bossChara", boss);
+			Serialized(viewer, "m_camera", camera);
+			Serialized(viewer, "m_menu", menu);
+			Serialized(viewer, "m_dispAnmButton", true);
+		}
+
+		// The social test bench turns a "Cylinder"; the listener logs the Twitter events.
+		static void SnsTest()
+		{
+			new GameObject("Cylinder");
+			GameObject bench = new GameObject("testDirector_SNSPrime31");
+			bench.AddComponent<testDirector_SNSPrime31>();
+			bench.AddComponent<MyTwitterCommonEventListener>();
+		}
+
+		// The behaviour reads its script's path in Awake: set before the object goes active.
+		static void LuaResource()
+		{
+			GameObject go = new GameObject("LuaResource");
+			go.SetActive(false);
+			Serialized(go.AddComponent<KopiLuaControllerResourceBehaviour>(), "m_lua_path", "luaresource");
+			go.SetActive(true);
+		}
+
+		// NGUI's inventory example: an item database, a character equipping items 0 and 1 on start with
+		// attachment points for weapon and shield, a button equipping a random item, an equipment slot
+		// and a storage slot.
+		static void Inventory()
+		{
+			InvDatabase db = new GameObject("ItemDatabase").AddComponent<InvDatabase>();
+			db.items.Add(new InvBaseItem { id16 = 0, name = "Sword", slot = InvBaseItem.Slot.Weapon, attachment = Model("Sword") });
+			db.items.Add(new InvBaseItem { id16 = 1, name = "Shield", slot = InvBaseItem.Slot.Shield, attachment = Model("Shield") });
+			db.items.Add(new InvBaseItem { id16 = 2, name = "Axe", slot = InvBaseItem.Slot.Weapon, attachment = Model("Axe") });
+			GameObject character = new GameObject("Character");
+			InvEquipment equipment = character.AddComponent<InvEquipment>();
+			character.AddComponent<EquipItems>().itemIDs = new[] { 0, 1 };
+			Child(character, "RightHand", typeof(InvAttachmentPoint)).GetComponent<InvAttachmentPoint>().slot = InvBaseItem.Slot.Weapon;
+			Child(character, "LeftHand", typeof(InvAttachmentPoint)).GetComponent<InvAttachmentPoint>().slot = InvBaseItem.Slot.Shield;
+			new GameObject("Equip Random Item").AddComponent<EquipRandomItem>().equipment = equipment;
+			UIEquipmentSlot weapon = new GameObject("Weapon Slot").AddComponent<UIEquipmentSlot>();
+			weapon.equipment = equipment;
+			weapon.slot = InvBaseItem.Slot.Weapon;
+			new GameObject("Storage Slot").AddComponent<UIStorageSlot>().storage = new GameObject("Storage").AddComponent<UIItemStorage>();
+		}
+
+		// An item's model: a prefab with no file, so a blank placeholder.
+		static GameObject Model(string name)
+		{
+			return (GameObject)Resources.Load("Inventory/" + name, typeof(GameObject));
+		}
+
+		// Sets a serialized field of the component, as the scene file does.
+		static void Serialized(Component component, string field, object value)
+		{
+			component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
 		}
 
 		// The object at path below parent (made on the way where missing), with the given components.

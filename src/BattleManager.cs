@@ -905,11 +905,11 @@ public class BattleManager : MonoBehaviour
 			skillRateList.Add(eachSkillId);
 			maxRate += slot.Status.skill_rate[eachSkillId];
 		}
-		// Rolls 0 to maxRate and walks the weights in order: attack, defend, do nothing, then each
+		// Rolls 0 to maxRate - 1 and walks the weights in order: attack, defend, do nothing, then each
 		// usable skill. For example atk 50, def 20, none 10 and one skill at 20 give maxRate 100;
 		// 0-49 attacks, 50-69 defends, 70-79 does nothing, 80-99 uses the skill. With every weight
 		// at zero the roll is 0 and the result is -2.
-		int targetRate = Random.Range(0,maxRate + 1);
+		int targetRate = Random.Range(0,maxRate);
 		//攻撃
 		if(targetRate < slot.Status.atk_rate)
 		{

@@ -850,8 +850,8 @@ public class CharaManager : MonoBehaviour
                 {
                     // AI flags and states are restored by index in saved order, so the saved lists
                     // must match the AI script's slot numbering.
-                    int flag_num = work.m_aiLuaFlags.Count();
-                    int state_num = work.m_aiLuaStates.Count();
+                    int flag_num = work.m_aiLuaFlags == null ? 0 : work.m_aiLuaFlags.Count();
+                    int state_num = work.m_aiLuaStates == null ? 0 : work.m_aiLuaStates.Count();
                     for (int i = 0; i < flag_num; i++)
                     {
                         slot.ai.lua.SetLocalFlag(i, work.m_aiLuaFlags[i]);

@@ -387,7 +387,7 @@ public partial class DungeonCamera : MonoBehaviour
 			this.m_startTarget = this.m_endTarget;
 			
 			// 前進の場合は前進方向を自動補正
-			if ((int)dir == (int)AdvanceDir.NONE) {
+			if ((int)dir == (int)AdvanceDir.FRONT) {
 				MapBlockData data = this.m_map.GetMapBlockData(this.m_pointX, this.m_pointY);
 				
 				// 正面に進めない場合
@@ -405,7 +405,7 @@ public partial class DungeonCamera : MonoBehaviour
 			// The step uses the facing before the turn below, so a side move steps sideways and
 			// then faces that way.
 			switch ((int)movingDir) {
-			case (int)AdvanceDir.NONE:
+			case (int)AdvanceDir.FRONT:
 				// 前進
 				switch(this.m_cameraDir) {
 				default:
@@ -477,6 +477,8 @@ public partial class DungeonCamera : MonoBehaviour
 		// 移動方向を設定
 		this.m_advDir = movingDir;
 		this.m_movingSec = 0f;
+		// The move has begun even if this frame's Update has already run, so no caller sees it as ended.
+		this.m_moveEnd = false;
 	}
 	
 	// カメラのTransformを渡す

@@ -567,8 +567,8 @@ public class DungeonMap : MonoBehaviour
 	/// <returns>ブロックデータ</returns>
 	public MapBlockData GetMapBlockData(int x, int y)
 	{
-		// Without this check an x past the row end would wrap into the next row.
-		if (m_width <= x)
+		// Without this check an x before the row start or past its end would wrap into another row.
+		if (x < 0 || m_width <= x)
 		{
 			return null;
 		}

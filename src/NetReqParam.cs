@@ -317,7 +317,7 @@ public class NetReqParam : INetBase
 						JsonTable removeTables = new JsonTable(item.Value);
 						foreach (KeyValuePair<string, object> tmp in removeTables) {
 							string tmpTable = tmp.Key;
-							JsonTable removeOps = new JsonTable(item.Value);
+							JsonTable removeOps = new JsonTable(tmp.Value);
 							if (!removeOps.IsKey(FUNC_REMOVE_APP_CACHE_ARGS)) {
 								//CacheのTable以下すべて削除
 								RemoveCache(tmpTable);

@@ -69,6 +69,7 @@ public class NetworkManager : MonoBehaviour
 	{
 		m_inet_link.AddRange(m_inet_pool_link);
 		m_inet_pool_link.Clear();
+		NetworkWork.Instance.responseId = NETWORK_RESPONSE_ID.RESPONSE_OK;
 	}
 	public void ClearRequest()
 	{
@@ -292,7 +293,6 @@ public class NetworkManager : MonoBehaviour
 		switch (status)
 		{
 			case RESULT_STATUS.NEXT:
-				m_inet_pool_link.Add(lnk);
 				m_inet_link.Remove(lnk);
 				break;
 			case RESULT_STATUS.BREAK_END:

@@ -917,6 +917,7 @@ public class Slot
 			m_thinkLua											= null;
 			break;
 		}
+		case SlotDispType.Boss:
 		case SlotDispType.Model:
 		{
 			//モデルの作成

@@ -1053,7 +1053,7 @@ public class SystemTask : MonoBehaviour {
                  if(st == SubWindowType.OK){
                     m_task.SetButtonCenterTxt(usl);
                  }else{
-                    m_task.SetButtonTxt(usl,usr);
+                    m_task.SetButtonTxt(usr,usl);
                  }
                  m_task.SetErrorID((int)NetworkWork.Instance.responseId);
             
@@ -1077,7 +1077,7 @@ public class SystemTask : MonoBehaviour {
             case EStep.DOWNLOAD_ERROR_DIALOG_INIT:{
                 m_task = AddTask(new SubWindowTask(SystemManager.Instance.GetSystemMessageNo(69),SystemManager.Instance.GetSystemMessageNo(70),SubWindowType.YES_NO,UIWidget.Pivot.Center));
                 
-                m_task.SetButtonTxt(SystemManager.Instance.GetSystemMessageNo(9),SystemManager.Instance.GetSystemMessageNo(7));
+                m_task.SetButtonTxt(SystemManager.Instance.GetSystemMessageNo(7),SystemManager.Instance.GetSystemMessageNo(9));
                 m_errorType = EErrorType.DOWNLOAD;
                 
                 m_Step = EStep.DIALOG_WAIT;
@@ -1086,7 +1086,7 @@ public class SystemTask : MonoBehaviour {
             case EStep.DOWNLOAD_WRITE_ERROR_DIALOG_INIT:{
                 m_task = AddTask(new SubWindowTask(SystemManager.Instance.GetSystemMessageNo(69),SystemManager.Instance.GetSystemMessageNo(121),SubWindowType.YES_NO,UIWidget.Pivot.Center));
                 
-                m_task.SetButtonTxt(SystemManager.Instance.GetSystemMessageNo(9),SystemManager.Instance.GetSystemMessageNo(7));
+                m_task.SetButtonTxt(SystemManager.Instance.GetSystemMessageNo(7),SystemManager.Instance.GetSystemMessageNo(9));
                 m_errorType = EErrorType.DOWNLOAD;
                 
                 m_Step = EStep.DIALOG_WAIT;

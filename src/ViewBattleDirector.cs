@@ -53,7 +53,6 @@ public class ViewBattleDirector : MonoBehaviour
 	/// </summary>
 	public void Awake()
 	{
-		// The return value of IsSystemStart is not used here.
 		SystemManager sm = SystemManager.Instance;
 		sm.IsSystemStart();
 		
@@ -61,6 +60,8 @@ public class ViewBattleDirector : MonoBehaviour
 		
 		obj = new GameObject("CharaManager");
 		m_charaManager = obj.AddComponent<CharaManager>();
+		// Its effects come from the asset list: it runs once the system has started (INIT_WAIT).
+		m_charaManager.enabled = false;
 
 		// One CharaData instance is shared by all six player slots, so a change to it shows in
 		// every slot.
@@ -111,11 +112,12 @@ public class ViewBattleDirector : MonoBehaviour
 			if (fadeObj) {
 				fadeObj.SetActive(false);
 			}
-			// The step stays in INIT_WAIT until the fade has started and "UI_loading(2D)" exists,
-			// so the map load is requested only once.
-			if (SystemManager.Instance.IsFadeStart() == false) {
+			// The step stays in INIT_WAIT until the system and the fade have started and
+			// "UI_loading(2D)" exists, so the map load is requested only once.
+			if (SystemManager.Instance.IsSystemStart() == false || SystemManager.Instance.IsFadeStart() == false) {
 				break;
 			}
+			m_charaManager.enabled = true;
 			SystemManager.Instance.FadeReset(FadeType.MASTER);
 			SystemManager.Instance.ForceNowLoadingReqEnd();
 
@@ -142,10 +144,9 @@ public class ViewBattleDirector : MonoBehaviour
 			break;
 
 		case EStep.BATTLE_LOAD_WAIT:
-			// The battle starts only after the encounter animation has stopped, and the skill
-			// phase follows in the same frame.
-			if (m_charaManager.IsPlayEncountAnimation() == false) {
-                m_charaManager.RequestBattleStart();
+			// The battle starts once the encounter animation has stopped and the characters have
+			// loaded (RequestBattleStart refuses before), and the skill phase follows in the same frame.
+			if (m_charaManager.IsPlayEncountAnimation() == false && m_charaManager.RequestBattleStart()) {
 				m_charaManager.executeSkillPhase();
                 m_step = EStep.BATTLE_WAIT;
 			}

@@ -62,10 +62,11 @@ namespace LocalServer
 			return null;
 		}
 
+		/// <summary>The cell holding the marker, 1-based as the client counts walked points, battles and friends.</summary>
 		static (int, int) Cell(JsonNode lab, string marker)
 		{
 			int i = lab["blocks"].AsArray().Select((b, n) => (b, n)).First(x => (int)(x.b[marker] ?? 0) > 0).n;
-			return (i % (int)lab["width"], i / (int)lab["width"]);
+			return (i % (int)lab["width"] + 1, i / (int)lab["width"] + 1);
 		}
 
 		IEnumerable<long> Enemies(JsonNode lab, int partyId = -1)
@@ -84,7 +85,7 @@ namespace LocalServer
 				case "json_map_data":
 					return Arr(lab["blocks"].AsArray().Select(b => {
 						JsonObject o = new JsonObject { ["panel"] = 0, ["arw"] = 0, ["stop"] = false, ["noEnemy"] = false, ["startId"] = 0, ["goalId"] = 0,
-							["doorId"] = 0, ["eventId"] = new JsonArray(), ["afterEventId"] = new JsonArray(), ["warpId"] = new JsonArray(), ["bossId"] = 0, ["evtObjId"] = 0 };
+							["doorId"] = 0, ["bossId"] = 0, ["evtObjId"] = 0 };	// no eventId/afterEventId/warpId: the client reads null as none
 						foreach (KeyValuePair<string, JsonNode> kv in b.AsObject()) o[kv.Key] = kv.Value.DeepClone();
 						return (JsonNode)o;
 					}));
@@ -93,7 +94,8 @@ namespace LocalServer
 						["area"] = (a.LabyrinthId >> 24) & 0xFFFF, ["labyrinth"] = a.LabyrinthId & 0xFFFFFF, ["name"] = (string)lab["name"],
 						["resource"] = (string)lab["resource"], ["footSe"] = (string)lab["footSe"],
 						["totalStep"] = lab["blocks"].AsArray().Count(b => (int)b["panel"] > 0) * 2, ["isRandomMap"] = false, ["eventList"] = new JsonArray() };
-				case "json_event_data": case "json_boss_data": return new JsonArray();
+				case "json_event_data": return lab["events"]?.DeepClone() ?? new JsonArray();
+				case "json_boss_data": return new JsonArray();
 				case "json_friend_data": {
 					Monster leader = a.Friend != null ? LeaderOf(a.Friend) : null;
 					if (leader == null) return new JsonArray();

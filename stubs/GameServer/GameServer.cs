@@ -49,12 +49,33 @@ namespace LocalServer
 		/// <summary>Files served under the DOWNLOAD URL (asset lists in AssetList.cs's format; a header version of 5000 or less lists nothing to fetch).</summary>
 		public readonly Dictionary<string, string> Files = new Dictionary<string, string> {
 			{ "AssetList.txt", "1,0\n" }, { "AssetMessageList.txt", "1,0\n" } };
+		/// <summary>Binary files (archives) served under the DOWNLOAD URL beside Files.</summary>
+		public readonly Dictionary<string, byte[]> Data = new Dictionary<string, byte[]>();
 		public bool EnablePurchase { get; set; }
+		/// <summary>Error paths: the next call of a route ("auth/init", "ACCESS", ...) is answered with this id and plain body instead; an id of 500 or more fails the HTTP call itself.</summary>
+		public readonly System.Collections.Concurrent.ConcurrentDictionary<string, (int Id, string Body)> FailNext = new System.Collections.Concurrent.ConcurrentDictionary<string, (int Id, string Body)>();
 
 		GameServer()
 		{
 			m_handlers = Handlers();
 			SeedWorld();
+			// The battle's placeholders: the 2D enemy's board (with the renderer it colours), its shadow and
+			// the skills' effects and sounds.
+			Files["3DChara/zako_plane/zako_plane.assetbundle"] = "# prefab\n.: Renderer";
+			Files["3DChara/shadow/shadow.assetbundle"] = "# prefab\n.:";
+			foreach (JsonNode skill in M["skills"].AsArray()) {
+				foreach (string effect in new[] { (string)skill["effect"], (string)skill["healEffect"] })
+					if (!string.IsNullOrEmpty(effect)) Files["Effect/" + effect + ".assetbundle"] = "# prefab\n.:";
+				if (!string.IsNullOrEmpty((string)skill["se"])) Files["Sound/SE/" + (string)skill["se"] + ".assetbundle"] = "# AudioClip";
+			}
+			// The dungeon's: each labyrinth's map and footsteps (left and right), the event objects and the
+			// music the dungeon scripts load.
+			foreach (var x in Labyrinths()) {
+				Files["3DMap/BattleStage/" + (string)x.Lab["resource"] + "/all.assetbundle"] = "# prefab\n.:";
+				foreach (string foot in new[] { "L", "R" }) Files["Sound/SE/" + (string)x.Lab["footSe"] + foot + ".assetbundle"] = "# AudioClip";
+			}
+			Files["3DMap/event_obj/evt_all.assetbundle"] = "# prefab\n.:";
+			foreach (string bgm in new[] { "bgm_dungeon", "bgm_battle", "bgm_boss" }) Files["Sound/BGM/" + bgm + ".assetbundle"] = "# AudioClip";
 		}
 
 		public static GameServer Start()
@@ -98,10 +119,17 @@ namespace LocalServer
 			try {
 				string path = ctx.Request.Url.AbsolutePath;
 				string route = path.StartsWith(PathRoot) ? path.Substring(PathRoot.Length) : null;
-				if (route != null && route.StartsWith("dl/") && Files.TryGetValue(route.Substring(3), out string file)) {
+				if (route != null && route.StartsWith("dl/") && Data.TryGetValue(route.Substring(3), out byte[] data)) {
+					ctx.Response.ContentLength64 = data.Length;
+					ctx.Response.OutputStream.Write(data, 0, data.Length);
+					ctx.Response.Close();
+				} else if (route != null && route.StartsWith("dl/") && Files.TryGetValue(route.Substring(3), out string file)) {
 					Write(ctx, "text/plain", file);
 				} else if (route != null && route.StartsWith("page/")) {
 					Write(ctx, "text/html", "<html><body>" + WebUtility.HtmlEncode(route.Substring(5)) + "</body></html>");
+				} else if (route != null && FailNext.TryRemove(route, out (int Id, string Body) fail)) {
+					if (fail.Id < 500) Write(ctx, "text/plain", Frame(fail.Id, "failed", fail.Body ?? string.Empty));
+					else { ctx.Response.StatusCode = fail.Id; ctx.Response.Close(); }
 				} else if (route != null && ctx.Request.HttpMethod == "POST") {
 					Dictionary<string, string> form = ReadForm(ctx.Request);
 					string text;

@@ -481,19 +481,31 @@ namespace LocalServer
 		JsonNode Access(Player p, JsonNode r)
 		{
 			JsonObject result = new JsonObject();
+			// Answers given earlier that have changed since: the client drops them from its cache (a table, or its args' keys).
+			JsonObject stale = new JsonObject();
+			foreach (var sent in p.Sent.ToList()) {
+				if (TableValue(p, sent.Value.Table, sent.Value.Args, sent.Value.Param)?.ToJsonString() == sent.Value.Json) continue;
+				p.Sent.Remove(sent.Key);
+				stale[sent.Value.Table] = stale.ContainsKey(sent.Value.Table) ? new JsonObject()
+					: new JsonObject { ["@args"] = sent.Value.Args.DeepClone(), ["@keys"] = new JsonObject { [sent.Value.Param] = 0 } };
+			}
 			foreach (KeyValuePair<string, JsonNode> entry in r.AsObject()) {
 				if (!(entry.Value is JsonObject e)) continue;
 				JsonObject answer = new JsonObject();
 				if (Num(e, "@type") == 1) {
 					IEnumerable<string> gets = e["@get"] is JsonObject g ? g.Select(x => x.Key) : Enumerable.Empty<string>();
+					JsonObject args = new JsonObject(e.Where(x => x.Key[0] != '@').Select(x => KeyValuePair.Create(x.Key, x.Value?.DeepClone())));
 					foreach (string param in gets) {
 						JsonNode value = TableValue(p, Str(e, "@name"), e, param);
-						if (value != null) answer[param] = value;
+						if (value == null) continue;
+						answer[param] = value;
+						p.Sent[Str(e, "@name") + args.ToJsonString() + param] = (Str(e, "@name"), args, param, value.ToJsonString());
 					}
 					answer["@ret_get"] = answer.Count > 0;
 				}
 				result[entry.Key] = answer;
 			}
+			if (stale.Count > 0) result["@rmc"] = stale;
 			return result;
 		}
 

@@ -31,7 +31,7 @@ namespace LocalServer
 		public uint Id; public string Nickname; public string Password, LinkedId;
 		public int Lv = 1, Exp, Gold = 1000, Power = 10, PowerMax = 10, Bp = 3, BpMax = 3, RemainPoint, Sp = 10, Fp;
 		public List<Monster> Monsters = new List<Monster>();
-		public long[] Party = { -1, -1, -1, -1, -1 };
+		public long[] Party = { -1, -1, -1, -1, -1, -1 };	// six places, as the client's formation (MyPageFormationMenu: FORMATION_NUM_MAX)
 		public int Leader, FriendSlot = -1;
 		public HashSet<uint> Friends = new HashSet<uint>(), Requesting = new HashSet<uint>(), Unanswered = new HashSet<uint>(), Ignored = new HashSet<uint>();
 		public Dictionary<uint, DateTime> FriendSince = new Dictionary<uint, DateTime>();
@@ -45,6 +45,8 @@ namespace LocalServer
 		public Active Active; public Search Search;
 		public List<Present> Presents = new List<Present>();
 		public DateTime LastLogin = DateTime.MinValue; public int LoginDays;
+		// ACCESS answers given (table, args, param → the answer's JSON), for telling the client which went stale (@rmc).
+		public Dictionary<string, (string Table, JsonObject Args, string Param, string Json)> Sent = new Dictionary<string, (string, JsonObject, string, string)>();
 	}
 
 	public sealed partial class GameServer

@@ -88,10 +88,9 @@ public class EngineTests : IDisposable
     [Fact]
     public void NetworkManagerPostsSignedFormAndReadsTheSignedAnswerKeepingTheCookie()
     {
-        int port;
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
-        port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
         var listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
 using System.Reflection;
 using LocalServer;
 using UnityEngine;
@@ -124,5 +127,39 @@ public class PluginTests : IDisposable
         NetReqAuth auth = new NetReqAuth();
         Finish(auth.isEnd);
         Assert.Equal(playerId, NetworkWork.Instance.playerId);
+    }
+
+    [Fact]
+    public void BootDownloadsTheListedFileAndArchiveThenLoadsFromTheBoundArchive()
+    {
+        MemoryStream archive = new MemoryStream();
+        using (ZipArchive zip = new ZipArchive(archive, ZipArchiveMode.Create, true))
+        using (StreamWriter w = new StreamWriter(zip.CreateEntry("Res/packed.bytes").Open()))
+            w.Write("return 'from the archive'");
+        s_server.Files["AssetList.txt"] = "6000,0\n4,Res/news,4,11,5\n18,data/pack,8,22," + archive.Length + "\n";
+        s_server.Files["Res/news.assetbundle"] = "hello";
+        s_server.Data["data/pack"] = archive.ToArray();
+        try
+        {
+            typeof(SystemManager).GetField("s_m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Host.Scenes.Register();
+            Application.LoadLevel("title");
+            Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.IsSystemStart(), 3000));
+
+            string cache = Application.temporaryCachePath;
+            Assert.Equal("hello", File.ReadAllText(Path.Combine(cache, "Res/news.assetbundle")));
+            Assert.Equal("11", File.ReadAllText(Path.Combine(cache, "Res/news.v")));
+            Assert.Equal("22", File.ReadAllText(Path.Combine(cache, "data/pack.v")));
+            SystemIO io = SystemManager.Instance.GetIO();
+            SystemIO.UniqueID lua = io.RequestLoad("Res/packed", EResourceDataType.LUA, EResourceLocation.OVER_RIDE);
+            Assert.True(EngineLoop.RunUntil(() => io.GetRequestPhase(lua) == SystemIO.ERequestPhase.OPEN, 100));
+            Assert.Equal("return 'from the archive'", Encoding.UTF8.GetString(io.GetLua(lua)));
+        }
+        finally
+        {
+            s_server.Files["AssetList.txt"] = "1,0\n";
+            s_server.Files.Remove("Res/news.assetbundle");
+            s_server.Data.Remove("data/pack");
+        }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
-using LocalServer;
 using UnityEngine;
 using Xunit;
 
@@ -9,40 +7,28 @@ using Xunit;
 // frame loop, from loading the boot scene "title" until its script has logged in and read the player.
 public class StartTests : IDisposable
 {
-    readonly GameServer m_server = GameServer.Start();
     readonly TextWriter m_oldOut = Console.Out;
     readonly StringWriter m_out = new StringWriter();
 
     public StartTests()
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_server.BaseUrl);
-        FreshGame();
+        TestGame.Fresh();
         Console.SetOut(m_out);
     }
 
     public void Dispose()
     {
         Console.SetOut(m_oldOut);
-        FreshGame();
-        m_server.Dispose();
-    }
-
-    // A first start: no objects, and the singletons that the boot scene's director creates made anew.
-    static void FreshGame()
-    {
-        EngineLoop.Reset();
-        foreach (Type type in new[] { typeof(SystemManager), typeof(NetworkWork), typeof(KopiLuaControllerUtility) })
-            type.GetField("s_m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        TestGame.Fresh();
     }
 
     [Fact]
     public void TitleStartsTheSystemAndItsScriptCreatesThePlayerLogsInAndReadsItsData()
     {
-        Host.Scenes.Register();
-        Application.LoadLevel("title");
+        TestGame.Start();
+        Assert.True(SystemManager.Instance.IsSystemStart());
 
         Assert.True(EngineLoop.RunUntil(() => m_out.ToString().Contains("Logged in: "), 3000), m_out.ToString());
-        Assert.True(SystemManager.Instance.IsSystemStart());
         Assert.NotNull(GameObject.Find("lua_title"));
         Assert.Equal("Player", Common.GlobalWork.playerData.nickname);
         Assert.False(string.IsNullOrEmpty(NetworkWork.Instance.playerId));

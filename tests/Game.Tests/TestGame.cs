@@ -45,6 +45,7 @@ public static class TestGame
     {
         Host.Scenes.Register();
         Application.LoadLevel(scene);
+        EngineLoop.Step();   // the scene's director makes the systems, which take the running scene's name
         if (!EngineLoop.RunUntil(() => SystemManager.Instance.IsSystemStart(), 3000))
             throw new TimeoutException("the system did not start");
     }

@@ -1,5 +1,5 @@
-// Stands in for InvEquipment of NGUI's inventory example: one item per equipment slot.
-// (The example's attachment of item models to InvAttachmentPoint is not done.)
+// Stands in for InvEquipment of NGUI's inventory example: one item per equipment slot; the item's model
+// goes onto the character's InvAttachmentPoints of that slot.
 using UnityEngine;
 
 public class InvEquipment : MonoBehaviour
@@ -15,6 +15,13 @@ public class InvEquipment : MonoBehaviour
 		if (item != null && item.baseItem != null && item.baseItem.slot != slot) return item;
 		InvGameItem prev = mItems[i];
 		mItems[i] = item;
+		// InvAttachmentPoint is the example's own class, in the game's code: found by name.
+		foreach (MonoBehaviour ip in gameObject.GetComponentsInChildren<MonoBehaviour>())
+		{
+			System.Type t = ip.GetType();
+			if (t.Name == "InvAttachmentPoint" && (InvBaseItem.Slot)t.GetField("slot").GetValue(ip) == slot)
+				t.GetMethod("Attach").Invoke(ip, new object[] { item != null && item.baseItem != null ? item.baseItem.attachment : null });
+		}
 		return prev;
 	}
 

@@ -1,6 +1,7 @@
 // Stands in for UnityEngine.Application: scenes load through the builders registered with
-// EngineLoop.RegisterScene (an unknown name builds nothing); paths live under the GAME_SAVE_DIR setting
-// (a fresh temporary folder per process when unset); Quit ends the host's loop (EngineLoop.QuitRequested).
+// EngineLoop.RegisterScene (an unknown name builds nothing, or the "*" builder for LoadLevel); paths live
+// under the GAME_SAVE_DIR setting (when unset, a temporary folder of the process's own, emptied by
+// EngineLoop.Reset and removed at exit); Quit ends the host's loop (EngineLoop.QuitRequested).
 using System;
 using System.IO;
 
@@ -9,6 +10,7 @@ namespace UnityEngine
 	public sealed class Application
 	{
 		static string s_saveDir;
+		static string s_tempDir;   // this process's own folder when GAME_SAVE_DIR is unset, removed at exit
 
 		internal static string SaveDir
 		{
@@ -17,7 +19,15 @@ namespace UnityEngine
 				if (s_saveDir == null)
 				{
 					string dir = Environment.GetEnvironmentVariable("GAME_SAVE_DIR");
-					if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Path.GetTempPath(), "game-save-" + Guid.NewGuid().ToString("N"));
+					if (string.IsNullOrEmpty(dir))
+					{
+						if (s_tempDir == null)
+						{
+							s_tempDir = Path.Combine(Path.GetTempPath(), "game-save-" + Guid.NewGuid().ToString("N"));
+							AppDomain.CurrentDomain.ProcessExit += (s, e) => DeleteTempDir();
+						}
+						dir = s_tempDir;
+					}
 					Directory.CreateDirectory(dir);
 					s_saveDir = dir;
 				}
@@ -25,8 +35,19 @@ namespace UnityEngine
 			}
 		}
 
-		// A test's Reset: the save folder is chosen again (GAME_SAVE_DIR or a fresh one), the frame rate unset.
-		internal static void ResetState() { s_saveDir = null; targetFrameRate = -1; }
+		static void DeleteTempDir()
+		{
+			if (s_tempDir != null && Directory.Exists(s_tempDir)) Directory.Delete(s_tempDir, true);
+		}
+
+		// A test's Reset: the save folder is chosen again (GAME_SAVE_DIR, or the process's own one emptied),
+		// the frame rate unset.
+		internal static void ResetState()
+		{
+			if (s_saveDir != null && s_saveDir == s_tempDir) DeleteTempDir();
+			s_saveDir = null;
+			targetFrameRate = -1;
+		}
 
 		static string SubDir(string name) { string d = Path.Combine(SaveDir, name); Directory.CreateDirectory(d); return d; }
 
@@ -51,6 +72,7 @@ namespace UnityEngine
 
 		public static void Quit() { EngineLoop.QuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
-		public static void CaptureScreenshot(string filename) { }
+		// Nothing is drawn: the shot is an empty file where the device puts it (under persistentDataPath).
+		public static void CaptureScreenshot(string filename) { File.WriteAllBytes(Path.Combine(persistentDataPath, filename), new byte[0]); }
 	}
 }

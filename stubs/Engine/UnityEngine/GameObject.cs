@@ -56,9 +56,13 @@ namespace UnityEngine
 			return c;
 		}
 
-		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
+		public T GetComponent<T>() where T : Component { return (T)ComponentOf(typeof(T)); }
 
-		internal Component GetComponent(Type type)
+		// By class name, as the battle scripts look up CharaManager.
+		public Component GetComponent(string type) { return m_components.Find(c => c.GetType().Name == type && !c.m_destroyed); }
+
+		// Not named GetComponent: MoonSharp hides a method group that mixes a generic, a string and a Type overload.
+		internal Component ComponentOf(Type type)
 		{
 			foreach (Component c in m_components) if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
 			return null;

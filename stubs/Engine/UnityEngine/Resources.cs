@@ -11,6 +11,7 @@
 //       # prefab
 //       .: UISysFont
 //       Panel/Label: UILabel
+//   An Animation may be followed by the names of its (placeholder) clips: "Model: Animation fw die".
 // * any other file is a TextAsset (its bytes, and its text as UTF-8), asked for as TextAsset or untyped.
 //
 // Art is not in the tree: asked as another type (GameObject, Texture2D, AudioClip, AnimationClip, ...),
@@ -109,11 +110,13 @@ namespace UnityEngine
 						go = child.gameObject;
 					}
 				if (colon < 0) continue;
-				foreach (string typeName in line.Substring(colon + 1).Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
+				foreach (string entry in line.Substring(colon + 1).Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
 				{
-					Type t = ComponentType(typeName);
-					if (t == null) Debug.LogError("Prefab " + name + ": no component type " + typeName);
-					else go.AddComponent(t);
+					string[] words = entry.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					Type t = ComponentType(words[0]);
+					if (t == null) { Debug.LogError("Prefab " + name + ": no component type " + words[0]); continue; }
+					Component c = go.AddComponent(t);
+					foreach (string clip in words.Skip(1)) ((Animation)c).AddClip(new AnimationClip { name = clip }, clip);
 				}
 			}
 			return root;

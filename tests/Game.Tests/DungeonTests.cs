@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using Common;
+using UnityEngine;
+using Xunit;
+
+// A labyrinth walked from the program's start: the scene scripts in Dungeon/Res (dungeon_walk decides
+// the labyrinth, dungeon walks its ROUTE through the push buttons) over the game's dungeon scripts,
+// DungeonDirector/DungeonEntry and the server stand-in's labyrinth 1-1-1 (cells 1-based):
+//     start (1,1) -> branch (2,1): front -> battle (3,1) -> (3,2)
+//                                  right -> money event (2,2) -> warp (3,2) -> goal (1,2)
+public class DungeonTests : IDisposable
+{
+    const string LABYRINTH_2 = "1099528404994";
+
+    readonly string m_save = Path.Combine(Path.GetTempPath(), "dungeon-save-" + Guid.NewGuid().ToString("N"));
+
+    // Each test has a save folder of its own, kept across the program's starts within the test.
+    public DungeonTests()
+    {
+        Environment.SetEnvironmentVariable("GAME_SAVE_DIR", m_save);
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_SAVE_DIR", null);
+        TestGame.Fresh();
+        if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
+    }
+
+    // The program's start in the scene that starts (or resumes) the labyrinth; route replaces the walk's.
+    static void Start(string route = null)
+    {
+        TestGame.Fresh();
+        string dir = TestGame.ResourcesFolder();
+        foreach (string name in new[] { "dungeon_walk", "dungeon" })
+        {
+            string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Dungeon", "Res", name + ".bytes"));
+            TestGame.Write(dir, "Res/" + name + ".bytes", route == null ? text : text.Replace("ROUTE = {", "ROUTE = { " + route + " } or {"));
+        }
+        TestGame.Start("dungeon_walk");
+    }
+
+    static void RunUntil(Func<bool> done)
+    {
+        Assert.True(EngineLoop.RunUntil(done, 3000));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    static DungeonEntry Entry
+    {
+        get { DungeonDirector director = SystemManager.Instance.GetActiveDirector() as DungeonDirector; return director != null ? director.dungeonEntry : null; }
+    }
+
+    // Waiting for a push button on the walk's cell number n.
+    static bool WaitingOnCell(int n)
+    {
+        return Entry != null && Entry.pushButtonNum > 0 && GlobalWork.gameData.m_dungeon.m_pointData.Count == n;
+    }
+
+    static string Walked
+    {
+        get { return string.Join(" ", GlobalWork.gameData.m_dungeon.m_pointData.Select(p => p.x + "," + p.y)); }
+    }
+
+    static void Finish(INetUserBase req)
+    {
+        RunUntil(() => req.isEnd() && NetworkManager.Instance.isEnd);
+        Assert.False(req.isError());
+    }
+
+    [Fact]
+    public void WalkFromStartToGoalReadsTheResultBack()
+    {
+        Start();
+        RunUntil(() => EngineLoop.QuitRequested);
+
+        // Left was blocked at the start and did not move; then front, right, left and the warp to the goal.
+        Assert.Equal("1,1 2,1 2,2 3,2 1,2", Walked);
+        Assert.Equal((1, 2), (Entry.currentPosX, Entry.currentPosY));
+        KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+        Assert.True(util.GetDungeonFlag(1));
+        // The event's 30 gold, then the result read back: the labyrinth's 50 exp and 100 gold.
+        Assert.Equal(50, util.GetDungeonResultExp());
+        Assert.Equal(130, util.GetDungeonResultGold());
+        Assert.Equal(ComeBackState.RESULT, GlobalWork.gameData.m_comebackState);
+        // The server took the walked points as reaching the goal: the labyrinth is cleared and the next one open.
+        Finish(new NetworkRequestLabyrinthDecision(LABYRINTH_2, "0"));
+    }
+
+    [Fact]
+    public void SaveThenFreshStartReturnsToTheSameCellAndFlags()
+    {
+        Start("\"front\", \"right\"");
+        RunUntil(() => WaitingOnCell(3));
+        // On (2,2) facing down only left is open: its button alone is shown, the others cannot be pushed.
+        Assert.Equal(1, Entry.pushButtonNum);
+        Assert.NotNull(GameObject.Find("push_left"));
+        Assert.Null(GameObject.Find("push_front"));
+        Assert.Null(GameObject.Find("push_right"));
+
+        // The program stops here; a new start with that save comes back to the same cell, facing and flags.
+        Start();
+        Assert.Equal(ComeBackState.DUNGEON, GlobalWork.gameData.m_comebackState);
+        RunUntil(() => WaitingOnCell(3));
+        Assert.Equal((2, 2), (Entry.currentPosX, Entry.currentPosY));
+        Assert.Equal(DungeonCameraDir.DOWN, Entry.dungeonCamera.dir);
+        Assert.Equal("1,1 2,1 2,2", Walked);
+        Assert.True(KopiLuaControllerUtility.Instance.GetDungeonFlag(1));
+        Assert.Equal(30, KopiLuaControllerUtility.Instance.GetDungeonResultGold());
+    }
+
+    [Fact]
+    public void RetireEndsTheLabyrinth()
+    {
+        Start("\"front\", \"retire\"");
+        RunUntil(() => EngineLoop.QuitRequested);
+
+        Assert.Equal(ComeBackState.NONE, GlobalWork.gameData.m_comebackState);
+        // The server has no labyrinth in progress any more.
+        KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+        NetReqParam req = util.NetCreateReqest();
+        int id = util.NetRequestLabyrinthInfo(req);
+        RunUntil(() => !util.NetRequestExist());
+        Assert.Null(req.getResult<MapInfoData>(id, "json_map_info_data"));
+    }
+}
