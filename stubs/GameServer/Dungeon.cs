@@ -89,11 +89,12 @@ namespace LocalServer
 						foreach (KeyValuePair<string, JsonNode> kv in b.AsObject()) o[kv.Key] = kv.Value.DeepClone();
 						return (JsonNode)o;
 					}));
+				// totalStep: the blocks with arrows, the ones GetSearchPercent counts against it.
 				case "json_map_info_data":
 					return new JsonObject { ["width"] = (int)lab["width"], ["height"] = (int)lab["height"], ["world"] = a.LabyrinthId >> 40,
 						["area"] = (a.LabyrinthId >> 24) & 0xFFFF, ["labyrinth"] = a.LabyrinthId & 0xFFFFFF, ["name"] = (string)lab["name"],
 						["resource"] = (string)lab["resource"], ["footSe"] = (string)lab["footSe"],
-						["totalStep"] = lab["blocks"].AsArray().Count(b => (int)b["panel"] > 0) * 2, ["isRandomMap"] = false, ["eventList"] = new JsonArray() };
+						["totalStep"] = lab["blocks"].AsArray().Count(b => (int)(b["arw"] ?? 0) > 0), ["isRandomMap"] = false, ["eventList"] = new JsonArray() };
 				case "json_event_data": return lab["events"]?.DeepClone() ?? new JsonArray();
 				case "json_boss_data": return new JsonArray();
 				case "json_friend_data": {
@@ -242,10 +243,10 @@ namespace LocalServer
 		JsonNode SearchStatus(Player p)
 		{
 			Search s = p.Search;
-			if (s == null) return new JsonObject { ["is_searching"] = false, ["is_end_search"] = false, ["search_end_time"] = 0 };
-			return new JsonObject { ["is_searching"] = true, ["is_end_search"] = DateTime.Now >= s.End,
+			if (s == null) return new JsonObject { ["result"] = new JsonObject { ["is_searching"] = false, ["is_end_search"] = false, ["search_end_time"] = 0 } };
+			return new JsonObject { ["result"] = new JsonObject { ["is_searching"] = true, ["is_end_search"] = DateTime.Now >= s.End,
 				["searcher"] = Fields(s.Searcher, "searcher_id resource_name name description item item_rank_up monster monster_rank_up gold friend item_max_num search_time sp_cost favorite_terrain_name"),
-				["place"] = Fields(s.Place, "place_id resource_name name terrain_name monster_info"), ["search_end_time"] = Unix(s.End) };
+				["place"] = Fields(s.Place, "place_id resource_name name terrain_name monster_info"), ["search_end_time"] = Unix(s.End) } };
 		}
 
 		/// <summary>Gold is ten times the searcher's gold skill (doubled on its favourite terrain); items and a monster come by the searcher's percentages.</summary>
@@ -264,8 +265,8 @@ namespace LocalServer
 			if (items > 0) p.Items[item] = p.Items.GetValueOrDefault(item) + items;
 			p.Searched.Add(Num(s.Place, "place_id"));
 			p.Search = null;
-			return new JsonObject { ["gold"] = gold, ["items"] = new JsonArray(new JsonObject { ["item_id"] = item, ["amount"] = items }),
-				["monsters"] = monsters, ["monsters_list"] = Charas(p), ["player"] = PlayerData(p) };
+			return new JsonObject { ["result"] = new JsonObject { ["gold"] = gold, ["items"] = new JsonArray(new JsonObject { ["item_id"] = item, ["amount"] = items }),
+				["monsters"] = monsters, ["monsters_list"] = Charas(p), ["player"] = PlayerData(p) } };
 		}
 	}
 }

@@ -33,7 +33,7 @@ namespace LocalServer
 			return new JsonObject {
 				["friendDataArray"] = Arr(list.Select(o => (JsonNode)FriendData(o))), ["friendCount"] = p.Friends.Count,
 				["unansweredCount"] = p.Unanswered.Count, ["requestingCount"] = p.Requesting.Count, ["ignoreFriendCount"] = p.Ignored.Count,
-				["maxFriendCount"] = MaxFriends, ["removeFriendCount"] = ServerState[1] - p.RemovedToday,
+				["maxFriendCount"] = MaxFriends, ["removeFriendCount"] = p.RemovedToday,	// removals made today; the menu counts its own on top (MyPageFriendMenu.NetEndRemoveFriend)
 			};
 		}
 

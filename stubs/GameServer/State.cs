@@ -187,7 +187,15 @@ namespace LocalServer
 			};
 			foreach (string k in Enum("hpMax atk def spd")) c[k] = Grow(t, k, lv);
 			foreach (string k in Enum("luck hit dog cri aiType atk_rate def_rate none_rate skill_id skill_lv skill_rate")) c[k] = t[k].DeepClone();
+			SkillSlots(c);
 			return c;
+		}
+
+		// Three skill slots, parallel in skill_id and skill_lv: 0 for none, at level 1 (CharaData).
+		static void SkillSlots(JsonObject c)
+		{
+			for (JsonArray skills = c["skill_id"].AsArray(); skills.Count < 3; ) skills.Add(0);
+			for (JsonArray levels = c["skill_lv"].AsArray(); levels.Count < 3; ) levels.Add(1);
 		}
 
 		JsonObject Chara(Player owner, Monster m)
@@ -198,6 +206,7 @@ namespace LocalServer
 			c["is_leader"] = slot >= 0 && slot == owner.Leader;
 			c["is_sellable"] = slot < 0;
 			c["skill_lv"] = Arr(m.SkillLv.Select(l => (JsonNode)l));
+			SkillSlots(c);
 			return c;
 		}
 

@@ -26,12 +26,8 @@ public class BattleTests : IDisposable
 
     static BattleCharaData Chara(int hp, int atk, int def, int spd, int location = -1)
     {
-        BattleCharaData c = new BattleCharaData { resource_name = "x", location = location, hpMax = hp, atk = atk, def = def, spd = spd, hit = 100,
-            skill_id = new int[0], skill_lv = new int[0], skill_rate = new int[0], atk_rate = 100, effect = "", se = "" };
-        c.init(c);
-        c.hpNow = hp;
-        c.usedSkill = new bool[0];
-        return c;
+        return new BattleCharaData { resource_name = "x", location = location, hpMax = hp, hpNow = hp, atk = atk, def = def, spd = spd, hit = 100,
+            skill_id = new int[0], skill_lv = new int[0], skill_rate = new int[0], usedSkill = new bool[0], atk_rate = 100, effect = "", se = "" };
     }
 
     static CharaManager Chara() { return GameObject.Find("CharaManager").GetComponent<CharaManager>(); }
@@ -219,6 +215,31 @@ public class BattleTests : IDisposable
         Assert.True(EngineLoop.RunUntil(bm.IsFinish, 3000), "replay did not finish");
         Assert.Equal(90, Hp(P1));
         Assert.False(cm.IsAlive(E1));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // From the program's start, the dungeon tests' scene scripts (Dungeon/Res) walk labyrinth 1-1-1 from
+    // (1,1) front, front onto the battle at (3,1), then right; the player taps start when a battle waits.
+    [Fact]
+    public void BattleInsideALabyrinthWalkedFromTheStart()
+    {
+        TestGame.Fresh();
+        string dir = TestGame.ResourcesFolder();
+        foreach (string name in new[] { "dungeon_walk", "dungeon" })
+            TestGame.Write(dir, "Res/" + name + ".bytes", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Dungeon", "Res", name + ".bytes"))
+                .Replace("ROUTE = {", "ROUTE = { \"front\", \"front\", \"right\" } or {"));
+        TestGame.Start("dungeon_walk");
+        Func<DungeonEntry> entry = () => (SystemManager.Instance.GetActiveDirector() as DungeonDirector)?.dungeonEntry;
+        Func<List<BattleResultData>> results = () => Common.GlobalWork.gameData.m_dungeon.m_battleResultData;
+        Assert.True(EngineLoop.RunUntil(() => {
+            if (entry() != null && entry().IsBattle()) KopiLuaControllerUtility.Instance.SendButtonMessageClick("BattleStart");
+            return results().Count > 0 && entry().IsIdle() && entry().currentPosY == 2;
+        }, 6000), "the walk did not get past the battle");
+        // Both enemies fell; the party walked on to (3,2).
+        Assert.Equal((3, 1), (results()[0].x, results()[0].y));
+        Assert.Equal(new int[6], results()[0].is_alive);
+        Assert.True(results()[0].turnCount > 0);
+        Assert.Equal(3, entry().currentPosX);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Common;
 using UnityEngine;
 using Xunit;
@@ -24,6 +25,12 @@ public class DungeonTests : IDisposable
 
     public void Dispose()
     {
+        // The labyrinth's lists that NetResultLabyrinthInfo left in GlobalWork go, as in a new process.
+        GlobalWork.SetSkillList(null);
+        GlobalWork.SetEnemyPartyList(null);
+        GlobalWork.SetEnemyCharaList(null);
+        GlobalWork.SetResultMonsterList(null);
+        GlobalWork.SetItemDataList(null);
         Environment.SetEnvironmentVariable("GAME_SAVE_DIR", null);
         TestGame.Fresh();
         if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
@@ -37,7 +44,7 @@ public class DungeonTests : IDisposable
         foreach (string name in new[] { "dungeon_walk", "dungeon" })
         {
             string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Dungeon", "Res", name + ".bytes"));
-            TestGame.Write(dir, "Res/" + name + ".bytes", route == null ? text : text.Replace("ROUTE = {", "ROUTE = { " + route + " } or {"));
+            TestGame.Write(dir, "Res/" + name + ".bytes", route == null ? text : Regex.Replace(text, "^ROUTE = .*$", "ROUTE = { " + route + " }", RegexOptions.Multiline));
         }
         TestGame.Start("dungeon_walk");
     }

@@ -57,12 +57,12 @@ SM = luanet.SystemManager.Instance
         return go == null ? null : go.GetComponent<KopiLuaController>();
     }
 
-    // Starts the system on scene `scene` (its script given), then runs until script `last` has finished.
-    KopiLuaController Run(string scene, string code, string last = null, int frames = 3000)
+    // Starts the system on scene `scene` with the given script, then runs until the script has finished.
+    KopiLuaController Run(string scene, string code)
     {
         Script(scene, code);
         TestGame.Start(scene);
-        return WaitDone(last ?? scene, frames);
+        return WaitDone(scene);
     }
 
     KopiLuaController WaitDone(string name, int frames = 3000)
@@ -72,7 +72,7 @@ SM = luanet.SystemManager.Instance
         return lua;
     }
 
-    string Tail() { string s = m_out.ToString().Replace("lua end:\n", ""); File.WriteAllText("/tmp/h11_out.txt", s); return s.Substring(Math.Max(0, s.Length - 2500)); }
+    string Tail() { string s = m_out.ToString().Replace("lua end:\n", ""); return s.Substring(Math.Max(0, s.Length - 2500)); }
 
     static object Get(KopiLuaController lua, string key) { return lua.Call("Get", key)[0]; }
 
@@ -131,6 +131,8 @@ end");
         Assert.Equal("svc_other", Get(other, "scene"));
         Assert.Equal("svc", Get(other, "prev"));
         Assert.Null(GameObject.Find("extra_root"));
+        SystemManager.Instance.ForceTitleScene();
+        Assert.True(EngineLoop.RunUntil(() => Lua("title") != null, 600));
 
         KopiLuaControllerUtility.Instance.ApplicationQuit();
         Assert.True(EngineLoop.QuitRequested);
@@ -272,6 +274,8 @@ end");
         Assert.Equal(new object[] { true, true, true, false }, new[] { "bgm", "loop", "stopped", "loading" }.Select(k => Get(lua, k)).ToArray());
         Assert.Equal(SystemIO.ERequestPhase.NOT_REGIST, SystemManager.Instance.GetIO().GetRequestPhase(SystemManager.Instance.GetIO().GetUid("Sound/BGM/bgm02")));
         Assert.True(Common.GlobalWork.userData.m_option.m_bgmMute);
+        EngineLoop.Step();
+        Assert.Equal(0f, GameObject.Find("BGM").GetComponent<AudioSource>().volume);
     }
 
     // S7: a fade out runs to its end and a fade in clears it; the loading screen shows the tips tables
@@ -450,5 +454,210 @@ end");
         cache.SetCache("PlayerData", null, "all", 1, TimeSpan.FromMilliseconds(1));
         System.Threading.Thread.Sleep(20);
         Assert.False(cache.IsCache("PlayerData", null, "all"));
+    }
+
+    // Jobs 5 and 6: home info, the player's data and monsters, a skill, the common skills, the party's
+    // combos and the species and tribe names from the handshake.
+    [Fact]
+    public void HomePlayerMonstersSkillsAndCombosComeBack()
+    {
+        KopiLuaController lua = Run("svc", @"
+function Main()
+    Login()
+    local home = util:NetReqPlayerHomeInfo()
+    local req = util:NetCreateReqest()
+    local p = util:NetRequestPlayerData(req)
+    local m = util:NetRequestALLPlayerCharaData(req)
+    local c = util:NetRequestCommonSkillData(req)
+    WaitRequests()
+    util:NetResultPlayerData(req, p)
+    util:NetResultALLPlayerCharaData(req, m)
+    util:NetResultCommonSkillData(req, c)
+    req = util:NetCreateReqest()
+    local s = util:NetRequestSkillData(req, 1)
+    WaitRequests()
+    util:AddSkillData(util:NetResultSkillData(req, s))
+    R.home = home:GetResult()
+    R.skill = util:NetResultSkillData(req, util:NetRequestSkillData(req, 1)).name
+    R.names = util:GetSpeciesName(1) .. '/' .. util:GetTribeName(2) .. '/' .. util:GetSpeciesName(99)
+    local party = util:GetPartyIdList()
+    local combos = util:NetCreateReqest()
+    local cid = util:NetRequestComboData(combos, party)
+    WaitRequests()
+    util:NetResultComboData(combos, cid, party)
+    R.combos = util:GetComboDataListCount()
+    Finish()
+end");
+        JsonTable home = (JsonTable)Get(lua, "home");
+        Assert.Equal(Common.GlobalWork.playerData.nickname, home.GetObject<PlayerData>("player").nickname);
+        Assert.Equal("Svc", Common.GlobalWork.playerData.nickname);
+        Assert.Single(Common.GlobalWork.playerCharaList);
+        Assert.Equal("Fire Breath Lv{0}", Get(lua, "skill"));
+        Assert.Equal("Dragon/Water/???", Get(lua, "names"));
+        Assert.NotNull(Common.GlobalWork.GetSkillFromID(1));
+        Assert.Equal(0.0, Get(lua, "combos"));
+    }
+
+    // Jobs 13, 22 and 24: a summon pays gold and replaces the monster list; the present's potions show in
+    // the item list and one is used (the item's name comes back while some are left); status points the
+    // player does not have are refused by the server (ERROR_COST_SHOTAGE) and nothing changes.
+    [Fact]
+    public void SummonItemsAndStatusPointsGoThroughTheServer()
+    {
+        KopiLuaController lua = Run("svc", @"
+function Main()
+    Login()
+    local summon = util:NetRequestSummon('normal', 1)
+    WaitRequests()
+    R.summoned = summon:GetResult().Count
+    R.monsters = util:GetPlayerCharaCount()
+    util:CreateNetworkRequestGeneral('PRESENT_BOX_RECEIVE', util:CreateJsonTable())
+    local items = util:NetRequestHavingItemDataList()
+    WaitRequests()
+    util:NetResultHavingItemDataList(items:GetResult())
+    R.potions = util:GetHavingItemData('1').havingCount
+    local use = util:NetRequestUseItem('1')
+    WaitRequests()
+    R.used = use:GetReplaceItemName()
+    local points = util:NetRequestDistributeStatusPoint(1, 0)
+    WaitRequests()
+    R.refused = util:GetNetResponseId()
+    R.result = points:GetResult()
+    local req = util:NetCreateReqest()
+    local p = util:NetRequestPlayerData(req)
+    WaitRequests()
+    util:NetResultPlayerData(req, p)
+    R.gold = util:GetPlayerData().gold
+    R.powerMax = util:GetPlayerData().powerMax
+    Finish()
+end");
+        Assert.Equal(new object[] { 1.0, 2.0, 3.0, "Stamina Potion", 403.0, null, 10.0 },
+            new[] { "summoned", "monsters", "potions", "used", "refused", "result", "powerMax" }.Select(k => Get(lua, k)).ToArray());
+        Assert.Equal(1100 - 100 + 500, (double)Get(lua, "gold"));
+    }
+
+    // Job 18: the player's own board: a message written, read back with its writer, then deleted.
+    [Fact]
+    public void BoardMessagesAreWrittenReadAndDeleted()
+    {
+        KopiLuaController lua = Run("svc", @"
+function Read()
+    local read = util:NetRequestGetBbsMessage(util:GetPlayerId(), 0, 10)
+    WaitRequests()
+    return read
+end
+function Main()
+    Login()
+    util:NetRequestWriteBbsMessage(util:GetPlayerId(), 'Hello board')
+    WaitRequests()
+    local read = Read()
+    R.count = read:GetResultMessageCount()
+    local message = read:GetResultMessageList()[0]
+    R.text = message.writer_nickname .. ': ' .. message.body
+    util:NetRequestDeleteBbsMessage(util:GetPlayerId(), tostring(message.seq_id))
+    WaitRequests()
+    R.after = Read():GetResultMessageCount()
+    Finish()
+end");
+        Assert.Equal(new object[] { 1.0, "Svc: Hello board", 0.0 }, new[] { "count", "text", "after" }.Select(k => Get(lua, k)).ToArray());
+    }
+
+    // Job 25: searchers and places (one world, all worlds), a search decided, its status, its result.
+    [Fact]
+    public void SearchIsDecidedFollowedAndCollected()
+    {
+        KopiLuaController lua = Run("svc", @"
+function Main()
+    Login()
+    local searchers = util:NetworkRequestGetSearcherList()
+    local places = util:NetworkRequestGetSearchPlace(1)
+    local all = util:NetworkRequestGetSearchPlaceAll()
+    WaitRequests()
+    local searcher = searchers:GetResult().searcher[0]
+    local place = places:GetResult().search_place[0]
+    R.choice = searcher.name .. ' to ' .. place.name
+    R.worlds = all:GetResult().search_world.Count
+    util:NetworkRequestSearchDecision(searcher.searcher_id, place.place_id)
+    local status = util:NetworkRequestGetSearchStatus()
+    WaitRequests()
+    R.searching = status:GetResult().is_searching
+    local result = util:NetworkRequestSearchResult()
+    WaitRequests()
+    R.gold = result:GetResult():GetInt('gold')
+    local after = util:NetworkRequestGetSearchStatus()
+    WaitRequests()
+    R.done = not after:GetResult().is_searching
+    Finish()
+end");
+        Assert.Equal(new object[] { "Scout to Green Woods", 1.0, true, 1000.0, true },
+            new[] { "choice", "worlds", "searching", "gold", "done" }.Select(k => Get(lua, k)).ToArray());
+    }
+
+    // Jobs 26, 27 and 29: the information list; the server's options read, set and read again; the user
+    // options saved encrypted in PlayerPrefs and loaded back; tutorial flags read, set and the rewards.
+    [Fact]
+    public void InformationOptionsAndTutorialFlags()
+    {
+        KopiLuaController lua = Run("svc", @"
+function Main()
+    Login()
+    util:NetRequestInformationData()
+    local before = util:NetRequestGetOption()
+    WaitRequests()
+    R.info = util:GetInformationDataListCount() .. ' ' .. util:GetInformationData(0).title
+    R.push = before:GetResult().is_notification
+    util:NetRequestSetOption(2, 1, 0)
+    local after = util:NetRequestGetOption()
+    WaitRequests()
+    R.options = tostring(after:GetResult().is_notification) .. tostring(after:GetResult().is_twitter) .. tostring(after:GetResult().is_facebook)
+    util:NetworkRequestSetTutorialFlag('home', 1)
+    local flag = util:NetworkRequestGetTutorialFlag('home')
+    local flags = util:NetworkRequestGetTutorialFlagAll()
+    WaitRequests()
+    util:NetworkRequestSetTutorialFlagAll(flags)
+    R.flag = flag:GetResult()
+    R.home = util:GetTutorialData().home
+    util:GetTitleOptionData().m_vibEnable = true
+    util:SetTitleOptionData(true, false)
+    Finish()
+end");
+        Assert.Equal(new object[] { "2 Welcome", true, "falsetruefalse", 1.0, 1.0 },
+            new[] { "info", "push", "options", "flag", "home" }.Select(k => Get(lua, k)).ToArray());
+
+        string saved = PlayerPrefs.GetString(Common.GlobalSave.USER_DATA_KEY, "");
+        Assert.NotEqual("", saved);
+        Assert.DoesNotContain("m_bgmMute", saved);
+        Common.GlobalWork.InitUserData();
+        Assert.False(Common.GlobalWork.userData.m_option.m_bgmMute);
+        KopiLuaControllerUtility.Instance.LoadUserData();
+        OptionData options = KopiLuaControllerUtility.Instance.GetTitleOptionData();
+        Assert.True(options.m_bgmMute && options.m_vibEnable);
+        Assert.False(options.m_seMute);
+    }
+
+    // S11: time conversions, random ranges, the server's state and flags, CommonID parts, the clipboard.
+    [Fact]
+    public void UtilitiesConvertTimeIdsAndRanges()
+    {
+        KopiLuaController lua = Run("svc", @"
+function Main()
+    local t = util:ConvUnixTimeToDateTime(86400 * 365)
+    R.date = util:DateTimeTryToString(t, 'yyyy-MM-dd')
+    R.range = util:CheckRangeTime(t, t, t) and not util:CheckRangeTime(util:GetNowDateTime(), t, t)
+    R.now = math.abs(util:GetNowTimeToUnixTime() - os.time()) < 5
+    local ok = true
+    for i = 1, 50 do local v = util:GetRandomRange(3, 6) ok = ok and v >= 3 and v < 6 end
+    R.random = ok and not util:percent(0) and util:percent(100)
+    R.state = util:GetServerState(2)
+    util:SetServerFlags(1, true)
+    R.flag = util:GetServerFlags(1) and not util:GetServerFlags(2)
+    local id = util:ConvertCommonId('216172782113783809')
+    R.kind = util:GetIdKind(id)
+    util:CopyClipboard('1004')
+    Finish()
+end");
+        Assert.Equal(new object[] { "1971-01-01", true, true, true, 100.0, true, 3.0 },
+            new[] { "date", "range", "now", "random", "state", "flag", "kind" }.Select(k => Get(lua, k)).ToArray());
+        Assert.Equal("1004", AndroidBinding.Clipboard);
     }
 }

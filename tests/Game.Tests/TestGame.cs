@@ -18,6 +18,9 @@ public static class TestGame
         EngineLoop.Reset();
         foreach (Type type in new[] { typeof(SystemManager), typeof(NetworkWork), typeof(KopiLuaControllerUtility) })
             type.GetField("s_m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        // No ACCESS batch left open by an earlier game (it would never be sent) and no cached answers.
+        typeof(NetReqParam).GetField("m_beforeRequestObj", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        NetReqParam.ClearCache();
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.BaseUrl);
         Environment.SetEnvironmentVariable("GAME_RESOURCES", null);
     }

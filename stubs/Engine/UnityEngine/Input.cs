@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input: a headless device with no touches, no mouse and idle axes. Keys are
-// pressed by the host or a test through SetKey (the Android back button is KeyCode.Escape).
+// Stand-in for UnityEngine.Input: a headless device with no mouse and idle axes. Keys are pressed by the
+// host or a test through SetKey (the Android back button is KeyCode.Escape), one finger through SetTouch.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,13 +10,24 @@ namespace UnityEngine
 		private static readonly Gyroscope s_gyro = new Gyroscope();
 
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static int touchCount { get { return 0; } }
+		private static Vector2? s_touch;
+		private static int s_touchFrame;
+
+		public static int touchCount { get { return s_touch.HasValue ? 1 : 0; } }
 		public static bool multiTouchEnabled { get; set; }
 		public static Gyroscope gyro { get { return s_gyro; } }
 
 		public static Touch GetTouch(int index)
 		{
-			throw new System.ArgumentException("Index out of bounds.");
+			if (index != 0 || !s_touch.HasValue) throw new System.ArgumentException("Index out of bounds.");
+			return new Touch(s_touch.Value, s_touchFrame == EngineLoop.s_frame ? TouchPhase.Began : TouchPhase.Moved);
+		}
+
+		/// <summary>Host/test side: the finger down at (or moved to) a screen position, or lifted with null. It begins in the next frame.</summary>
+		public static void SetTouch(Vector2? position)
+		{
+			if (position.HasValue && !s_touch.HasValue) s_touchFrame = EngineLoop.s_frame + 1;
+			s_touch = position;
 		}
 
 		public static bool GetMouseButton(int button) { return false; }

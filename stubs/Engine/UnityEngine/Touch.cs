@@ -12,6 +12,8 @@ namespace UnityEngine
 		private Vector2 m_position;
 		private TouchPhase m_phase;
 
+		internal Touch(Vector2 position, TouchPhase phase) { m_position = position; m_phase = phase; }
+
 		public Vector2 position { get { return m_position; } }
 		public TouchPhase phase { get { return m_phase; } }
 	}
