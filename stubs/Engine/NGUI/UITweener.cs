@@ -17,30 +17,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public bool IsFinished { get { return !enabled; } }
 
-	public static T Begin<T>(GameObject go, float duration) where T : UITweener
-	{
-		T comp = go.GetComponent<T>();
-		if (comp == null) comp = go.AddComponent<T>();
-		comp.duration = duration;
-		comp.style = Style.Once;
-		comp.mFactor = 0f;
-		comp.mDir = 1f;
-		comp.enabled = true;
-		return comp;
-	}
-
-	public void Play(bool forward)
-	{
-		mDir = forward ? 1f : -1f;
-		enabled = true;
-	}
-
-	public void Reset()
-	{
-		mFactor = mDir < 0f ? 1f : 0f;
-		Sample(mFactor);
-	}
-
 	protected void Update()
 	{
 		mFactor += mDir * (duration > 0f ? Time.deltaTime / duration : 1f);

@@ -26,8 +26,8 @@ namespace UnityEngine
 
 		public Quaternion rotation
 		{
-			get { return m_parent == null ? m_localRotation : Mul(m_parent.rotation, m_localRotation); }
-			set { m_localRotation = m_parent == null ? value : Mul(Inv(m_parent.rotation), value); }
+			get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
+			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
@@ -92,7 +92,7 @@ namespace UnityEngine
 		internal Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 s = new Vector3(p.x * m_localScale.x, p.y * m_localScale.y, p.z * m_localScale.z);
-			Vector3 r = Rot(m_localRotation, s);
+			Vector3 r = m_localRotation * s;
 			Vector3 local = new Vector3(r.x + m_localPosition.x, r.y + m_localPosition.y, r.z + m_localPosition.z);
 			return m_parent == null ? local : m_parent.TransformPoint(local);
 		}
@@ -101,7 +101,7 @@ namespace UnityEngine
 		{
 			Vector3 local = m_parent == null ? p : m_parent.InverseTransformPoint(p);
 			Vector3 d = new Vector3(local.x - m_localPosition.x, local.y - m_localPosition.y, local.z - m_localPosition.z);
-			Vector3 r = Rot(Inv(m_localRotation), d);
+			Vector3 r = Quaternion.Inverse(m_localRotation) * d;
 			return new Vector3(Div(r.x, m_localScale.x), Div(r.y, m_localScale.y), Div(r.z, m_localScale.z));
 		}
 
@@ -112,7 +112,7 @@ namespace UnityEngine
 			float len = (float)System.Math.Sqrt(axis.x * axis.x + axis.y * axis.y + axis.z * axis.z);
 			if (len == 0f) return;
 			float half = angle * (float)System.Math.PI / 360f, s = (float)System.Math.Sin(half) / len;
-			m_localRotation = Mul(m_localRotation, new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)System.Math.Cos(half)));
+			m_localRotation = m_localRotation * new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)System.Math.Cos(half));
 		}
 
 		public void LookAt(Vector3 worldPosition)
@@ -154,27 +154,5 @@ namespace UnityEngine
 		}
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
-
-		static Quaternion Mul(Quaternion a, Quaternion b)
-		{
-			return new Quaternion(
-				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-		}
-
-		static Quaternion Inv(Quaternion q)
-		{
-			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-			if (n == 0f) return new Quaternion(0f, 0f, 0f, 1f);
-			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-		}
-
-		static Vector3 Rot(Quaternion q, Vector3 v)
-		{
-			Quaternion r = Mul(Mul(q, new Quaternion(v.x, v.y, v.z, 0f)), Inv(q));
-			return new Vector3(r.x, r.y, r.z);
-		}
 	}
 }
