@@ -223,12 +223,7 @@ public class BattleTests : IDisposable
     [Fact]
     public void BattleInsideALabyrinthWalkedFromTheStart()
     {
-        TestGame.Fresh();
-        string dir = TestGame.ResourcesFolder();
-        foreach (string name in new[] { "dungeon_walk", "dungeon" })
-            TestGame.Write(dir, "Res/" + name + ".bytes", System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Dungeon", "Res", name + ".bytes"))
-                .Replace("ROUTE = {", "ROUTE = { \"front\", \"front\", \"right\" } or {"));
-        TestGame.Start("dungeon_walk");
+        DungeonTests.Start("\"front\", \"front\", \"right\"");
         Func<DungeonEntry> entry = () => (SystemManager.Instance.GetActiveDirector() as DungeonDirector)?.dungeonEntry;
         Func<List<BattleResultData>> results = () => Common.GlobalWork.gameData.m_dungeon.m_battleResultData;
         Assert.True(EngineLoop.RunUntil(() => {

@@ -37,7 +37,7 @@ public class DungeonTests : IDisposable
     }
 
     // The program's start in the scene that starts (or resumes) the labyrinth; route replaces the walk's.
-    static void Start(string route = null)
+    internal static void Start(string route = null)
     {
         TestGame.Fresh();
         string dir = TestGame.ResourcesFolder();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -13,26 +12,15 @@ using Xunit;
 // a button message.
 public class EngineTests : IDisposable
 {
-    readonly string m_resources = Path.Combine(Path.GetTempPath(), "engine-tests-" + Guid.NewGuid().ToString("N"));
-    readonly string m_oldResources = Environment.GetEnvironmentVariable("GAME_RESOURCES");
-    readonly string m_oldServer = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+    readonly string m_resources;
 
     public EngineTests()
     {
-        EngineLoop.Reset();
-        Directory.CreateDirectory(Path.Combine(m_resources, "Res"));
-        Environment.SetEnvironmentVariable("GAME_RESOURCES",
-            m_resources + Path.PathSeparator + Path.Combine(AppContext.BaseDirectory, "Resources"));
+        TestGame.Fresh();
+        m_resources = TestGame.ResourcesFolder();
     }
 
-    public void Dispose()
-    {
-        EngineLoop.Reset();
-        ForgetSystemManager();   // its objects are gone: the next user builds it afresh
-        Environment.SetEnvironmentVariable("GAME_RESOURCES", m_oldResources);
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_oldServer);
-        Directory.Delete(m_resources, true);
-    }
+    public void Dispose() { TestGame.Fresh(); }
 
     static SystemIO CreateSystemIO()
     {
@@ -43,8 +31,8 @@ public class EngineTests : IDisposable
     [Fact]
     public void SystemIOLoadsTextAndLuaFromTheResourcesFolder()
     {
-        File.WriteAllText(Path.Combine(m_resources, "Res", "greeting.txt"), "こんにちは");
-        File.WriteAllBytes(Path.Combine(m_resources, "Res", "title.bytes"), Encoding.UTF8.GetBytes("function Start() end"));
+        TestGame.Write(m_resources, "Res/greeting.txt", "こんにちは");
+        TestGame.Write(m_resources, "Res/title.bytes", "function Start() end");
         SystemIO io = CreateSystemIO();
 
         SystemIO.UniqueID text = io.RequestLoad("Res/greeting", EResourceDataType.TEXT, EResourceLocation.LOCAL);
@@ -140,48 +128,11 @@ public class EngineTests : IDisposable
         }
     }
 
-    void WritePrefab(string path, string text)
-    {
-        string file = Path.Combine(m_resources, path + ".prefab");
-        Directory.CreateDirectory(Path.GetDirectoryName(file));
-        File.WriteAllText(file, text);
-    }
-
-    // A scene whose root objects are the placeholder prefabs at these paths, named as the files.
-    static void RegisterPrefabScene(string scene, params string[] prefabs)
-    {
-        EngineLoop.RegisterScene(scene, () =>
-        {
-            foreach (string path in prefabs)
-                UnityEngine.Object.Instantiate(Resources.Load(path, typeof(GameObject))).name = Path.GetFileName(path);
-        });
-    }
-
-    static void ForgetSystemManager()
-    {
-        typeof(SystemManager).GetField("s_m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
-    // SystemManager.Instance afresh, with the fade and loading scenes it looks up, run until its fade
+    // SystemManager.Instance afresh, with the host's fade and loading scenes it looks up, run until its fade
     // has started (SystemTask's Update does nothing before that).
-    SystemManager BootSystemManager()
+    static SystemManager BootSystemManager()
     {
-        WritePrefab("Scene/UI_fade", ".:");
-        WritePrefab("Scene/UI_masterFade(2D)", "Camera/Anchor/Panel/fade: UISprite\nCamera/Anchor/Panel/activity: UISprite");
-        foreach (string fade in new[] { "UI_halfFade(2D)", "UI_below_h_Fade(2D)", "UI_masterWhiteFade(2D)" })
-            WritePrefab("Scene/" + fade, "Camera/Anchor/Panel/fade: UISprite");
-        WritePrefab("Scene/UI_activeFade(2D)", "Camera/Anchor:");
-        WritePrefab("Scene/UI_loading", ".:");
-        WritePrefab("Scene/UI_loading(2D)", string.Join("\n",
-            "Camera/Anchor/Panel/all_loading/loading_long/loading_font_01: UISysLabel",
-            "Camera/Anchor/Panel/all_loading/loading_long/loading_font_02: UISysLabel",
-            "Camera/Anchor/Panel/all_loading/loading_long/ioading_waku/frame: UISprite",
-            "Camera/Anchor/Panel/all_loading/loading_lantern: UISprite"));
-        RegisterPrefabScene("UI_fade", "Scene/UI_fade", "Scene/UI_masterFade(2D)", "Scene/UI_halfFade(2D)",
-            "Scene/UI_below_h_Fade(2D)", "Scene/UI_masterWhiteFade(2D)", "Scene/UI_activeFade(2D)");
-        RegisterPrefabScene("UI_loading", "Scene/UI_loading", "Scene/UI_loading(2D)");
-
-        ForgetSystemManager();
+        Host.Scenes.Register();
         NetworkWork.Instance.responseId = NETWORK_RESPONSE_ID.NONE;
         SystemManager manager = SystemManager.Instance;
         Assert.True(EngineLoop.RunUntil(() => manager.IsFadeStart(), 10));

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,34 +7,28 @@ using Xunit;
 // KopiLuaControllerResource, its Main stepped by the frame loop, C# calling into it by name.
 public class LuaTests : IDisposable
 {
-    readonly string m_dir = Path.Combine(Path.GetTempPath(), "lua-tests-" + Guid.NewGuid().ToString("N"));
-    readonly string m_oldResources = Environment.GetEnvironmentVariable("GAME_RESOURCES");
+    readonly string m_dir;
     readonly TextWriter m_oldError = Console.Error;
     readonly StringWriter m_errors = new StringWriter();
 
     public LuaTests()
     {
-        Directory.CreateDirectory(Path.Combine(m_dir, "Res"));
-        Environment.SetEnvironmentVariable("GAME_RESOURCES", m_dir + Path.PathSeparator + Path.Combine(AppContext.BaseDirectory, "Resources"));
-        Console.SetError(m_errors);
         // Fresh systems (and util), made before any script runs as in the game.
-        EngineLoop.Reset();
-        foreach (Type type in new[] { typeof(SystemManager), typeof(KopiLuaControllerUtility) })
-            type.GetField("s_m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        TestGame.Fresh();
+        m_dir = TestGame.ResourcesFolder();
+        Console.SetError(m_errors);
         SystemManager.Instance.GetIO();
     }
 
     public void Dispose()
     {
         Console.SetError(m_oldError);
-        Environment.SetEnvironmentVariable("GAME_RESOURCES", m_oldResources);
-        Directory.Delete(m_dir, true);
-        EngineLoop.Reset();
+        TestGame.Fresh();
     }
 
     KopiLuaControllerResource Run(string name, string code)
     {
-        File.WriteAllText(Path.Combine(m_dir, "Res", name + ".bytes"), code);
+        TestGame.Write(m_dir, "Res/" + name + ".bytes", code);
         KopiLuaControllerResource script = new KopiLuaControllerResource();
         script.Init("lua_" + name, name, null);
         script.Load();

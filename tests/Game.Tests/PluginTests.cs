@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
-using System.Reflection;
-using LocalServer;
 using UnityEngine;
 using Xunit;
 
@@ -11,31 +9,18 @@ using Xunit;
 // the game's own classes and the frame loop, with the game server stand-in on loopback.
 public class PluginTests : IDisposable
 {
-    static readonly GameServer s_server = GameServer.Start();
-
-    public PluginTests()
-    {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", s_server.BaseUrl);
-        EngineLoop.Reset();
-    }
+    public PluginTests() { TestGame.Fresh(); }
 
     public void Dispose()
     {
         BillingPlugin.TestResult = BillingPlugin.Result.CANCELLED;
-        EngineLoop.Reset();
+        TestGame.Server.EnablePurchase = false;
+        TestGame.Fresh();
     }
 
     static void Finish(Func<bool> done)
     {
         Assert.True(EngineLoop.RunUntil(() => done() && NetworkManager.Instance.isEnd, 2000));
-    }
-
-    // A fresh SystemManager (a process-wide singleton whose objects EngineLoop.Reset destroyed): it makes
-    // NetworkManager, PurchaseManagerForAndroid and the util object the scripts call.
-    static void FreshSystem()
-    {
-        typeof(SystemManager).GetField("s_m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        SystemManager.Instance.GetIO();
     }
 
     // The handshake on a device with no account: a new account, then a new player named nickname
@@ -56,8 +41,8 @@ public class PluginTests : IDisposable
 
     static MyPageShopSoulPointMenu ShopAfterLogin()
     {
-        FreshSystem();
-        s_server.EnablePurchase = true;
+        SystemManager.Instance.GetIO();   // makes NetworkManager, PurchaseManagerForAndroid and util
+        TestGame.Server.EnablePurchase = true;
         SignUp("Buyer");
         return new GameObject("shop").AddComponent<MyPageShopSoulPointMenu>();
     }
@@ -106,7 +91,7 @@ public class PluginTests : IDisposable
     [Fact]
     public void IdLoginLinksThePlayerAndMigrationTakesItToANewDevice()
     {
-        FreshSystem();
+        SystemManager.Instance.GetIO();
         SignUp("Traveller");
         string playerId = NetworkWork.Instance.playerId;
         AteamIdManager ids = SystemManager.Instance.GetZaltevikIdManager();
@@ -136,15 +121,12 @@ public class PluginTests : IDisposable
         using (ZipArchive zip = new ZipArchive(archive, ZipArchiveMode.Create, true))
         using (StreamWriter w = new StreamWriter(zip.CreateEntry("Res/packed.bytes").Open()))
             w.Write("return 'from the archive'");
-        s_server.Files["AssetList.txt"] = "6000,0\n4,Res/news,4,11,5\n18,data/pack,8,22," + archive.Length + "\n";
-        s_server.Files["Res/news.assetbundle"] = "hello";
-        s_server.Data["data/pack"] = archive.ToArray();
+        TestGame.Server.Files["AssetList.txt"] = "6000,0\n4,Res/news,4,11,5\n18,data/pack,8,22," + archive.Length + "\n";
+        TestGame.Server.Files["Res/news.assetbundle"] = "hello";
+        TestGame.Server.Data["data/pack"] = archive.ToArray();
         try
         {
-            typeof(SystemManager).GetField("s_m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Host.Scenes.Register();
-            Application.LoadLevel("title");
-            Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.IsSystemStart(), 3000));
+            TestGame.Start();
 
             string cache = Application.temporaryCachePath;
             Assert.Equal("hello", File.ReadAllText(Path.Combine(cache, "Res/news.assetbundle")));
@@ -157,9 +139,9 @@ public class PluginTests : IDisposable
         }
         finally
         {
-            s_server.Files["AssetList.txt"] = "1,0\n";
-            s_server.Files.Remove("Res/news.assetbundle");
-            s_server.Data.Remove("data/pack");
+            TestGame.Server.Files["AssetList.txt"] = "1,0\n";
+            TestGame.Server.Files.Remove("Res/news.assetbundle");
+            TestGame.Server.Data.Remove("data/pack");
         }
     }
 }

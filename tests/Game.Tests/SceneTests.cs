@@ -6,23 +6,8 @@ using Xunit;
 
 // The scenes of the components that stand apart from the game's flow, each built by the host's builder
 // and run by the frame loop as `dotnet run --project host -- <scene>` runs it.
-public class SceneTests : IDisposable
+public class SceneTests : ConsoleTest
 {
-    readonly TextWriter m_oldOut = Console.Out;
-    readonly StringWriter m_out = new StringWriter();
-
-    public SceneTests()
-    {
-        TestGame.Fresh();
-        Console.SetOut(m_out);
-    }
-
-    public void Dispose()
-    {
-        Console.SetOut(m_oldOut);
-        TestGame.Fresh();
-    }
-
     static void Load(string scene)
     {
         Host.Scenes.Register();

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using LocalServer;
 using UnityEngine;
 using Xunit;
 
@@ -9,12 +7,9 @@ using Xunit;
 // driven by the frame loop against the game server stand-in on loopback.
 public class ServerTests
 {
-    static readonly GameServer s_server = GameServer.Start();
-
     public ServerTests()
     {
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", s_server.BaseUrl);
-        EngineLoop.Reset();
+        TestGame.Fresh();
         new GameObject("NetworkManager").AddComponent<NetworkManager>();
     }
 
@@ -117,7 +112,7 @@ public class ServerTests
     {
         SignUp("Sleeper");
         byte[] oldKey = NetworkWork.Instance.commonKey;
-        s_server.ExpireSessions();
+        TestGame.Server.ExpireSessions();
 
         NetReqMonsterSaleGold quote = new NetReqMonsterSaleGold();
         Finish(quote);

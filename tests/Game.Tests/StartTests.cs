@@ -1,27 +1,10 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // The start as the host runs it: the host's scene builders, the game server stand-in on loopback and the
 // frame loop, from loading the boot scene "title" until its script has logged in and read the player.
-public class StartTests : IDisposable
+public class StartTests : ConsoleTest
 {
-    readonly TextWriter m_oldOut = Console.Out;
-    readonly StringWriter m_out = new StringWriter();
-
-    public StartTests()
-    {
-        TestGame.Fresh();
-        Console.SetOut(m_out);
-    }
-
-    public void Dispose()
-    {
-        Console.SetOut(m_oldOut);
-        TestGame.Fresh();
-    }
-
     [Fact]
     public void TitleStartsTheSystemAndItsScriptCreatesThePlayerLogsInAndReadsItsData()
     {

@@ -53,3 +53,22 @@ public static class TestGame
             throw new TimeoutException("the system did not start");
     }
 }
+
+// A test on a fresh game (made afresh again after it) whose console output it reads from m_out.
+public abstract class ConsoleTest : IDisposable
+{
+    readonly TextWriter m_oldOut = Console.Out;
+    protected readonly StringWriter m_out = new StringWriter();
+
+    protected ConsoleTest()
+    {
+        TestGame.Fresh();
+        Console.SetOut(m_out);
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut(m_oldOut);
+        TestGame.Fresh();
+    }
+}
