@@ -39,7 +39,7 @@ public class PurchaseManagerForAndroid : PurchaseManager
 		while (!process.isEnd()) {
 			yield return null;
 		}
-		string sequenceId = process.GetResult() ?? request.GetResult();
+		string sequenceId = request.GetResult();
 		if (request.isError() || process.isError() || sequenceId == null) {
 			callback(PURCHASE_ERROR.UNKNOWN);
 			yield break;

@@ -51,7 +51,7 @@ namespace LocalServer
 			{ "AssetList.txt", "1,0\n" }, { "AssetMessageList.txt", "1,0\n" } };
 		/// <summary>Binary files (archives) served under the DOWNLOAD URL beside Files.</summary>
 		public readonly Dictionary<string, byte[]> Data = new Dictionary<string, byte[]>();
-		public bool EnablePurchase { get; set; }
+		public bool EnablePurchase { get; set; } = true;
 		/// <summary>Error paths: the next call of a route ("auth/init", "ACCESS", ...) is answered with this id and plain body instead; an id of 500 or more fails the HTTP call itself.</summary>
 		public readonly System.Collections.Concurrent.ConcurrentDictionary<string, (int Id, string Body)> FailNext = new System.Collections.Concurrent.ConcurrentDictionary<string, (int Id, string Body)>();
 

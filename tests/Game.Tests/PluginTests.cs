@@ -14,7 +14,6 @@ public class PluginTests : IDisposable
     public void Dispose()
     {
         BillingPlugin.TestResult = BillingPlugin.Result.CANCELLED;
-        TestGame.Server.EnablePurchase = false;
         TestGame.Fresh();
     }
 
@@ -42,7 +41,6 @@ public class PluginTests : IDisposable
     static MyPageShopSoulPointMenu ShopAfterLogin()
     {
         SystemManager.Instance.GetIO();   // makes NetworkManager, PurchaseManagerForAndroid and util
-        TestGame.Server.EnablePurchase = true;
         SignUp("Buyer");
         return new GameObject("shop").AddComponent<MyPageShopSoulPointMenu>();
     }
@@ -59,10 +57,14 @@ public class PluginTests : IDisposable
     }
 
     [Fact]
-    public void PurchaseThatTheTestPaysIsCompletedByTheServer()
+    public void PurchaseThatTheTestPaysIsCompletedByTheServerUnlessTheServerRefusesTheProduct()
     {
         MyPageShopSoulPointMenu shop = ShopAfterLogin();
         BillingPlugin.TestResult = BillingPlugin.Result.PURCHASED;
+
+        shop.PurchaseProduct("sp_unknown");   // a paying store would end NONE or PURCHASE_FAILED
+        Assert.True(EngineLoop.RunUntil(shop.IsPurchaseEnd, 2000));
+        Assert.Equal((int)PURCHASE_ERROR.UNKNOWN, shop.GetPurchaseError());
 
         shop.PurchaseProduct("sp_10");
         Assert.True(EngineLoop.RunUntil(shop.IsPurchaseEnd, 2000));

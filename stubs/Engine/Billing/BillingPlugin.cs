@@ -17,8 +17,8 @@ public static class BillingPlugin
 		FAILED
 	}
 
-	// Test hook: the answer to every following purchase. Never set outside tests.
-	public static Result TestResult = Result.CANCELLED;
+	// Test hook: the answer to every following purchase. Internal: only the tests (a friend assembly) set it.
+	internal static Result TestResult = Result.CANCELLED;
 
 	public static bool IsSupported()
 	{
