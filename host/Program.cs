@@ -19,7 +19,7 @@ namespace Host
 	{
 		public static void Main(string[] args)
 		{
-			using GameServer server = GameServer.Start();
+			using GameServer server = GameServer.Start(Environment.GetEnvironmentVariable("GAME_SAVE_DIR"));
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
 			string own = Path.Combine(AppContext.BaseDirectory, "Resources");
 			string roots = Environment.GetEnvironmentVariable("GAME_RESOURCES");

@@ -78,9 +78,11 @@ namespace LocalServer
 			foreach (string bgm in new[] { "bgm_dungeon", "bgm_battle", "bgm_boss" }) Files["Sound/BGM/" + bgm + ".assetbundle"] = "# AudioClip";
 		}
 
-		public static GameServer Start()
+		/// <summary>Starts a server whose state is kept in the folder (see Load).</summary>
+		public static GameServer Start(string folder = null)
 		{
 			GameServer server = new GameServer();
+			server.Load(folder);
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -139,6 +141,7 @@ namespace LocalServer
 						} catch (Exception e) {
 							text = Frame(ERROR_SEND_PARAMETER, e.Message, string.Empty);
 						}
+						Save();
 					}
 					Write(ctx, "text/plain", text);
 				} else {
@@ -264,6 +267,7 @@ namespace LocalServer
 			}
 			if (!m_handlers.TryGetValue(key, out Func<Session, JsonNode, JsonNode> handler))
 				return Frame(ERROR_GET_PARAMETER, "unknown " + key, Encrypt(session.Key, new JsonObject()));
+			if (session.Account?.Player != null) Recover(session.Account.Player);
 			try {
 				return Frame(OK, string.Empty, Encrypt(session.Key, handler(session, req) ?? new JsonObject()));
 			} catch (ApiError e) {

@@ -214,7 +214,7 @@ namespace LocalServer
 			return set ? null : new JsonObject { [name] = p.Tutorial[name] };
 		}
 
-		static JsonNode Distribute(Player p, JsonNode r)
+		JsonNode Distribute(Player p, JsonNode r)
 		{
 			int power = (int)Num(r, "to_power"), bp = (int)Num(r, "to_battle_point");
 			if (power < 0 || bp < 0 || power + bp == 0) throw Fail(ERROR_SEND_PARAMETER, "points");

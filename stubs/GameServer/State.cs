@@ -45,6 +45,7 @@ namespace LocalServer
 		public Active Active; public Search Search;
 		public List<Present> Presents = new List<Present>();
 		public DateTime LastLogin = DateTime.MinValue; public int LoginDays;
+		public DateTime PowerAt, BpAt;	// when power and BP last changed or came back (Recover)
 		// ACCESS answers given (table, args, param → the answer's JSON), for telling the client which went stale (@rmc).
 		public Dictionary<string, (string Table, JsonObject Args, string Param, string Json)> Sent = new Dictionary<string, (string, JsonObject, string, string)>();
 	}
@@ -77,11 +78,11 @@ namespace LocalServer
 
 		readonly JsonNode M = LoadMaster();
 		readonly Random m_random = new Random(1);
-		readonly List<Account> m_accounts = new List<Account>();
-		readonly List<Player> m_players = new List<Player>();
-		readonly HashSet<string> m_orders = new HashSet<string>();
-		long m_seq = 1;
-		int m_counter = 1;
+		List<Account> m_accounts => m_world.Accounts;
+		List<Player> m_players => m_world.Players;
+		HashSet<string> m_orders => m_world.Orders;
+		ref long m_seq => ref m_world.Seq;
+		ref int m_counter => ref m_world.Counter;
 
 		static JsonNode LoadMaster()
 		{
@@ -165,6 +166,32 @@ namespace LocalServer
 			return ups;
 		}
 
+		int RecoverTime(string gauge) { return (int)M["recover"][gauge]; }
+
+		/// <summary>Power and BP come back one point per interval (master "recover") since their last change, up to their maximum.</summary>
+		void Recover(Player p)
+		{
+			DateTime now = DateTime.Now;
+			Regain(ref p.Power, p.PowerMax, ref p.PowerAt, RecoverTime("power"), now);
+			Regain(ref p.Bp, p.BpMax, ref p.BpAt, RecoverTime("bp"), now);
+		}
+
+		static void Regain(ref int value, int max, ref DateTime at, int interval, DateTime now)
+		{
+			if (value < max) {
+				long points = (long)(now - at).TotalSeconds / interval;
+				value = (int)Math.Min(max, value + points);
+				at = at.AddSeconds(points * interval);
+			}
+			if (value >= max) at = now;
+		}
+
+		/// <summary>Seconds until a gauge is full: the rest of the running interval, then one interval a missing point.</summary>
+		static int RestTime(int value, int max, DateTime at, int interval)
+		{
+			return value >= max ? 0 : (max - value) * interval - (int)(DateTime.Now - at).TotalSeconds;
+		}
+
 		static void GainMonsterExp(Monster m, int lvMax, int exp)
 		{
 			for (m.Exp += exp; m.Lv < lvMax && m.Exp >= NeedExp(m.Lv); m.Lv++) m.Exp -= NeedExp(m.Lv);
@@ -218,12 +245,15 @@ namespace LocalServer
 			return p.Monsters.FirstOrDefault(m => m.Seq == seq) ?? p.Monsters.FirstOrDefault();
 		}
 
-		static JsonObject PlayerData(Player p)
+		// recover*Time: the seconds a point (PlayerData.UpdatePower); bonusRestTime: until the next day's first login (HomeLogin).
+		JsonObject PlayerData(Player p)
 		{
 			return new JsonObject {
 				["nickname"] = p.Nickname, ["lv"] = p.Lv, ["exp"] = p.Exp, ["gold"] = p.Gold, ["power"] = p.Power, ["powerMax"] = p.PowerMax,
-				["recoverPowerTime"] = 0, ["recoverPowerMaxRestTime"] = 0, ["bp"] = p.Bp, ["bpMax"] = p.BpMax, ["recoverBpTime"] = 0,
-				["recoverBpMaxRestTime"] = 0, ["remainPoint"] = p.RemainPoint, ["bonusRestTime"] = 0,
+				["recoverPowerTime"] = RecoverTime("power"), ["recoverPowerMaxRestTime"] = RestTime(p.Power, p.PowerMax, p.PowerAt, RecoverTime("power")),
+				["bp"] = p.Bp, ["bpMax"] = p.BpMax, ["recoverBpTime"] = RecoverTime("bp"), ["recoverBpMaxRestTime"] = RestTime(p.Bp, p.BpMax, p.BpAt, RecoverTime("bp")),
+				["remainPoint"] = p.RemainPoint,
+				["bonusRestTime"] = p.LastLogin.Date == DateTime.Today ? (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds : 0,
 			};
 		}
 

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Common;
+using LocalServer;
 using UnityEngine;
 using Xunit;
 
@@ -99,27 +101,38 @@ public class DungeonTests : IDisposable
     [Fact]
     public void SaveThenFreshStartReturnsToTheSameCellAndFlags()
     {
-        Start("\"front\", \"right\"");
-        RunUntil(() => WaitingOnCell(3));
-        // On (2,2) facing down only left is open: its button alone is shown, the others cannot be pushed.
-        Assert.Equal(1, Entry.pushButtonNum);
-        Assert.NotNull(GameObject.Find("push_left"));
-        Assert.Null(GameObject.Find("push_front"));
-        Assert.Null(GameObject.Find("push_right"));
+        // The server keeps its side in the same save folder.
+        TestGame.Server = GameServer.Start(m_save);
+        try
+        {
+            Start("\"front\", \"right\"");
+            RunUntil(() => WaitingOnCell(3));
+            // On (2,2) facing down only left is open: its button alone is shown, the others cannot be pushed.
+            Assert.Equal(1, Entry.pushButtonNum);
+            Assert.NotNull(GameObject.Find("push_left"));
+            Assert.Null(GameObject.Find("push_front"));
+            Assert.Null(GameObject.Find("push_right"));
 
-        // The program stops here; a new start with that save comes back to the same cell, facing and flags.
-        Start();
-        Assert.Equal(ComeBackState.DUNGEON, GlobalWork.gameData.m_comebackState);
-        RunUntil(() => WaitingOnCell(3));
-        Assert.Equal((2, 2), (Entry.currentPosX, Entry.currentPosY));
-        Assert.Equal(DungeonCameraDir.DOWN, Entry.dungeonCamera.dir);
-        Assert.Equal("1,1 2,1 2,2", Walked);
-        Assert.True(KopiLuaControllerUtility.Instance.GetDungeonFlag(1));
-        Assert.Equal(30, KopiLuaControllerUtility.Instance.GetDungeonResultGold());
+            // The program and its server stop here; a new start of both with that save comes back to the
+            // same cell, facing and flags.
+            TestGame.Server = GameServer.Start(m_save);
+            Start();
+            Assert.Equal(ComeBackState.DUNGEON, GlobalWork.gameData.m_comebackState);
+            RunUntil(() => WaitingOnCell(3));
+            Assert.Equal((2, 2), (Entry.currentPosX, Entry.currentPosY));
+            Assert.Equal(DungeonCameraDir.DOWN, Entry.dungeonCamera.dir);
+            Assert.Equal("1,1 2,1 2,2", Walked);
+            Assert.True(KopiLuaControllerUtility.Instance.GetDungeonFlag(1));
+            Assert.Equal(30, KopiLuaControllerUtility.Instance.GetDungeonResultGold());
+        }
+        finally
+        {
+            TestGame.Server = null;
+        }
     }
 
     [Fact]
-    public void RetireEndsTheLabyrinth()
+    public void RetireEndsTheLabyrinthItsPowerComesBackOverTime()
     {
         Start("\"front\", \"retire\"");
         RunUntil(() => EngineLoop.QuitRequested);
@@ -128,8 +141,15 @@ public class DungeonTests : IDisposable
         // The server has no labyrinth in progress any more.
         KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
         NetReqParam req = util.NetCreateReqest();
-        int id = util.NetRequestLabyrinthInfo(req);
+        int id = util.NetRequestLabyrinthInfo(req), player = util.NetRequestPlayerData(req);
         RunUntil(() => !util.NetRequestExist());
         Assert.Null(req.getResult<MapInfoData>(id, "json_map_info_data"));
+        // The labyrinth's 3 power stay spent; the home data counts one back after the server's interval.
+        util.NetResultPlayerData(req, player);
+        Assert.Equal(7, GlobalWork.playerData.power);
+        typeof(GlobalWork).GetField("m_playerDataSetTime", BindingFlags.Static | BindingFlags.NonPublic)
+            .SetValue(null, DateTime.Now.AddSeconds(-GlobalWork.playerData.recoverPowerTime));
+        GlobalWork.UpdatePlayerData();
+        Assert.Equal(8, GlobalWork.playerData.power);
     }
 }

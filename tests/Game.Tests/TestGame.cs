@@ -10,7 +10,12 @@ public static class TestGame
 {
     static GameServer s_server;
 
-    public static GameServer Server { get { return s_server ?? (s_server = GameServer.Start()); } }
+    // A test may put a server of its own in place (null: a new one on the next use); the one it replaces stops.
+    public static GameServer Server
+    {
+        get { return s_server ?? (s_server = GameServer.Start()); }
+        set { s_server?.Dispose(); s_server = value; }
+    }
 
     // No objects, the game's singletons gone, the game pointed at the server stand-in and at its own Resources.
     public static void Fresh()
