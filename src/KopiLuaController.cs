@@ -32,13 +32,13 @@ public class KopiLuaController : MonoBehaviour
 	public int localFlagCount { get { return m_localFlags.Count; } }
 	public int localStateCount { get { return m_localStates.Count; } }
 
-	// Built here so variables can be added right after AddComponent. Scripts get `util`,
-	// their own controller as `luaController` (local flags/states, coroutines) and WaitFrame(n).
+	// Built here so variables can be added right after AddComponent. Scripts get their own
+	// controller as `luaController` (local flags/states, coroutines) and WaitFrame(n); `util` is
+	// set as each chunk runs, since the system that makes it may come after this controller.
 	void Awake()
 	{
 		m_lua = new KopiLuaInterface();
 		m_lua.Init();
-		m_lua.AddVariable<KopiLuaControllerUtility>("util", KopiLuaControllerUtility.Instance);
 		m_lua.AddVariable<KopiLuaController>("luaController", this);
 		KopiLua.Lua.lua_register(m_lua.luaState, "WaitFrame", WaitFrame);
 	}
@@ -109,6 +109,7 @@ public class KopiLuaController : MonoBehaviour
 	int RunChunk(Func<int> doCode)
 	{
 		return Enter(() => {
+			m_lua.AddVariable<KopiLuaControllerUtility>("util", KopiLuaControllerUtility.Instance);
 			object main = m_lua.GetVariable(MAIN_FUNC);
 			int ret = doCode();
 			object newMain = m_lua.GetVariable(MAIN_FUNC);

@@ -464,7 +464,7 @@ end", "sacrificeMenu", ".: SacrificeHome, SacrificeNetData" + icons,
 	public void MissionMenuReadsMissionsAndHelpersSortsThemAndStartsALabyrinth()
 	{
 		string helpers = "";
-		foreach (string helper in new[] { "friend0", "friend1" })
+		foreach (string helper in new[] { "friend0", "friend1", "friend2" })
 		{
 			helpers += "\n" + helper + ": MissionFriendObject";
 			foreach (string part in "LeaderIconObj/LeaderIcon LeaderIconObj/FriendIcon UserName Background Status/Attack Status/AttackVal Status/Defence Status/DefenceVal Status/HP Status/HPVal Status/Skill1 Status/Skill2 Status/Skill3".Split(' '))
@@ -488,13 +488,15 @@ function Test()
 	local helpers = net:GetNetResultFriendSelectData().friendData
 	helperCount = helpers.Count
 	local sort = util:GetComponentMissionFriendSort(obj)
-	for i = 0, 1 do
+	for i = 0, 2 do
 		local entry = util:GetComponentMissionFriend(util:FindGameObjectChild(obj, 'friend' .. i))
 		entry.friendData = helpers[i]
+		entry.friendData.monster.lv = ({3, 7, 5})[i + 1]
 		sort.friendObjList:Add(entry)
 	end
 	obj:SendMessage('SortOfType', 1, 1)
-	highFirst = sort.friendObjList[0].friendData.monster.lv >= sort.friendObjList[1].friendData.monster.lv
+	local list = sort.friendObjList
+	byLevel = list[0].friendData.monster.lv .. list[1].friendData.monster.lv .. list[2].friendData.monster.lv
 	local menu = util:GetComponentMyPageMissionMenu(obj)
 	menu.friendCharaData = helpers[0].monster
 	menu:InitFormation(6, 4)
@@ -514,7 +516,7 @@ end", "missionMenu", ".: MyPageMissionMenu, MissionFriendSort\nlist: UISwipeMenu
 		Assert.Equal(true, Get(lua, "worldFound"));
 		Assert.Equal(true, Get(lua, "worldMask"));
 		Assert.True((double)Get(lua, "helperCount") >= 3);
-		Assert.Equal(true, Get(lua, "highFirst"));
+		Assert.Equal("753", Get(lua, "byLevel"));
 		Assert.Equal(true, Get(lua, "helperInParty"));
 		Assert.Equal(0.0, Get(lua, "decided"));
 		Assert.True((double)Get(lua, "powerLeft") < 10);

@@ -95,8 +95,9 @@ public class SceneTests : ConsoleTest
     {
         Load("luaresource");
         KopiLuaController lua = GameObject.Find("LuaResource/lua_script").GetComponent<KopiLuaController>();
-        Assert.True(EngineLoop.RunUntil(() => lua.GetLocalState(0) == 1, 3000));
-        Assert.True(Logged("luaresource: the script ran"));
+        Assert.True(EngineLoop.RunUntil(() => lua.GetLocalState(1) == 1, 3000));
+        Assert.True(Logged("luaresource: the script ran, loading false"));
+        Assert.True(Logged("luaresource: Main ran, loading false"));
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -239,13 +239,15 @@ namespace UnityEngine
 				MethodInfo target = withArg ?? ms.FirstOrDefault(m => m.GetParameters().Length == 0);
 				if (target == null) continue;
 				any = true;
-				Invoke(mb, target, target.GetParameters().Length == 1 ? new[] { value } : null);
+				Invoke(mb, target, target.GetParameters().Length == 1 ? new[] { value is double && target.GetParameters()[0].ParameterType == typeof(int) ? (int)(double)value : value } : null);
 			}
 			return any;
 		}
 
+		// A script's number comes as a double: a whole one goes to an int, as the Lua layer's own calls convert it.
 		static bool Accepts(Type type, object value)
 		{
+			if (type == typeof(int) && value is double d) return d == (int)d;
 			return value == null ? !type.IsValueType || Nullable.GetUnderlyingType(type) != null : type.IsInstanceOfType(value);
 		}
 
