@@ -313,7 +313,7 @@ end");
 
     // S8: a message table loads by id from its path (Message/<name>/<name>_msg), one string per line with
     // "#n" a line break; a line past the end, an unset or a deleted table read as ""; the system message is
-    // always there.
+    // always there, and the game's own tables (title) hold a line at each label's number.
     [Fact]
     public void MessageTablesLoadByIdWithLineBreaksAndMissingLines()
     {
@@ -321,9 +321,10 @@ end");
         KopiLuaController lua = Run("svc", @"
 function Main()
     R.before = SM:GetMessage(12, 0)
-    SM:MessageLoad(12)
+    SM:MessageLoad(12) SM:MessageLoad(1)
     WaitLoads()
-    SM:MessageSet(12)
+    SM:MessageSet(12) SM:MessageSet(1)
+    R.shipped = SM:GetTitleMessageNo(" + (int)titleMessage.ELabels.CREATE_03 + @")
     R.title = SM:GetOptionMessageNo(0)
     R.lines = SM:GetMessage(12, 1)
     R.past = SM:GetMessage(12, 40)
@@ -335,8 +336,8 @@ function Main()
     R.yes = SM:GetSystemMessageNo(0)
     Finish()
 end");
-        Assert.Equal(new object[] { "", "Options", "Sound\nand music", "", 3.0, "", "Yes" },
-            new[] { "before", "title", "lines", "past", "count", "deleted", "yes" }.Select(k => Get(lua, k)).ToArray());
+        Assert.Equal(new object[] { "", "Options", "Sound\nand music", "", 3.0, "", "Yes", "CREATE_03" },
+            new[] { "before", "title", "lines", "past", "count", "deleted", "yes", "shipped" }.Select(k => Get(lua, k)).ToArray());
         Assert.Contains("2", (string)Get(lua, "format"));
         Assert.Contains("6", (string)Get(lua, "format"));
     }
