@@ -498,6 +498,7 @@ function Test()
 	local list = sort.friendObjList
 	byLevel = list[0].friendData.monster.lv .. list[1].friendData.monster.lv .. list[2].friendData.monster.lv
 	local menu = util:GetComponentMyPageMissionMenu(obj)
+	ReadPlayer()
 	menu.friendCharaData = helpers[0].monster
 	menu:InitFormation(6, 4)
 	helperInParty = menu:GetPartyCharaData(4).id == helpers[0].monster.id
