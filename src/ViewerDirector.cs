@@ -80,8 +80,8 @@ public class ViewerDirector : MonoBehaviour
 
 	void Update () 
 	{
-		// INIT lasts one frame. INIT_WAIT repeats every frame until the fade has started and the
-		// loading object is found. Input is handled only after that.
+		// INIT lasts one frame. INIT_WAIT repeats every frame until the system and the fade have
+		// started and the loading object is found. Input is handled only after that.
 		switch(m_step){
 		case EStep.INIT :
 			m_step = EStep.INIT_WAIT;
@@ -91,7 +91,7 @@ public class ViewerDirector : MonoBehaviour
 			if (activeFade){
 				activeFade.SetActive(false);
 			}
-			if(!SystemManager.Instance.IsFadeStart()){
+			if(!SystemManager.Instance.IsSystemStart() || !SystemManager.Instance.IsFadeStart()){
 				break;
 			}
 			SystemManager.Instance.FadeReset(FadeType.MASTER);
