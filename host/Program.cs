@@ -1,10 +1,13 @@
 // The start of the game in src/: Unity's part and no more. Starts the game server stand-in on loopback
 // and points the game at it (GAME_SERVER_URL), puts the game's Resources behind any folders the user
 // gave (GAME_RESOURCES), registers the scene builders, loads the boot scene (the first argument, default
-// "title"; the others are listed in Scenes.Register) and runs the frame loop until Application.Quit.
-// Console input while it runs:
+// "title"; the others are listed in Scenes.Register; "browser" loads the arguments after it) and runs the
+// frame loop until Application.Quit. Console input while it runs:
 //   click <object path>   sends OnClick to that object, as NGUI does on a tap (dialog buttons)
 //   gui <text>            presses the OnGUI button with that text
+//   touch <x> <y> [<x> <y>]  one or two fingers down at (or moved to) these screen positions
+//   lift                  lifts the fingers
+//   show <object path>    logs that object's position and rotation
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -27,6 +30,7 @@ namespace Host
 			Debug.Log("Game server stand-in at " + server.BaseUrl);
 
 			string scene = args.Length > 0 ? args[0] : "title";
+			if (args.Length > 1) Scenes.Addresses = args[1..];
 			Scenes.Register();
 			Scenes.Serve(scene, server);
 			Application.LoadLevel(scene);
@@ -67,9 +71,22 @@ namespace Host
 			{
 				EngineLoop.PressGuiButton(line.Substring(4));
 			}
+			else if (line.StartsWith("touch ") || line == "lift")
+			{
+				string[] at = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				Vector2[] fingers = new Vector2[Math.Min((at.Length - 1) / 2, 2)];
+				for (int i = 0; i < fingers.Length; i++) fingers[i] = new Vector2(float.Parse(at[2 * i + 1]), float.Parse(at[2 * i + 2]));
+				Input.SetTouches(fingers);
+			}
+			else if (line.StartsWith("show "))
+			{
+				GameObject go = GameObject.Find(line.Substring(5).Trim());
+				Debug.Log(go == null ? "show: no active object " + line.Substring(5)
+					: line.Substring(5) + ": position " + go.transform.position + ", rotation " + go.transform.rotation.eulerAngles);
+			}
 			else if (line.Length > 0)
 			{
-				Debug.Log("Commands: click <object path> | gui <text>");
+				Debug.Log("Commands: click <object path> | gui <text> | touch <x> <y> [<x> <y>] | lift | show <object path>");
 			}
 		}
 	}

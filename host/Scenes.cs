@@ -75,13 +75,18 @@ namespace Host
 		static void RegisterApart()
 		{
 			EngineLoop.RegisterScene("viewbattle", ViewBattle);
-			EngineLoop.RegisterScene("viewer", Viewer);
+			EngineLoop.RegisterScene("viewer", () => Viewer(true));
+			EngineLoop.RegisterScene("viewermodels", () => Viewer(false));
 			EngineLoop.RegisterScene("snstest", SnsTest);
 			EngineLoop.RegisterScene("testeffanim", () => new GameObject("TestEffAnim").AddComponent<TestEffAnim>());
 			EngineLoop.RegisterScene("luaresource", LuaResource);
 			EngineLoop.RegisterScene("lightprobes", () => new GameObject("LightProbes").AddComponent<LightProbesPointParam>());
 			EngineLoop.RegisterScene("inventory", Inventory);
+			EngineLoop.RegisterScene("browser", Browser);
 		}
+
+		/// <summary>The addresses the scene "browser" loads: the command line's after the scene name.</summary>
+		public static string[] Addresses = new string[0];
 
 		// What the server serves a scene beyond the game's own. TestEffAnim's clip is in the asset list, so
 		// the start downloads it (TestEffAnim waits for a download) and TestEffAnim then loads it. The
@@ -100,6 +105,10 @@ namespace Host
 						+ "camera/model: BossChara, Animation enter fw at_01 at_02 dmg_01 dmg_02 die";
 				server.Files["Effect/Cmn_hit_10_red.assetbundle"] = "# prefab\n.:";
 			}
+			else if (scene == "browser" && Addresses.Length == 0)
+			{
+				Addresses = new[] { server.PublicBase + "/page/HELP" };
+			}
 		}
 
 		// The battle viewer puts its battle on the layers (the system's scene info looks them up).
@@ -109,24 +118,31 @@ namespace Host
 			new GameObject("ViewBattleDirector").AddComponent<ViewBattleDirector>();
 		}
 
-		// The model viewer: its camera, the swipe menu holding the models by name, and a boss with its
-		// clips (BossChara sorts them by name prefix) below a rig.
-		static void Viewer()
+		// The model viewer: its camera, the swipe menu holding the models by name (a page each over the
+		// whole screen), and, unless in model mode, a boss with its clips (BossChara sorts them by name
+		// prefix) below a rig.
+		static void Viewer(bool boss)
 		{
 			Camera camera = new GameObject("Camera").AddComponent<Camera>();
 			camera.transform.position = new Vector3(0f, 1f, -10f);
 			UISwipeMenu menu = new GameObject("Menu").AddComponent<UISwipeMenu>();
+			menu.areaWidth = menu.areaHeight = 4000f;
+			menu.pageMaxX = ViewerDirector.VIEW_OBJECT_NAME[0].Length;
 			foreach (string[] names in ViewerDirector.VIEW_OBJECT_NAME)
 				foreach (string name in names) Child(menu.gameObject, name);
-			Animation clips = Child(new GameObject("Boss"), "Model", typeof(Animation)).animation;
-			foreach (string name in new[] { "enter", "fw", "at_01", "at_02", "dmg_01", "dmg_02", "die" })
-				clips.AddClip(new AnimationClip { name = name }, name);
-			BossChara boss = clips.gameObject.AddComponent<BossChara>();
+			BossChara bossChara = null;
+			if (boss)
+			{
+				Animation clips = Child(new GameObject("Boss"), "Model", typeof(Animation)).animation;
+				foreach (string name in new[] { "enter", "fw", "at_01", "at_02", "dmg_01", "dmg_02", "die" })
+					clips.AddClip(new AnimationClip { name = name }, name);
+				bossChara = clips.gameObject.AddComponent<BossChara>();
+			}
 			ViewerDirector viewer = new GameObject("ViewerDirector").AddComponent<ViewerDirector>();
-			Serialized(viewer, "m_bossChara", boss);
+			Serialized(viewer, "m_bossChara", bossChara);
 			Serialized(viewer, "m_camera", camera);
 			Serialized(viewer, "m_menu", menu);
-			Serialized(viewer, "m_dispAnmButton", true);
+			Serialized(viewer, "m_dispAnmButton", boss);
 		}
 
 		// The social test bench turns a "Cylinder"; the listener logs the Twitter events.
@@ -166,6 +182,15 @@ namespace Host
 			weapon.equipment = equipment;
 			weapon.slot = InvBaseItem.Slot.Weapon;
 			new GameObject("Storage Slot").AddComponent<UIStorageSlot>().storage = new GameObject("Storage").AddComponent<UIItemStorage>();
+		}
+
+		// The id SDK's page: the web view plug-in with its debug lines on, made ready, loading each address.
+		static void Browser()
+		{
+			ZaltevikUnityBrowserPlugin browser = new GameObject("ZaltevikUnityBrowserPlugin").AddComponent<ZaltevikUnityBrowserPlugin>();
+			browser.isDebug = true;
+			browser.Init();
+			foreach (string address in Addresses) browser.LoadURL(address);
 		}
 
 		// An item's model: a prefab with no file, so a blank placeholder.

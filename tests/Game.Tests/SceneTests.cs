@@ -60,6 +60,48 @@ public class SceneTests : ConsoleTest
         Assert.Empty(EngineLoop.Exceptions);
     }
 
+    // Model mode, started on its own: once the system is up, `model_roll`, a 20 pixel drag to the left
+    // turns the shown model by 10 degrees, two fingers spreading from 200 to 300 pixels move the camera
+    // 0.5 back, `reset` restores both.
+    [Fact]
+    public void TheModelViewerTurnsItsModelZoomsAndResets()
+    {
+        Load("viewermodels");
+        Transform model = GameObject.Find("Menu/X_11_Layer").transform, camera = GameObject.Find("Camera").transform;
+        Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.IsSystemStart() && GameObject.Find("UI_loading(2D)") == null, 3000));
+        EngineLoop.PressGuiButton("model_roll");
+        Fingers(new[] { new Vector2(300, 400) }, new[] { new Vector2(280, 400) }, new Vector2[0]);
+        Assert.Equal(10f, model.rotation.eulerAngles.y, 3);
+        Fingers(new[] { new Vector2(200, 400), new Vector2(400, 400) }, new[] { new Vector2(150, 400), new Vector2(450, 400) }, new Vector2[0]);
+        Assert.Equal(-10.5f, camera.position.z, 3);
+        EngineLoop.PressGuiButton("reset");
+        EngineLoop.Step();
+        Assert.Equal(0f, model.rotation.eulerAngles.y, 3);
+        Assert.Equal(-10f, camera.position.z, 3);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    // The user's fingers, a frame at each set of positions (none: lifted).
+    static void Fingers(params Vector2[][] frames)
+    {
+        foreach (Vector2[] at in frames)
+        {
+            Input.SetTouches(at);
+            EngineLoop.Step();
+        }
+    }
+
+    // The id SDK's web view: Init, then each address loaded gives its page-start and page-finish lines.
+    [Fact]
+    public void TheBrowserPluginGetsThePageEventsOfEachAddress()
+    {
+        Host.Scenes.Addresses = new[] { "http://a.test/one", "http://a.test/two" };
+        Load("browser");
+        Assert.Contains("name = ZaltevikUnityBrowserPlugin\nOnPageStarted : http://a.test/one\nOnPageFinished : http://a.test/one\n"
+            + "OnPageStarted : http://a.test/two\nOnPageFinished : http://a.test/two", m_out.ToString().Replace("\r", ""));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
     [Fact]
     public void TheSocialTestBenchLogsInPostsAndLogsOut()
     {

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input: a headless device with no mouse and idle axes. Keys are pressed by the
-// host or a test through SetKey (the Android back button is KeyCode.Escape), one finger through SetTouch.
+// host or a test through SetKey (the Android back button is KeyCode.Escape), one or two fingers through
+// SetTouch/SetTouches.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,24 +11,30 @@ namespace UnityEngine
 		private static readonly Gyroscope s_gyro = new Gyroscope();
 
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		private static Vector2? s_touch;
-		private static int s_touchFrame;
+		private static Vector2[] s_touches = new Vector2[0];
+		private static readonly int[] s_touchFrame = new int[2];
 
-		public static int touchCount { get { return s_touch.HasValue ? 1 : 0; } }
+		public static int touchCount { get { return s_touches.Length; } }
 		public static bool multiTouchEnabled { get; set; }
 		public static Gyroscope gyro { get { return s_gyro; } }
 
 		public static Touch GetTouch(int index)
 		{
-			if (index != 0 || !s_touch.HasValue) throw new System.ArgumentException("Index out of bounds.");
-			return new Touch(s_touch.Value, s_touchFrame == EngineLoop.s_frame ? TouchPhase.Began : TouchPhase.Moved);
+			if (index < 0 || index >= s_touches.Length) throw new System.ArgumentException("Index out of bounds.");
+			return new Touch(s_touches[index], s_touchFrame[index] == EngineLoop.s_frame ? TouchPhase.Began : TouchPhase.Moved);
 		}
 
 		/// <summary>Host/test side: the finger down at (or moved to) a screen position, or lifted with null. It begins in the next frame.</summary>
 		public static void SetTouch(Vector2? position)
 		{
-			if (position.HasValue && !s_touch.HasValue) s_touchFrame = EngineLoop.s_frame + 1;
-			s_touch = position;
+			SetTouches(position.HasValue ? new[] { position.Value } : new Vector2[0]);
+		}
+
+		/// <summary>Host/test side: up to two fingers at these positions (none: all lifted); a finger not down before begins in the next frame.</summary>
+		public static void SetTouches(params Vector2[] positions)
+		{
+			for (int i = s_touches.Length; i < positions.Length; i++) s_touchFrame[i] = EngineLoop.s_frame + 1;
+			s_touches = positions;
 		}
 
 		public static bool GetMouseButton(int button) { return false; }
