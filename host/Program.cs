@@ -43,7 +43,7 @@ namespace Host
 			double next = 0;
 			while (!EngineLoop.QuitRequested)
 			{
-				while (input.TryDequeue(out string line)) Command(line.Trim());
+				if (input.TryDequeue(out string line)) Command(line.Trim()); // one line a frame, so a finger moves after it is down
 				EngineLoop.Step();
 				next += 1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
 				double wait = next - clock.Elapsed.TotalSeconds;
