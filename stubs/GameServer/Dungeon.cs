@@ -74,6 +74,25 @@ namespace LocalServer
 			return lab["parties"].AsArray().Where(x => partyId < 0 || (int)x["id"] == partyId).SelectMany(x => x["enemyIdList"].AsArray().Select(e => (long)e));
 		}
 
+		/// <summary>The exp an enemy gives: 5 a battle point.</summary>
+		int EnemyExp(long enemy) { return 5 * (int)MasterMonster(enemy)["bp"]; }
+
+		/// <summary>What beating a party drops: its first enemy, as the id of its json_drop_monster_data entry.</summary>
+		JsonArray DropIds(JsonNode lab, int partyId)
+		{
+			List<long> enemies = Enemies(lab).Distinct().ToList();
+			return new JsonArray(Enemies(lab, partyId).Take(1).Select(e => (JsonNode)(enemies.IndexOf(e) + 1)).ToArray());
+		}
+
+		/// <summary>The party fought on a cell (1-based): its battle's, else that of the boss on its block.</summary>
+		static int? PartyAt(JsonNode lab, long x, long y)
+		{
+			JsonNode battle = lab["battles"].AsArray().FirstOrDefault(b => (int)b["x"] == x && (int)b["y"] == y);
+			if (battle != null) return (int)battle["partyId"];
+			int bossId = (int)(lab["blocks"][(int)((y - 1) * (int)lab["width"] + x - 1)]["bossId"] ?? 0);
+			return (int?)lab["bosses"]?.AsArray().FirstOrDefault(b => (int)b["id"] == bossId)?["party_id"];
+		}
+
 		/// <summary>The ActiveLabyrinthInfo params (MapData.cs shapes) of the labyrinth in progress.</summary>
 		JsonNode LabyrinthInfo(Player p, string param)
 		{
@@ -96,7 +115,9 @@ namespace LocalServer
 						["resource"] = (string)lab["resource"], ["footSe"] = (string)lab["footSe"],
 						["totalStep"] = lab["blocks"].AsArray().Count(b => (int)(b["arw"] ?? 0) > 0), ["isRandomMap"] = false, ["eventList"] = new JsonArray() };
 				case "json_event_data": return lab["events"]?.DeepClone() ?? new JsonArray();
-				case "json_boss_data": return new JsonArray();
+				case "json_boss_data":
+					return Arr((lab["bosses"]?.AsArray() ?? new JsonArray()).Select(b => { JsonNode o = b.DeepClone();
+						o["resultMonsterIdList"] = DropIds(lab, (int)b["party_id"]); o["resultItemList"] = new JsonArray(); return o; }));
 				case "json_friend_data": {
 					Monster leader = a.Friend != null ? LeaderOf(a.Friend) : null;
 					if (leader == null) return new JsonArray();
@@ -107,11 +128,11 @@ namespace LocalServer
 				}
 				case "json_battle_data":
 					return Arr(lab["battles"].AsArray().Select(b => (JsonNode)new JsonObject { ["x"] = (int)b["x"], ["y"] = (int)b["y"],
-						["partyId"] = (int)b["partyId"], ["resultMonsterIdList"] = new JsonArray(), ["resultItemList"] = new JsonArray() }));
+						["partyId"] = (int)b["partyId"], ["resultMonsterIdList"] = DropIds(lab, (int)b["partyId"]), ["resultItemList"] = new JsonArray() }));
 				case "map_num": return 1;
 				case "active_num": return a.Floor;
 				case "json_party_data": return lab["parties"].DeepClone();
-				case "json_monster_data": return Arr(enemies.Select(e => { JsonObject c = Chara(e, 1); c["id"] = e; return (JsonNode)c; }));
+				case "json_monster_data": return Arr(enemies.Select(e => { JsonObject c = Chara(e, 1); c["id"] = e; c["exp"] = EnemyExp(e); return (JsonNode)c; }));
 				case "json_player_monster_data": return Arr(party);
 				case "json_skill_data":
 					return Arr(enemies.Select(e => Chara(e, 1)).Concat(party).SelectMany(c => c["skill_id"].AsArray().Select(s => (int)s))
@@ -142,24 +163,25 @@ namespace LocalServer
 			return null;
 		}
 
-		/// <summary>Rewards: the labyrinth's exp and money plus, for each battle won (no enemy left alive), 10 exp, the enemies' gold and the first enemy as a drop.</summary>
+		/// <summary>Rewards: the labyrinth's exp and money plus, for each battle or boss won (no enemy left alive), the enemies' exp and gold and the drops its resultMonsterIdList names.</summary>
 		JsonNode LabyrinthResult(Player p, JsonNode r)
 		{
 			Progress(p, r);
 			Active a = p.Active;
 			JsonNode lab = a.Labyrinth;
-			List<JsonNode> won = (r["battle_result"] as JsonArray ?? new JsonArray()).Where(b => (b["is_alive"] as JsonArray ?? new JsonArray()).All(x => Val(x) == 0))
-				.Select(b => lab["battles"].AsArray().FirstOrDefault(x => (int)x["x"] == Num(b, "x") && (int)x["y"] == Num(b, "y"))).Where(b => b != null).ToList();
-			List<long> beaten = won.SelectMany(b => Enemies(lab, (int)b["partyId"])).ToList();
-			int exp = (int)lab["exp"] + 10 * won.Count, money = (int)lab["money"] + beaten.Sum(e => (int)MasterMonster(e)["drop_gold"]);
+			List<int> won = (r["battle_result"] as JsonArray ?? new JsonArray()).Where(b => (b["is_alive"] as JsonArray ?? new JsonArray()).All(x => Val(x) == 0))
+				.Select(b => PartyAt(lab, Num(b, "x"), Num(b, "y"))).Where(b => b != null).Select(b => b.Value).ToList();
+			List<long> beaten = won.SelectMany(b => Enemies(lab, b)).ToList();
+			long[] dropTable = Enemies(lab).Distinct().ToArray();
+			int exp = (int)lab["exp"] + beaten.Sum(EnemyExp), money = (int)lab["money"] + beaten.Sum(e => (int)MasterMonster(e)["drop_gold"]);
 			int fp = a.Friend != null ? ServerState[7] : 0;
 			List<long> openBefore = OpenLabyrinths(p);
 			bool complete = a.Walked.Contains(Cell(lab, "goalId"));
 			if (complete) p.Cleared.Add(a.LabyrinthId);
 			JsonArray drops = new JsonArray();
-			foreach (JsonNode b in won) {
+			foreach (JsonNode id in won.SelectMany(b => DropIds(lab, b))) {
 				if (p.Monsters.Count >= ServerState[2]) break;
-				Monster m = AddMonster(p, Enemies(lab, (int)b["partyId"]).First());
+				Monster m = AddMonster(p, dropTable[(int)id - 1]);
 				drops.Add(new JsonObject { ["id"] = m.Seq, ["resource"] = (string)MasterMonster(m.MasterId)["resource_name"] });
 			}
 			p.Gold = Math.Min(ServerState[0], p.Gold + money);

@@ -75,6 +75,14 @@ namespace LocalServer
 				foreach (string foot in new[] { "L", "R" }) Files["Sound/SE/" + (string)x.Lab["footSe"] + foot + ".assetbundle"] = "# AudioClip";
 			}
 			Files["3DMap/event_obj/evt_all.assetbundle"] = "# prefab\n.:";
+			// The bosses': each boss enemy's model (a camera rig holding the model and its clips) and the boss stage of its map.
+			foreach (var x in Labyrinths().Where(x => x.Lab["bosses"] != null)) {
+				foreach (JsonNode boss in x.Lab["bosses"].AsArray())
+					foreach (long e in Enemies(x.Lab, (int)boss["party_id"]))
+						Files["3DChara/Boss/" + (string)MasterMonster(e)["resource_name"] + ".assetbundle"] = "# prefab\n.:\ncamera: BossCamera, Animation camera_default\n"
+							+ "camera/model: BossChara, Animation enter fw at_01 at_02 dmg_01 dmg_02 die";
+				Files["3DMap/BossStage/" + (string)x.Lab["resource"] + "/stage.assetbundle"] = "# prefab\n.:";
+			}
 			foreach (string bgm in new[] { "bgm_dungeon", "bgm_battle", "bgm_boss" }) Files["Sound/BGM/" + bgm + ".assetbundle"] = "# AudioClip";
 		}
 
