@@ -141,20 +141,31 @@ public class BattleTests : IDisposable
         return boss;
     }
 
+    static DungeonEntry Entry() { return (SystemManager.Instance.GetActiveDirector() as DungeonDirector)?.dungeonEntry; }
+
+    // From the program's start, the dungeon tests' scene scripts clear labyrinth 1-1-1 by their own walk, then
+    // walk labyrinth 1-1-2 front onto its goal, where its boss waits: the server's model and boss stage.
     [Fact]
     public void BossBattleWithItsModel()
     {
-        BattleCharaData boss = Boss(400, 50);
-        BattleManager bm = Begin(new[] { Chara(400, 60, 0, 10, 0), Chara(400, 60, 0, 9, 1) }, new[] { boss }, true);
-        Fight(bm);
-        CharaManager cm = Chara();
-        Assert.True(cm.IsBoss);
-        Assert.NotNull(cm.getCharaSlot(E1).getObject().GetComponentInChildren<BossChara>());
-        Assert.False(cm.IsAlive(E1));
-        // 400 HP at 120 a turn: four turns; the boss's third choice is its skill, 50 * 150% + 10 to both.
-        Assert.Equal(3, cm.getCharaSlot(E1).ai.lua.GetLocalState(0));
-        Assert.Equal(400 - 50 - 50 - 85, Hp(P1));
-        Assert.Equal(400 - 85, Hp(P2));
+        using DungeonTests save = new DungeonTests();
+        DungeonTests.Start();
+        Assert.True(EngineLoop.RunUntil(() => EngineLoop.QuitRequested, 3000), "1-1-1 was not cleared");
+        DungeonTests.Start("\"front\"", DungeonTests.LABYRINTH_2);
+        HashSet<BossAnmState> played = new HashSet<BossAnmState>();
+        Assert.True(EngineLoop.RunUntil(() => {
+            if (Entry() != null && Entry().IsBattle()) {
+                KopiLuaControllerUtility.Instance.SendButtonMessageClick("BattleStart");
+                played.Add(Chara().getCharaSlot(E1).getObject().GetComponentInChildren<BossChara>().anmState);
+            }
+            return EngineLoop.QuitRequested;
+        }, 6000), "the boss labyrinth was not completed");
+        Assert.Empty(EngineLoop.Exceptions);
+        // It entered, struck, took blows and died; its skill (AT02) is EnemyThink's every third choice.
+        Assert.Superset(new HashSet<BossAnmState> { BossAnmState.ENTER, BossAnmState.AT01, BossAnmState.AT02, BossAnmState.DMG02, BossAnmState.DIE }, played);
+        // Beaten, then the goal: the labyrinth's 80 exp and the boss's 20.
+        Assert.Equal(ComeBackState.RESULT, Common.GlobalWork.gameData.m_comebackState);
+        Assert.Equal(100, KopiLuaControllerUtility.Instance.GetDungeonResultExp());
     }
 
     [Fact]
@@ -219,15 +230,22 @@ public class BattleTests : IDisposable
     }
 
     // From the program's start, the dungeon tests' scene scripts (Dungeon/Res) walk labyrinth 1-1-1 from
-    // (1,1) front, front onto the battle at (3,1), then right; the player taps start when a battle waits.
+    // (1,1) front, front onto the battle at (3,1), then right (and through the warp to the goal); the player
+    // taps start when a battle waits. Walked again by a party that falls, the labyrinth is given up.
     [Fact]
     public void BattleInsideALabyrinthWalkedFromTheStart()
     {
+        using DungeonTests save = new DungeonTests();
         DungeonTests.Start("\"front\", \"front\", \"right\"");
-        Func<DungeonEntry> entry = () => (SystemManager.Instance.GetActiveDirector() as DungeonDirector)?.dungeonEntry;
+        Func<DungeonEntry> entry = Entry;
         Func<List<BattleResultData>> results = () => Common.GlobalWork.gameData.m_dungeon.m_battleResultData;
+        KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+        (int Exp, int Drops) shown = (0, 0);
         Assert.True(EngineLoop.RunUntil(() => {
-            if (entry() != null && entry().IsBattle()) KopiLuaControllerUtility.Instance.SendButtonMessageClick("BattleStart");
+            if (entry() != null && entry().IsBattle()) {
+                util.SendButtonMessageClick("BattleStart");
+                shown = (util.GetBattleResultExp(), util.GetBattleResultMonster(1));
+            }
             return results().Count > 0 && entry().IsIdle() && entry().currentPosY == 2;
         }, 6000), "the walk did not get past the battle");
         // Both enemies fell; the party walked on to (3,2).
@@ -235,6 +253,30 @@ public class BattleTests : IDisposable
         Assert.Equal(new int[6], results()[0].is_alive);
         Assert.True(results()[0].turnCount > 0);
         Assert.Equal(3, entry().currentPosX);
+        // The battle showed its enemies' 5 + 5 exp and one drop of rarity 1; the goal's result paid both
+        // beside the labyrinth's own 50 exp.
+        Assert.True(EngineLoop.RunUntil(() => EngineLoop.QuitRequested, 3000));
+        Assert.Equal((10, 1), shown);
+        Assert.Equal(50 + 10, util.GetDungeonResultExp());
+        Assert.Equal(1, util.GetDungeonResultDataNum((int)DungeonResultItemType.MONSTER));
+        Assert.Empty(EngineLoop.Exceptions);
+
+        // Again, the leader at 1 HP when the battle starts: the party falls, the labyrinth is given up and the
+        // game goes back to the scene that started it, the player's exp and gold as they were.
+        DungeonTests.Start("\"front\", \"front\"");
+        util = KopiLuaControllerUtility.Instance;
+        (int, int)? before = null;
+        Assert.True(EngineLoop.RunUntil(() => {
+            if (entry() != null && entry().IsBattle()) {
+                if (before == null) Chara().getCharaSlot(P1).Status.hp = 1;
+                before ??= (util.GetPlayerData().exp, util.GetPlayerData().gold);
+                util.SendButtonMessageClick("BattleStart");
+            }
+            return EngineLoop.QuitRequested;
+        }, 6000), "the lost battle did not end the labyrinth");
+        Assert.Equal("dungeon_walk", Application.loadedLevelName);
+        Assert.Equal(before, (util.GetPlayerData().exp, util.GetPlayerData().gold));
+        Assert.Equal(ComeBackState.NONE, Common.GlobalWork.gameData.m_comebackState);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }

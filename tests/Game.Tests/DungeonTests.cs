@@ -13,7 +13,7 @@ using Xunit;
 //                                  right -> money event (2,2) -> warp (3,2) -> goal (1,2)
 public class DungeonTests : IDisposable
 {
-    const string LABYRINTH_2 = "1099528404994";
+    internal const string LABYRINTH_2 = "1099528404994";
 
     readonly string m_save = Path.Combine(Path.GetTempPath(), "dungeon-save-" + Guid.NewGuid().ToString("N"));
 
@@ -36,15 +36,17 @@ public class DungeonTests : IDisposable
         if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
     }
 
-    // The program's start in the scene that starts (or resumes) the labyrinth; route replaces the walk's.
-    internal static void Start(string route = null)
+    // The program's start in the scene that starts (or resumes) the labyrinth; route and labyrinth replace the walk's.
+    internal static void Start(string route = null, string labyrinth = null)
     {
         TestGame.Fresh();
         string dir = TestGame.ResourcesFolder();
         foreach (string name in new[] { "dungeon_walk", "dungeon" })
         {
             string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Dungeon", "Res", name + ".bytes"));
-            TestGame.Write(dir, "Res/" + name + ".bytes", route == null ? text : Regex.Replace(text, "^ROUTE = .*$", "ROUTE = { " + route + " }", RegexOptions.Multiline));
+            if (route != null) text = Regex.Replace(text, "^ROUTE = .*$", "ROUTE = { " + route + " }", RegexOptions.Multiline);
+            if (labyrinth != null) text = Regex.Replace(text, "^local LABYRINTH = \"\\d+\"", "local LABYRINTH = \"" + labyrinth + "\"", RegexOptions.Multiline);
+            TestGame.Write(dir, "Res/" + name + ".bytes", text);
         }
         TestGame.Start("dungeon_walk");
     }
