@@ -35,6 +35,7 @@ namespace LocalServer
 				{ "PURCHASE_REQUEST", (s, r) => PurchaseRequest(Me(s), r) }, { "PURCHASE_PROCESS", (s, r) => PurchaseProcess(Me(s)) },
 				{ "PURCHASE_COMPLETE", (s, r) => PurchaseComplete(Me(s), r) },
 				{ "PRESENT_BOX_INDEX", (s, r) => PresentBox(Me(s)) }, { "PRESENT_BOX_RECEIVE", (s, r) => ReceivePresents(Me(s), r) },
+				{ "MONSTER_TRADE", (s, r) => Trade(Me(s), r) },
 				{ "GET_INFORMATION_DATA", (s, r) => new JsonObject { ["result"] = M["information"].DeepClone() } },
 				{ "GET_MONSTER_COLLECTION_DATA", (s, r) => MonsterCollection(Me(s), r) },
 				{ "GET_COMBO_COLLECTION_DATA", (s, r) => ComboCollection(Me(s), r) },
@@ -435,6 +436,25 @@ namespace LocalServer
 			JsonNode box = PresentBox(p);
 			box["monsters_list"] = Charas(p);
 			return box;
+		}
+
+		/// <summary>A tradable monster's entry in the master's trades: the present it is worth (type, target, amount).</summary>
+		JsonNode TradeOf(Monster m) { return Find("trades", "monster_id", m.MasterId); }
+
+		/// <summary>Trades monsters for the presents they are worth (into the present box); one in the party (the leader too) or not tradable refuses the whole trade.</summary>
+		JsonNode Trade(Player p, JsonNode r)
+		{
+			List<Monster> traded = (r["trade_monster_sequential_id_array"] as JsonArray ?? new JsonArray()).Select(n => Val(n)).Distinct()
+				.Select(seq => Owned(p, seq.ToString())).ToList();
+			if (traded.Count == 0 || traded.Any(m => Array.IndexOf(p.Party, m.Seq) >= 0 || TradeOf(m) == null))
+				throw Fail(ERROR_GET_PARAMETER, "monster not tradable");
+			foreach (Monster m in traded) {
+				JsonNode t = TradeOf(m);
+				p.Presents.Add(new Present { Id = m_counter++, Type = (string)t["type"], Target = (long?)t["target"] ?? 0, Amount = (int)t["amount"],
+					Message = "Traded " + (string)MasterMonster(m.MasterId)["name"] });
+			}
+			p.Monsters.RemoveAll(traded.Contains);
+			return new JsonObject { ["monsters_list"] = Charas(p) };
 		}
 
 		// ---- collections ----

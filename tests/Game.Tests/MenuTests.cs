@@ -522,7 +522,7 @@ end", "missionMenu", ".: MyPageMissionMenu, MissionFriendSort\nlist: UISwipeMenu
 	}
 
 	[Fact]
-	public void TradeMenuTakesOnlyTradableMaterialsByDragAndReceivingUpdatesTheMonsters()
+	public void TradeMenuTakesOnlyTradableMaterialsByDragAndTradingFillsThePresentBox()
 	{
 		string icons = "";
 		foreach (string icon in new[] { "slot0", "reserve0", "reserve1" })
@@ -536,34 +536,47 @@ function Icon(menu, name, slot, index)
 	icon.rootMenu = menu
 	if slot < 0 then icon.charaIndex = index else icon.formationNo = slot end
 end
+function Trade(id)
+	local list = util:CreateJsonTable()
+	util:SetJsonTableValue(list, 'trade_monster_sequential_id_array', { id })
+	local req = util:CreateNetworkRequestGeneral('MONSTER_TRADE', list) Wait()
+	return req, util:GetNetResponseId()
+end
 function Test()
 	local menu = LoadPrefab('Menu/tradeMenu'):GetComponent('MyPageTradePresentDragDropMenu')
-	local list = util:CreateJsonTable()
-	util:SetJsonTableValue(list, 'materials', {
-		{ id = 7, amount = 2, is_tradable = true, location = -1, is_leader = false },
-		{ id = 8, amount = 1, is_tradable = false, location = -1, is_leader = false } })
-	menu:SetFormationMax(1) menu:ResetReserveChara() menu:SetReserveList(list, 'materials')
+	-- The welcome presents hold a monster: the leader (reserve0) and it (reserve1) are the materials.
+	local received = util:CreateNetworkRequestGeneral('PRESENT_BOX_RECEIVE', util:CreateJsonTable()) Wait()
+	menu:SetFormationMax(1) menu:ResetReserveChara() menu:SetReserveList(received:GetResult(), 'monsters_list')
+	local list = received:GetResult():GetObjectTable('monsters_list')
 	Icon(menu, 'slot0', 0) Icon(menu, 'reserve0', -1, 0) Icon(menu, 'reserve1', -1, 1)
 	WaitFor('chosen')
-	chosenId = menu:GetPartyCharaData(0):GetLong('id')
+	local chosen = menu:GetPartyCharaData(0):GetLong('id')
+	chosenSecond = chosen == util:CreateJsonTableArgument(list[1]):GetLong('id')
+	local _, refused = Trade(util:CreateJsonTableArgument(list[0]):GetLong('id'))
+	leaderRefused = refused
+	local traded = Trade(chosen)
+	menu:SetPlayerCharaList(traded)
+	monsters = util:GetPlayerCharaCount()
+	local box = util:CreateNetworkRequestGeneral('PRESENT_BOX_INDEX', nil) Wait()
+	local present = util:CreateJsonTableArgument(box:GetResult():GetObjectTable('list')[0])
+	gained = box:GetResult():GetObjectTable('list').Count .. ' ' .. present:GetString('type') .. ' ' .. present:GetInt('amount')
 	WaitFor('removed')
 	emptied = menu:GetPartyCharaData(0) == nil
-	local received = util:CreateNetworkRequestGeneral('PRESENT_BOX_RECEIVE', util:CreateJsonTable()) Wait()
-	menu:SetPlayerCharaList(received)
-	monsters = util:GetPlayerCharaCount()
 end", "tradeMenu", ".: MyPageTradePresentDragDropMenu" + icons);
 
 		const string MENU = "tradeMenu(Clone)/";
-		Drag(MENU + "reserve1", MENU + "slot0");   // not tradable
-		Drag(MENU + "reserve0", MENU + "slot0");
+		Drag(MENU + "reserve0", MENU + "slot0");   // the leader
+		Drag(MENU + "reserve1", MENU + "slot0");
 		Continue(lua, "chosen");
-		Assert.Equal(7.0, Get(lua, "chosenId"));
+		Assert.Equal(true, Get(lua, "chosenSecond"));
 		Assert.Equal(2.0, Get(lua, "starts"));
 		Assert.Equal(2.0, Get(lua, "ends"));
+		Assert.Equal(404.0, Get(lua, "leaderRefused"));
+		Assert.Equal(1.0, Get(lua, "monsters"));
+		Assert.Equal("1 sp 1", Get(lua, "gained"));
 		Drag(MENU + "slot0", null);
 		Continue(lua, "removed");
 		Assert.Equal(true, Get(lua, "emptied"));
 		Assert.Equal(1.0, Get(lua, "resets"));
-		Assert.Equal(2.0, Get(lua, "monsters"));
 	}
 }
