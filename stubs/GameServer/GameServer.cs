@@ -51,6 +51,12 @@ namespace LocalServer
 			{ "AssetList.txt", "1,0\n" }, { "AssetMessageList.txt", "1,0\n" } };
 		/// <summary>Binary files (archives) served under the DOWNLOAD URL beside Files.</summary>
 		public readonly Dictionary<string, byte[]> Data = new Dictionary<string, byte[]>();
+		/// <summary>A file of the folder named by GAME_DOWNLOADS (served in front of Data and Files, read anew on each call), or null.</summary>
+		static byte[] Download(string name)
+		{
+			string dir = Environment.GetEnvironmentVariable("GAME_DOWNLOADS");
+			return !string.IsNullOrEmpty(dir) && File.Exists(Path.Combine(dir, name)) ? File.ReadAllBytes(Path.Combine(dir, name)) : null;
+		}
 		public bool EnablePurchase { get; set; }
 		/// <summary>Error paths: the next call of a route ("auth/init", "ACCESS", ...) is answered with this id and plain body instead; an id of 500 or more fails the HTTP call itself.</summary>
 		public readonly System.Collections.Concurrent.ConcurrentDictionary<string, (int Id, string Body)> FailNext = new System.Collections.Concurrent.ConcurrentDictionary<string, (int Id, string Body)>();
@@ -119,7 +125,7 @@ namespace LocalServer
 			try {
 				string path = ctx.Request.Url.AbsolutePath;
 				string route = path.StartsWith(PathRoot) ? path.Substring(PathRoot.Length) : null;
-				if (route != null && route.StartsWith("dl/") && Data.TryGetValue(route.Substring(3), out byte[] data)) {
+				if (route != null && route.StartsWith("dl/") && (Download(route.Substring(3)) is byte[] data || Data.TryGetValue(route.Substring(3), out data))) {
 					ctx.Response.ContentLength64 = data.Length;
 					ctx.Response.OutputStream.Write(data, 0, data.Length);
 					ctx.Response.Close();

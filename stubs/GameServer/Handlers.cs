@@ -80,7 +80,7 @@ namespace LocalServer
 			return new JsonObject { ["resources"] = Url("AUTH_RESOURCE"), ["pid"] = s.Account.Player.Id.ToString() };
 		}
 
-		int ListVersion(string name) { return int.Parse(Files[name].Split('\n')[0].Split(',')[0]); }
+		int ListVersion(string name) { return int.Parse((Download(name) is byte[] b ? Encoding.UTF8.GetString(b) : Files[name]).Split('\n')[0].Split(',')[0]); }
 
 		JsonNode Resource(Session s, JsonNode r)
 		{

@@ -115,15 +115,16 @@ public class PluginTests : IDisposable
     }
 
     [Fact]
-    public void BootDownloadsTheListedFileAndArchiveThenLoadsFromTheBoundArchive()
+    public void BootDownloadsTheFolderBindsTheArchiveAndARaisedListDownloadsAgain()
     {
-        MemoryStream archive = new MemoryStream();
-        using (ZipArchive zip = new ZipArchive(archive, ZipArchiveMode.Create, true))
+        string dir = Directory.CreateTempSubdirectory().FullName;
+        Environment.SetEnvironmentVariable("GAME_DOWNLOADS", dir);
+        TestGame.Write(dir, "Res/news.assetbundle", "hello");
+        TestGame.Write(dir, "data/pack", "");
+        using (ZipArchive zip = ZipFile.Open(Path.Combine(dir, "data/pack"), ZipArchiveMode.Update))
         using (StreamWriter w = new StreamWriter(zip.CreateEntry("Res/packed.bytes").Open()))
             w.Write("return 'from the archive'");
-        TestGame.Server.Files["AssetList.txt"] = "6000,0\n4,Res/news,4,11,5\n18,data/pack,8,22," + archive.Length + "\n";
-        TestGame.Server.Files["Res/news.assetbundle"] = "hello";
-        TestGame.Server.Data["data/pack"] = archive.ToArray();
+        TestGame.Write(dir, "AssetList.txt", "6000,0\n4,Res/news,4,11,5\n18,data/pack,8,22," + new FileInfo(Path.Combine(dir, "data/pack")).Length + "\n");
         try
         {
             TestGame.Start();
@@ -136,12 +137,25 @@ public class PluginTests : IDisposable
             SystemIO.UniqueID lua = io.RequestLoad("Res/packed", EResourceDataType.LUA, EResourceLocation.OVER_RIDE);
             Assert.True(EngineLoop.RunUntil(() => io.GetRequestPhase(lua) == SystemIO.ERequestPhase.OPEN, 100));
             Assert.Equal("return 'from the archive'", Encoding.UTF8.GetString(io.GetLua(lua)));
+
+            // The list raised in the folder while the game runs, with a file not there yet: the version check
+            // is answered 108, whose dialog returns to title; the new download fails on the missing file, and
+            // the download error dialog's YES (right) retries it once the file is there.
+            string dialog = "UI_System(2D)/Camera/Anchor/Panel/subWindow(Clone)/";
+            TestGame.Write(dir, "AssetList.txt", "6001,0\n4,Res/news,4,12,5\n4,Res/later,4,1,5\n");
+            KopiLuaControllerUtility.Instance.NetworkRequestResistAssetListVersion();
+            Assert.True(EngineLoop.RunUntil(() => GameObject.Find(dialog + "button_C") != null, 300));
+            GameObject.Find(dialog + "button_C").SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            Assert.True(EngineLoop.RunUntil(() => !SystemManager.Instance.IsSystemStart() && GameObject.Find(dialog + "button_R") != null, 600));
+            TestGame.Write(dir, "Res/later.assetbundle", "later");
+            GameObject.Find(dialog + "button_R").SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+            Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.IsSystemStart(), 600));
+            Assert.Equal("12", File.ReadAllText(Path.Combine(cache, "Res/news.v")));
+            Assert.Equal("later", File.ReadAllText(Path.Combine(cache, "Res/later.assetbundle")));
         }
         finally
         {
-            TestGame.Server.Files["AssetList.txt"] = "1,0\n";
-            TestGame.Server.Files.Remove("Res/news.assetbundle");
-            TestGame.Server.Data.Remove("data/pack");
+            Environment.SetEnvironmentVariable("GAME_DOWNLOADS", null);
         }
     }
 }
