@@ -141,8 +141,6 @@ public class BattleTests : IDisposable
         return boss;
     }
 
-    static DungeonEntry Entry() { return (SystemManager.Instance.GetActiveDirector() as DungeonDirector)?.dungeonEntry; }
-
     // From the program's start, the dungeon tests' scene scripts clear labyrinth 1-1-1 by their own walk, then
     // walk labyrinth 1-1-2 front onto its goal, where its boss waits: the server's model and boss stage.
     [Fact]
@@ -154,7 +152,7 @@ public class BattleTests : IDisposable
         DungeonTests.Start("\"front\"", DungeonTests.LABYRINTH_2);
         HashSet<BossAnmState> played = new HashSet<BossAnmState>();
         Assert.True(EngineLoop.RunUntil(() => {
-            if (Entry() != null && Entry().IsBattle()) {
+            if (DungeonTests.Entry != null && DungeonTests.Entry.IsBattle()) {
                 KopiLuaControllerUtility.Instance.SendButtonMessageClick("BattleStart");
                 played.Add(Chara().getCharaSlot(E1).getObject().GetComponentInChildren<BossChara>().anmState);
             }
@@ -237,7 +235,7 @@ public class BattleTests : IDisposable
     {
         using DungeonTests save = new DungeonTests();
         DungeonTests.Start("\"front\", \"front\", \"right\"");
-        Func<DungeonEntry> entry = Entry;
+        Func<DungeonEntry> entry = () => DungeonTests.Entry;
         Func<List<BattleResultData>> results = () => Common.GlobalWork.gameData.m_dungeon.m_battleResultData;
         KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
         (int Exp, int Drops) shown = (0, 0);

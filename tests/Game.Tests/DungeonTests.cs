@@ -59,7 +59,7 @@ public class DungeonTests : IDisposable
         Assert.Empty(EngineLoop.Exceptions);
     }
 
-    static DungeonEntry Entry
+    internal static DungeonEntry Entry
     {
         get { DungeonDirector director = SystemManager.Instance.GetActiveDirector() as DungeonDirector; return director != null ? director.dungeonEntry : null; }
     }
