@@ -118,14 +118,14 @@ namespace Host
 			new GameObject("ViewBattleDirector").AddComponent<ViewBattleDirector>();
 		}
 
-		// The model viewer: its camera, the swipe menu holding the models by name (a page each over the
-		// whole screen), and, unless in model mode, a boss with its clips (BossChara sorts them by name
+		// The model viewer: its camera, the swipe menu under a panel (it tells its parent when a swipe starts
+		// and ends) holding the models by name (a page each over the whole screen), and, unless in model mode, a boss with its clips (BossChara sorts them by name
 		// prefix) below a rig.
 		static void Viewer(bool boss)
 		{
 			Camera camera = new GameObject("Camera").AddComponent<Camera>();
 			camera.transform.position = new Vector3(0f, 1f, -10f);
-			UISwipeMenu menu = new GameObject("Menu").AddComponent<UISwipeMenu>();
+			UISwipeMenu menu = Child(new GameObject("Panel"), "Menu", typeof(UISwipeMenu)).GetComponent<UISwipeMenu>();
 			menu.areaWidth = menu.areaHeight = 4000f;
 			menu.pageMaxX = ViewerDirector.VIEW_OBJECT_NAME[0].Length;
 			foreach (string[] names in ViewerDirector.VIEW_OBJECT_NAME)

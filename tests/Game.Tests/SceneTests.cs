@@ -62,12 +62,12 @@ public class SceneTests : ConsoleTest
 
     // Model mode, started on its own: once the system is up, `model_roll`, a 20 pixel drag to the left
     // turns the shown model by 10 degrees, two fingers spreading from 200 to 300 pixels move the camera
-    // 0.5 back, `reset` restores both.
+    // 0.5 back, `reset` restores both; `menu_roll`, a swipe to the left turns the menu to the next model.
     [Fact]
     public void TheModelViewerTurnsItsModelZoomsAndResets()
     {
         Load("viewermodels");
-        Transform model = GameObject.Find("Menu/X_11_Layer").transform, camera = GameObject.Find("Camera").transform;
+        Transform model = GameObject.Find("Panel/Menu/X_11_Layer").transform, camera = GameObject.Find("Camera").transform;
         Assert.True(EngineLoop.RunUntil(() => SystemManager.Instance.IsSystemStart() && GameObject.Find("UI_loading(2D)") == null, 3000));
         EngineLoop.PressGuiButton("model_roll");
         Fingers(new[] { new Vector2(300, 400) }, new[] { new Vector2(280, 400) }, new Vector2[0]);
@@ -78,6 +78,9 @@ public class SceneTests : ConsoleTest
         EngineLoop.Step();
         Assert.Equal(0f, model.rotation.eulerAngles.y, 3);
         Assert.Equal(-10f, camera.position.z, 3);
+        EngineLoop.PressGuiButton("menu_roll");
+        Fingers(new[] { new Vector2(500, 400) }, new[] { new Vector2(360, 400) }, new Vector2[0]);
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("Panel/Menu").GetComponent<UISwipeMenu>().pageX == 1, 300));
         Assert.Empty(EngineLoop.Exceptions);
     }
 
