@@ -136,7 +136,7 @@ public class DungeonDirector : DirectorBase
 	{
 		this.m_dungeonEntry.Init();
 
-		// The party is built only on a fresh entry; when coming back, no players are added here.
+		// The party is built only on a fresh entry; when coming back, none is built here.
 		if (GlobalWork.gameData.m_comebackState == ComeBackState.NONE) {
 			int i = 0;
 			List<CharaData> pList = new List<CharaData>();
@@ -165,6 +165,11 @@ public class DungeonDirector : DirectorBase
 			}
 			this.m_charaManager.Add(playerInfs, playerLeader);
 			this.m_charaManager.setVisible(true);
+		}
+		// On the next floor the party held here goes on; after a new start none is held (no leader yet), and
+		// the party saved for that floor comes back.
+		else if (GlobalWork.gameData.m_comebackState == ComeBackState.DUNGEON_CONTINUE && this.m_charaManager.leaderPos == 0) {
+			this.m_charaManager.Load();
 		}
 	}
 	

@@ -133,6 +133,51 @@ public class DungeonTests : IDisposable
         }
     }
 
+    // The party on the dungeon's CharaManager: each player's monster and HP (now/max).
+    static string Party()
+    {
+        CharaManager cm = GameObject.Find("CharaManager").GetComponent<CharaManager>();
+        return string.Join(" ", Enumerable.Range((int)CharaPosition.PlayerFront1, 6).Select(pos => cm.getCharaSlot((CharaPosition)pos))
+            .Where(slot => slot != null).Select(slot => slot.Status.id + ":" + slot.Status.hp + "/" + slot.Status.hpMax));
+    }
+
+    // After the battle at (3,1) the labyrinth is saved for its next floor (DUNGEON_CONTINUE) and the program
+    // stops before that floor is walked; a new start comes back to the floor's start with the party as it
+    // was saved, which wins the floor's battle at (3,1).
+    [Fact]
+    public void ContinueSaveThenFreshStartBringsThePartyBack()
+    {
+        TestGame.Server = GameServer.Start(m_save);
+        try
+        {
+            Start("\"front\", \"front\", \"next\"");
+            RunUntil(() => {
+                if (Entry != null && Entry.IsBattle()) KopiLuaControllerUtility.Instance.SendButtonMessageClick("BattleStart");
+                return GlobalWork.gameData.m_comebackState == ComeBackState.DUNGEON_CONTINUE && !KopiLuaControllerUtility.Instance.NetRequestExist();
+            });
+            // The party as the battle left it, below full HP.
+            string party = Party();
+            Assert.Matches(@"^(\d+:\d+/\d+ ?)+$", party);
+            Assert.DoesNotMatch(@":(\d+)/\1\b", party);
+
+            TestGame.Server = GameServer.Start(m_save);
+            Start("\"front\", \"front\"");
+            RunUntil(() => WaitingOnCell(4));
+            Assert.Equal(party, Party());
+            // The floor's battle: won, and the party waits at (3,1) for the next push.
+            RunUntil(() => {
+                if (Entry.IsBattle()) KopiLuaControllerUtility.Instance.SendButtonMessageClick("BattleStart");
+                return GlobalWork.gameData.m_dungeon.m_battleResultData.Count == 2 && Entry.pushButtonNum > 0;
+            });
+            Assert.Equal((3, 1), (Entry.currentPosX, Entry.currentPosY));
+            Assert.Equal(new int[6], GlobalWork.gameData.m_dungeon.m_battleResultData[1].is_alive);
+        }
+        finally
+        {
+            TestGame.Server = null;
+        }
+    }
+
     [Fact]
     public void RetireEndsTheLabyrinthItsPowerComesBackOverTime()
     {
