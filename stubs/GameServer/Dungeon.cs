@@ -163,7 +163,7 @@ namespace LocalServer
 			return null;
 		}
 
-		/// <summary>Rewards: the labyrinth's exp and money plus, for each battle or boss won (no enemy left alive), the enemies' exp and gold and the drops its resultMonsterIdList names.</summary>
+		/// <summary>Rewards: the labyrinth's exp and money, the gold of each money event (type 1) whose map flag (bit id - 1, the map script's mark) the walk set, plus, for each battle or boss won (no enemy left alive), the enemies' exp and gold and the drops its resultMonsterIdList names.</summary>
 		JsonNode LabyrinthResult(Player p, JsonNode r)
 		{
 			Progress(p, r);
@@ -174,6 +174,7 @@ namespace LocalServer
 			List<long> beaten = won.SelectMany(b => Enemies(lab, b)).ToList();
 			long[] dropTable = Enemies(lab).Distinct().ToArray();
 			int exp = (int)lab["exp"] + beaten.Sum(EnemyExp), money = (int)lab["money"] + beaten.Sum(e => (int)MasterMonster(e)["drop_gold"]);
+			money += (lab["events"]?.AsArray() ?? new JsonArray()).Where(e => (int)e["type"] == 1 && (a.Flags >> ((int)e["id"] - 1) & 1) != 0).Sum(e => (int)e["arg"][0]);
 			int fp = a.Friend != null ? ServerState[7] : 0;
 			List<long> openBefore = OpenLabyrinths(p);
 			bool complete = a.Walked.Contains(Cell(lab, "goalId"));

@@ -92,10 +92,14 @@ public class DungeonTests : IDisposable
         Assert.Equal((1, 2), (Entry.currentPosX, Entry.currentPosY));
         KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
         Assert.True(util.GetDungeonFlag(1));
-        // The event's 30 gold, then the result read back: the labyrinth's 50 exp and 100 gold.
+        // The result read back: the labyrinth's 50 exp and 100 gold with the event's 30, listed once; the
+        // server paid the same 130 on the player's 1100.
         Assert.Equal(50, util.GetDungeonResultExp());
         Assert.Equal(130, util.GetDungeonResultGold());
         Assert.Equal(ComeBackState.RESULT, GlobalWork.gameData.m_comebackState);
+        NetReqPlayerHomeInfo home = new NetReqPlayerHomeInfo();
+        Finish(home);
+        Assert.Equal(1230, ((JsonTable)home.GetResult()).GetObject<PlayerData>("player").gold);
         // The server took the walked points as reaching the goal: the labyrinth is cleared and the next one open.
         Finish(new NetworkRequestLabyrinthDecision(LABYRINTH_2, "0"));
     }
