@@ -119,8 +119,8 @@ namespace Host
 		}
 
 		// The model viewer: its camera, the swipe menu under a panel (it tells its parent when a swipe starts
-		// and ends) holding the models by name (a page each over the whole screen), and, unless in model mode, a boss with its clips (BossChara sorts them by name
-		// prefix) below a rig.
+		// and ends) holding the models by name (a page each over the whole screen), and, unless in model mode,
+		// a boss with its clips (BossChara sorts them by name prefix) below a rig.
 		static void Viewer(bool boss)
 		{
 			Camera camera = new GameObject("Camera").AddComponent<Camera>();
