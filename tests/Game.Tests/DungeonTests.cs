@@ -145,6 +145,12 @@ public class DungeonTests : IDisposable
             .Where(slot => slot != null).Select(slot => slot.Status.id + ":" + slot.Status.hp + "/" + slot.Status.hpMax));
     }
 
+    // The player taps start when a battle waits.
+    static void TapStartOnBattle()
+    {
+        if (Entry != null && Entry.IsBattle()) KopiLuaControllerUtility.Instance.SendButtonMessageClick("BattleStart");
+    }
+
     // After the battle at (3,1) the labyrinth is saved for its next floor (DUNGEON_CONTINUE) and the program
     // stops before that floor is walked; a new start comes back to the floor's start with the party as it
     // was saved, which wins the floor's battle at (3,1).
@@ -156,7 +162,7 @@ public class DungeonTests : IDisposable
         {
             Start("\"front\", \"front\", \"next\"");
             RunUntil(() => {
-                if (Entry != null && Entry.IsBattle()) KopiLuaControllerUtility.Instance.SendButtonMessageClick("BattleStart");
+                TapStartOnBattle();
                 return GlobalWork.gameData.m_comebackState == ComeBackState.DUNGEON_CONTINUE && !KopiLuaControllerUtility.Instance.NetRequestExist();
             });
             // The party as the battle left it, below full HP.
@@ -170,7 +176,7 @@ public class DungeonTests : IDisposable
             Assert.Equal(party, Party());
             // The floor's battle: won, and the party waits at (3,1) for the next push.
             RunUntil(() => {
-                if (Entry.IsBattle()) KopiLuaControllerUtility.Instance.SendButtonMessageClick("BattleStart");
+                TapStartOnBattle();
                 return GlobalWork.gameData.m_dungeon.m_battleResultData.Count == 2 && Entry.pushButtonNum > 0;
             });
             Assert.Equal((3, 1), (Entry.currentPosX, Entry.currentPosY));
