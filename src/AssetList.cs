@@ -136,6 +136,7 @@ public class AssetList {
 
 			// ファイルリストをシリアライズ.
 			m_pathData = setUpPathData( Encoding.UTF8.GetString( m_serverData.bytes ) , out m_serverHeader );
+			m_reverseReferenceTable = null;
 			// A list with header version 5000 or less yields no update entries and no lookups, but
 			// SetUp still finishes.
 			if( m_serverHeader.version <= 5000 ) {
