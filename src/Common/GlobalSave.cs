@@ -34,14 +34,15 @@ namespace Common
         public const string HASH_DATA_KEY_1 = "YOJub8xW";
 
         /// <summary>
-        /// Only PlayerPrefs entries under the primary names are blanked; the cache files and every
-        /// _1 entry are left as they are.
+        /// Only PlayerPrefs entries under the primary names and the _1 hash are blanked; the cache
+        /// files are left as they are.
         /// </summary>
         public static void ClearGlobalSave()
         {
             PlayerPrefs.SetString(USER_DATA_KEY, string.Empty);
             PlayerPrefs.SetString(COMEBACK_DATA_KEY, string.Empty);
             PlayerPrefs.SetString(HASH_DATA_KEY, string.Empty);
+            PlayerPrefs.SetString(HASH_DATA_KEY_1, string.Empty);
 
             PlayerPrefs.SetString(BATTLE_DATA_KEY, string.Empty);
             PlayerPrefs.SetString(CHARA_DATA_KEY, string.Empty);
