@@ -353,6 +353,7 @@ static readonly LayerData[] layer=new LayerData[]{
 				GameObject find=GameObject.Find(st);
 				if(find==null){
 					Debug.Log(st +"="+find);
+					continue;
 				}
 				button = find.GetComponent<UIButtonMessage>();
 				button.target = callback;
