@@ -34,7 +34,7 @@ public class CommonID : IJsonReplaceType<long>
 	
 	public int GetKind()
 	{
-        return (int)(m_id / KIND_UNIT & KIND_MAX);
+        return (int)((m_id >> 56) & KIND_MAX);
 	}
 	
 	/// <summary>
@@ -79,7 +79,7 @@ public class CommonID : IJsonReplaceType<long>
 	
 	public int GetLabyrinthWorldNumber()
 	{
-		return ((int)(m_id / WORLD_UNIT)) & NUMBER_MAX;
+		return ((int)(m_id >> 40)) & NUMBER_MAX;
 	}
 
     public void SetLabyrinthAreaNumber(int area)
@@ -90,7 +90,7 @@ public class CommonID : IJsonReplaceType<long>
 
     public int GetLabyrinthAreaNumber()
     {
-        return ((int)(m_id / AREA_UNIT)) & NUMBER_MAX;
+        return ((int)(m_id >> 24)) & NUMBER_MAX;
     }
 
     /// <summary>
@@ -113,22 +113,12 @@ public class CommonID : IJsonReplaceType<long>
     }
 
 	/// <summary>
-	/// Two-step powers keep shifts of 32 or more from wrapping in int. Example: GetData(24, 16)
+	/// A two-step power keeps sizes of 32 or more from wrapping in int. Example: GetData(24, 16)
 	/// reads the same bits as GetLabyrinthAreaNumber.
 	/// </summary>
 	public int GetData(int bitIndex, int bitSize)
 	{
-        long a = 1;
         long b = 1;
-        if (bitIndex < 32)
-        {
-            a = 1 << bitIndex;
-        }
-        else
-        {
-            a = (1L << 32) * (1 << (bitIndex - 32));
-        }
-
 		if (bitSize < 32)
 		{
 			b = 1 << bitSize;
@@ -139,7 +129,7 @@ public class CommonID : IJsonReplaceType<long>
 		}
 		b--;
 		
-		return (int)((m_id / a) & b);
+		return (int)((m_id >> bitIndex) & b);
 	}
 	
 	public static explicit operator CommonID(long l)
