@@ -656,7 +656,7 @@ public class DungeonEntry : MonoBehaviour
 					}
 					else
 					{
-						m_step = EDungeonEntryStep.EVENT_INIT;
+						m_step = EDungeonEntryStep.AFTER_BATTLE_EVENT_INIT;
 					}
 				}
 				break;
@@ -2033,7 +2033,10 @@ public class DungeonEntry : MonoBehaviour
 				SystemManager.Instance.FadeIn(FadeType.MASTER, 0.5f);
 			}
 
-			m_bgParam.SetRender();
+			if(m_bgParam != null)
+			{
+				m_bgParam.SetRender();
+			}
 
 			// メニューはダンジョンストーリー用
 			GameObject			menuObj	= SystemManager.Instance.GetSystemSceneInfo().GetLayerObject(SystemTask.SystemSceneInfo.ELayer.UI_MAIN);
