@@ -482,6 +482,7 @@ public class JsonTable
             {
                 m_object = null;
             }
+            return;
         }
 
         List<object> array = TryCastArray();
@@ -1044,7 +1045,7 @@ public class JsonTable
                 }
                 else
                 {
-                    Debug.Log("セットできませんでした:" + kvp.Key + ":" + kvp.Value.ToString());
+                    Debug.Log("セットできませんでした:" + kvp.Key + ":" + kvp.Value);
                 }
             }
             return ret;
