@@ -49,4 +49,12 @@ public class KopiLuaControllerResourceBehaviour : MonoBehaviour {
 			break;
 		}
 	}
+
+	// 破棄処理
+	void OnDestroy () {
+		if( m_lua != null ){
+			m_lua.Destroy();
+			m_lua = null;
+		}
+	}
 }
