@@ -167,7 +167,9 @@ public class KopiLuaController : MonoBehaviour
 			co.state = m_lua.CreateCoroutine();
 			m_coroutines[funcName] = co;
 			m_lua.CallCoroutine(co.state, funcName, args);
-			Settle(funcName, co, KopiLua.Lua.lua_status(co.state));
+			// CallCoroutine has logged an error itself, so it only ends the coroutine here.
+			int status = KopiLua.Lua.lua_status(co.state);
+			Settle(funcName, co, status > KopiLua.Lua.LUA_YIELD ? 0 : status);
 			return 0;
 		});
 	}

@@ -107,6 +107,10 @@ public class KopiLuaInterface
 			return true;
 		}
 
+		if( result != KopiLua.Lua.LUA_YIELD ){
+			OutputError( "CallCoroutine", coroutineState );
+		}
+
 		return false;
 	}
 
@@ -128,6 +132,7 @@ public class KopiLuaInterface
 		} catch (Exception e) {
 			Debug.Log(e.Message);
 
+			LuaDLL.lua_pushstring( m_lua.luaState, e.Message );
 			OutputError( "DoCode", m_lua.luaState );
 		}
 
@@ -180,15 +185,15 @@ public class KopiLuaInterface
 			return;
 		}
 		
-		// Outside debug builds nothing is logged and the message is not popped.
+		// Outside debug builds nothing is logged; the message is popped either way.
 		if( Debug.isDebugBuild )	{
 			string msg = LuaDLL.lua_tostring(L, -1);
 			Debug.LogError("lua error " + param + ":" + msg);
 			
 			PrintStack(L);
-			
-			KopiLua.Lua.lua_pop(L, 1);
 		}
+
+		KopiLua.Lua.lua_pop(L, 1);
 	}
 	
 	// スタックの情報を出力します

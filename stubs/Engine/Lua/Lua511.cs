@@ -52,6 +52,11 @@ namespace Lua511
 			luaState.Pop(amount);
 		}
 
+		public static void lua_pushstring(lua_State luaState, string str)
+		{
+			luaState.Push(DynValue.NewString(str));
+		}
+
 		public static bool lua_checkstack(lua_State luaState, int extra)
 		{
 			return true;

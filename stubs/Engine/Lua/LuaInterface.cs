@@ -67,18 +67,13 @@ namespace LuaInterface
 			set { m_script.Globals.Set(fullPath, ToLua(m_script, value)); }
 		}
 
-		// Runs a chunk; on an error leaves its message on the stack (for OutputError) and throws.
+		// Runs a chunk; on an error the stack is left as it was and the error is thrown.
 		public object[] DoString(string chunk)
 		{
-			try {
-				DynValue r = m_script.DoString(chunk);
-				int top = luaState.Top;
-				luaState.PushResults(r, -1);
-				return PopObject(luaState, top);
-			} catch (Exception e) {
-				luaState.Push(DynValue.NewString(KopiLua.Lua.ErrorText(e)));
-				throw;
-			}
+			DynValue r = m_script.DoString(chunk);
+			int top = luaState.Top;
+			luaState.PushResults(r, -1);
+			return PopObject(luaState, top);
 		}
 
 		public void PushObject(object o)
