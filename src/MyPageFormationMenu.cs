@@ -898,7 +898,7 @@ public class MyPageFormationMenu : MyPageDragDropMenuBase
         {
             // If only one character fit, it is moved to index 1 so it still lands in the leader
             // slot.
-            if(1 >= monsterData.Count)
+            if(1 == monsterData.Count)
             {
                 monsterData.Add(null);
                 monsterData[1] = monsterData[0];

@@ -374,6 +374,8 @@ function Test()
 	serverLocation, serverLeader = chara.location, chara.is_leader
 	menu:SetRecommendMonster(99)
 	recommended = { menu:GetLeaderPos(), menu:GetFriendPos(), menu:GetPartyCharaID(1) ~= -1 }
+	menu:SetRecommendMonster(0)
+	noneFits = menu:GetPartyCharaID(1)
 end", "formationMenu", FORMATION_PREFAB);
 
 		const string MENU = "formationMenu(Clone)/";
@@ -402,6 +404,7 @@ end", "formationMenu", FORMATION_PREFAB);
 		Assert.Equal(1.0, Get(lua, "serverLocation"));
 		Assert.Equal(true, Get(lua, "serverLeader"));
 		Assert.Equal(new object[] { 1.0, 4.0, true }, lua.Call("Unpack", "recommended"));
+		Assert.Equal(-1.0, Get(lua, "noneFits"));   // a budget below every monster's bp leaves the party empty
 	}
 
 	[Fact]
