@@ -701,7 +701,7 @@ public class MyPageMissionMenu : MyPageDragDropMenuBase
         {
             // Slots holding -1 add nothing. Example: two members with atk 100 and 150 give atk
             // 250.
-            if (m_formationIDData[i] != -1)
+            if (m_formationIDData[i] != -1 || (i == m_friendPos && m_friendCharaData != null))
             {
                 CharaData charaData;
                 // フレンド以外なら保持番号をもとにとりあえず取得
@@ -745,9 +745,9 @@ public class MyPageMissionMenu : MyPageDragDropMenuBase
             if (m_initFormationIDData[i] != -1)
             {
                 CharaData charaData = Common.GlobalWork.GetPlayerCharaFromID(m_initFormationIDData[i]);
-                // Totals the loaded formation. The slot at the current m_friendPos is left out
+                // Totals the loaded formation. The slot at the loaded m_initFriendPos is left out
                 // entirely, BP included.
-                if( charaData != null && m_friendPos != i ){
+                if( charaData != null && m_initFriendPos != i ){
 					status.atk += charaData.atk;
 					status.def += charaData.def;
 					status.hp += charaData.hpMax;
