@@ -333,36 +333,43 @@ public class NetworkCookie
 		{
 			if ((name != null) && (value != null))
 			{
-				string valText;
-
-				Cookie cookie = new Cookie(name, value);
-
-				DateTime dateTime;
-				if (dic.TryGetValue("expires", out valText)
-						&& (valText != null)
-						&& DateTime.TryParse(valText, out dateTime))
+				try
 				{
-					cookie.Expires = dateTime;
-				}
+					string valText;
 
-				if (dic.TryGetValue("domain", out valText)
-						&& (valText != null))
+					Cookie cookie = new Cookie(name, value);
+
+					DateTime dateTime;
+					if (dic.TryGetValue("expires", out valText)
+							&& (valText != null)
+							&& DateTime.TryParse(valText, out dateTime))
+					{
+						cookie.Expires = dateTime;
+					}
+
+					if (dic.TryGetValue("domain", out valText)
+							&& (valText != null))
+					{
+						cookie.Domain = valText;
+					}
+
+					if (dic.TryGetValue("path", out valText)
+							&& (valText != null))
+					{
+						cookie.Path = valText;
+					}
+
+					if (dic.ContainsKey("secure"))
+					{
+						cookie.Secure = true;
+					}
+
+					m_cookie.Add(new Uri(url), cookie);
+				}
+				catch (CookieException ex)
 				{
-					cookie.Domain = valText;
+					Debug.Log("COOKIE ERROR:" + ex.Message);
 				}
-
-				if (dic.TryGetValue("path", out valText)
-						&& (valText != null))
-				{
-					cookie.Path = valText;
-				}
-
-				if (dic.ContainsKey("secure"))
-				{
-					cookie.Secure = true;
-				}
-
-				m_cookie.Add(new Uri(url), cookie);
 			}
 		}
 	}

@@ -86,14 +86,15 @@ public class EngineTests : IDisposable
         var seen = new List<string>();
         Task server = Task.Run(() =>
         {
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < 3; i++)
             {
                 HttpListenerContext ctx = listener.GetContext();
                 var form = System.Web.HttpUtility.ParseQueryString(new StreamReader(ctx.Request.InputStream).ReadToEnd());
                 bool signed = form["signature"] == NetworkWork.CreateSignature(form["data"]);
                 lock (seen) seen.Add(ctx.Request.Url.AbsolutePath + " " + form["data"] + " signed=" + signed + " cookie=" + ctx.Request.Headers["Cookie"]);
                 string data = "{\"id\":0,\"description\":\"\"}\n{\"answer\":" + (i + 41) + "}";
-                ctx.Response.AddHeader("Set-Cookie", "sid=s" + i + "; path=/");
+                // The second answer's cookie is for another site: the container refuses it.
+                ctx.Response.AddHeader("Set-Cookie", "sid=s" + i + (i == 1 ? "; domain=example.com" : "; path=/"));
                 byte[] reply = Encoding.UTF8.GetBytes(NetworkWork.CreateSignature(data) + "\n" + data);
                 ctx.Response.OutputStream.Write(reply, 0, reply.Length);
                 ctx.Response.Close();
@@ -107,9 +108,11 @@ public class EngineTests : IDisposable
 
             var first = new RecordingRequest();
             var second = new RecordingRequest();
+            var third = new RecordingRequest();
             NetworkManager.Instance.Request(first);
             NetworkManager.Instance.Request(second);
-            Assert.True(EngineLoop.RunUntil(() => second.header != null, 2000));
+            NetworkManager.Instance.Request(third);
+            Assert.True(EngineLoop.RunUntil(() => third.header != null, 2000));
 
             Assert.Equal(0, first.header.id);
             Assert.Equal("{\"answer\":41}", first.body);
@@ -119,6 +122,7 @@ public class EngineTests : IDisposable
             Assert.Equal(new[]
             {
                 "/en/android/index.php {\"ask\":7} signed=True cookie=",
+                "/en/android/index.php {\"ask\":7} signed=True cookie=sid=s0",
                 "/en/android/index.php {\"ask\":7} signed=True cookie=sid=s0",
             }, seen);
         }
