@@ -116,9 +116,9 @@ public class ModelEffectController : MonoBehaviour
 				}
 			}
 
-			// While a delayed start is pending, the isPlaying check is skipped, so the
-			// held-stopped effect is not destroyed early.
-			if( m_isStartTime )
+			// While a delayed start is pending and no stop is requested, the isPlaying check is
+			// skipped, so the held-stopped effect is not destroyed early.
+			if( m_isStartTime && m_stopRequest == false )
 			{
 				System.DateTime now = System.DateTime.Now;
 				if( m_startTime<=now )

@@ -145,9 +145,9 @@ public class ParticleController : MonoBehaviour
 				}
 			}
 
-			// While a delayed start is pending, the isStopped check is skipped, so the
-			// held-stopped particles are not destroyed.
-			if( m_isStartTime )
+			// While a delayed start is pending and no stop is requested, the isStopped check is
+			// skipped, so the held-stopped particles are not destroyed.
+			if( m_isStartTime && m_stopRequest == false )
 			{
 				System.DateTime now = System.DateTime.Now;
 				if( m_startTime<=now )
