@@ -362,7 +362,7 @@ public class Slot
 			int select = 0;
 			foreach(int rate in rates)
 			{
-				if(rand > rate)
+				if(total > 0 && rand >= rate)
 				{
 					rand -= rate;
 					select++;

@@ -166,6 +166,17 @@ public class BattleTests : IDisposable
         Assert.Equal(100, KopiLuaControllerUtility.Instance.GetDungeonResultExp());
     }
 
+    // A boss of AI type 0 draws its action from its weights: with only defending weighted, it never strikes.
+    [Fact]
+    public void BossOfAiTypeZeroTakesNoActionOfWeightZero()
+    {
+        BattleCharaData boss = Boss(100, 25);
+        boss.aiType = 0; boss.atk_rate = 0; boss.def_rate = 1;
+        Fight(Begin(new[] { Chara(100, 40, 10, 10, 0) }, new[] { boss }, true));
+        Assert.False(Chara().IsAlive(E1));
+        Assert.Equal(100, Hp(P1));
+    }
+
     [Fact]
     public void SavedBattleResumesAfterANewStartToTheSameOutcome()
     {
