@@ -236,6 +236,7 @@ public class SystemTask : MonoBehaviour {
             if(m_cache == null){
                 // キャッシュ用が生成されていなければ作る
                 m_cache = new GameObject(CACHE_PATH);
+                Object.DontDestroyOnLoad(m_cache);
                 // Because the cache is inactive, every object parked under it is inactive in the
                 // hierarchy and is not drawn.
                 m_cache.SetActive(false);
@@ -727,9 +728,11 @@ public class SystemTask : MonoBehaviour {
                 m_Step = EStep.GET_DEVICE_TOKEN_WAIT;
                 break;
             case EStep.GET_DEVICE_TOKEN_WAIT:
-                // This step does not wait. Whatever GetDeviceToken returns on the frame after
-                // registration is used, and null leaves NetworkWork's token unchanged.
+                // This step waits until registration returns either a device token or an error.
                 string deviceToken = m_rnMgr.GetDeviceToken();
+                if((deviceToken == null) && string.IsNullOrEmpty(m_rnMgr.GetRegistrationError())){
+                    break;
+                }
                 
                 // デバイストークン受信時
                 if(deviceToken != null){
@@ -1311,12 +1314,11 @@ public class SystemTask : MonoBehaviour {
      */
     public void OnApplicationPause (bool paused){
 
-        // The director's pause toggles on each call instead of following the paused argument. It
-        // stays in step only while pause and resume calls alternate and a director is present.
+        // The director's pause follows the paused argument when a director is present.
         if(m_ActiveDirector){
 
             // アクティブ状態になる
-            if(m_bActive){
+            if(paused){
                 m_ActiveDirector.PauseStart();
                 m_bActive = false;
             }else{
