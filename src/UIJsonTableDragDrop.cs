@@ -531,6 +531,7 @@ public class UIJsonTableDragDrop : MonoBehaviour {
 				{
 					buttonMesasgeTarget.SendMessage(ReleaseFunctionName, this.gameObject, SendMessageOptions.DontRequireReceiver );
 				}
+				bool wasDrag = m_isDrag;
 				// Sent before the parent is restored, so the end message reaches the same parent
 				// as the start message.
 				if( m_isDrag )
@@ -593,10 +594,11 @@ public class UIJsonTableDragDrop : MonoBehaviour {
 					m_rootMenu.selectChara = null;
 				}
 
-				// A release over nothing, or over an object without UIJsonTableDragDrop, removes
-				// the character. A release over any slot, this one included, keeps it. Friends
-				// without charaData and slots with a negative formationNo are never removed here.
-				if( m_charaData != null && m_formationNo >= 0 )
+				// A drag released over nothing, or over an object without UIJsonTableDragDrop,
+				// removes the character. A release over any slot, this one included, keeps it.
+				// Friends without charaData and slots with a negative formationNo are never removed
+				// here.
+				if( wasDrag && m_charaData != null && m_formationNo >= 0 )
 				{
 					bool isRemove = false;
 

@@ -108,15 +108,15 @@ end
 		}
 	}
 
-	// The user's finger through NGUI: a long press on the icon (past its drag start time), a drag
-	// over the target (null: off every slot), the release there.
-	static void Drag(string icon, string target)
+	// The user's finger through NGUI: a press on the icon held for frames (40: past its drag start
+	// time), a drag over the target (null: off every slot), the release there.
+	static void Drag(string icon, string target, int frames = 40)
 	{
 		GameObject from = GameObject.Find(icon), to = target == null ? null : GameObject.Find(target);
 		EngineLoop.Step();   // the screen is up (the icons have started) before the finger comes
 		UICamera.currentTouch = new UICamera.MouseOrTouch { current = from };
 		from.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		EngineLoop.Run(40);
+		EngineLoop.Run(frames);
 		UICamera.currentTouch.current = to;
 		from.SendMessage("OnDrag", Vector2.zero, SendMessageOptions.DontRequireReceiver);
 		if (to != null) to.SendMessage("OnDrop", from, SendMessageOptions.DontRequireReceiver);
@@ -390,6 +390,9 @@ end", "formationMenu", FORMATION_PREFAB);
 		Continue(lua, "swapped");
 		Assert.Equal(1.0, Get(lua, "leaderPos"));
 		Assert.Equal(Get(lua, "leader"), Get(lua, "leaderAt1"));
+
+		Drag(MENU + "slot0", null, 2);             // let go off the slots before the hold time: no drag, kept
+		Assert.Null(Get(lua, "removed"));
 
 		Swipe();
 		Assert.Equal(1.0, Get(lua, "swipeStarts"));
