@@ -261,14 +261,14 @@ public class UIScrollClippingMenu : MonoBehaviour
 				else
 				{
 					// 親の親の位置
-					Vector3 HitPosOffset = hitTransform.localPosition;
+					Vector3 HitPosOffset = hitTransform == transform ? Vector3.zero : hitTransform.localPosition;
 					// 親の親の大きさ
-					Vector3 HitScaleOffset = hitTransform.localScale;
+					Vector3 HitScaleOffset = hitTransform == transform ? Vector3.one : hitTransform.localScale;
 					// 自身の親から最上位まで確認
-					Transform nextParentTransform = hitTransform.parent;
+					Transform nextParentTransform = hitTransform == transform ? transform : hitTransform.parent;
 					// Adds each ancestor's local scale and position up to, but excluding, this
-					// object; rotation is ignored. The collider must sit strictly below this
-					// object.
+					// object; rotation is ignored. A collider on this object itself uses its
+					// own local space.
 					for( ; nextParentTransform.gameObject != gameObject; nextParentTransform = nextParentTransform.parent )
 					{
 						// 位置計算
@@ -349,11 +349,11 @@ public class UIScrollClippingMenu : MonoBehaviour
 	// 子オブジェクトの検索
 	public void ChildObjectFind()
 	{
-		// GetComponentsInChildren includes this object and every depth, but skips inactive
-		// objects. Items hidden by Update are missed if this is called again.
+		// GetComponentsInChildren includes this object and every depth, inactive objects
+		// included, so items hidden by Update are found again if this is called again.
 		m_childObjectList.Clear();
 		
-		Transform[] childTransform = gameObject.GetComponentsInChildren<Transform>();
+		Transform[] childTransform = gameObject.GetComponentsInChildren<Transform>( true );
         // 自分と孫まで
 		foreach( Transform item in childTransform )
         {
@@ -388,7 +388,7 @@ public class UIScrollClippingMenu : MonoBehaviour
 		
 		m_childObjectList.Clear();
 		
-		Transform[] childTransform = gameObject.GetComponentsInChildren<Transform>();
+		Transform[] childTransform = gameObject.GetComponentsInChildren<Transform>( true );
         // 自分と孫まで
 		foreach( Transform item in childTransform )
         {

@@ -83,7 +83,7 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
 
-		internal T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
 		{
 			var list = new List<T>();
 			Collect(this, includeInactive, list);
