@@ -579,7 +579,10 @@ public class UISwipeMenu : MonoBehaviour
             // スワイプしている
 			m_isSwipeStart = true;
             // 送信
-			gameObject.transform.parent.SendMessage( "StartSwipeFromChild", null, SendMessageOptions.DontRequireReceiver );
+			if( gameObject.transform.parent != null )
+			{
+				gameObject.transform.parent.SendMessage( "StartSwipeFromChild", null, SendMessageOptions.DontRequireReceiver );
+			}
 			// The flag makes start and end fire once per swipe. The parent hears via SendMessage;
 			// this object and all its descendants hear via BroadcastMessage.
 			gameObject.BroadcastMessage( "StartSwipeFromParent", null, SendMessageOptions.DontRequireReceiver );
@@ -595,7 +598,10 @@ public class UISwipeMenu : MonoBehaviour
             // スワイプしてない
 			m_isSwipeStart = false;
             // 送信
-			gameObject.transform.parent.SendMessage( "EndSwipeFromChild", null, SendMessageOptions.DontRequireReceiver );
+			if( gameObject.transform.parent != null )
+			{
+				gameObject.transform.parent.SendMessage( "EndSwipeFromChild", null, SendMessageOptions.DontRequireReceiver );
+			}
 			gameObject.BroadcastMessage( "EndSwipeFromParent", null, SendMessageOptions.DontRequireReceiver );
 		}
 	}
