@@ -139,7 +139,7 @@ public class AssetList {
 			m_reverseReferenceTable = null;
 			// A list with header version 5000 or less yields no update entries and no lookups, but
 			// SetUp still finishes.
-			if( m_serverHeader.version <= 5000 ) {
+			if( m_serverHeader.version <= PlatformConstraint.IGNORE_ASSET_LIST_VERSION ) {
 				// 古いアセットリストの場合は無視する.
 				m_pathData = null;
 			}

@@ -894,7 +894,7 @@ public class MyPageFormationMenu : MyPageDragDropMenuBase
                 bp -= data.bp;
             }
         }
-        if(6 > monsterData.Count)
+        if(FORMATION_NUM_MAX > monsterData.Count)
         {
             // If only one character fit, it is moved to index 1 so it still lands in the leader
             // slot.
@@ -908,7 +908,7 @@ public class MyPageFormationMenu : MyPageDragDropMenuBase
             do
             {
                 monsterData.Add(null);
-            } while(6 > monsterData.Count);
+            } while(FORMATION_NUM_MAX > monsterData.Count);
         }
         // Writes every entry, which needs m_formationIDData to hold at least six slots.
         for(int i = 0; i < monsterData.Count; i++)
