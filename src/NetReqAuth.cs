@@ -122,8 +122,8 @@ public class NetReqAuth : INetMultiBase {
 						JsonTable subtable = new JsonTable(dataText);
 						if (subtable.IsKey("hash") == false)
 						{ ReqEndLocal(true); return; }
-						string hashBBB = subtable.GetObject<string>("hash");	//	文字	HMAC-SHA256鍵
-						byte[] encryptedRc4Key = System.Convert.FromBase64String(hashBBB);
+						string encryptedKeyText = subtable.GetObject<string>("hash");	//	文字	HMAC-SHA256鍵
+						byte[] encryptedRc4Key = System.Convert.FromBase64String(encryptedKeyText);
 						work.commonKey = NetworkWork.Instance.DecryptRsa(encryptedRc4Key);
 						Debug.Log("RC4 Key received");
 						
