@@ -21,9 +21,9 @@ public class NetReqDeleteBbsMessage : INetBase {
 		subtable.SetValue("message_id", m_messageId);
 		string sTablestring = subtable.CreateJsonText() ;
 		Debug.Log(sTablestring);
-		string aaa = work.EncryptRc4Text(sTablestring);
+		string encrypted = work.EncryptRc4Text(sTablestring);
 
-		return new ReqData (){m_url = work.GetUrl(NETWORK_URL.DELETE_BBS_MESSAGE), m_data = aaa};
+		return new ReqData (){m_url = work.GetUrl(NETWORK_URL.DELETE_BBS_MESSAGE), m_data = encrypted};
 	}
 
 	protected override RESULT_STATUS callback( ResponseHeader header, string dataText )

@@ -31,9 +31,9 @@ public class NetReqDistributeStatusPoint : INetBase {
 		subtable.SetValue("to_battle_point", m_toBattlePoint);
 		string sTablestring = subtable.CreateJsonText() ;
 		Debug.Log(sTablestring);
-		string aaa = work.EncryptRc4Text(sTablestring);
+		string encrypted = work.EncryptRc4Text(sTablestring);
 
-		return new ReqData (){m_url = work.GetUrl(NETWORK_URL.DISTRIBUTE_STATUS_POINT), m_data = aaa};
+		return new ReqData (){m_url = work.GetUrl(NETWORK_URL.DISTRIBUTE_STATUS_POINT), m_data = encrypted};
 	}
 
 	protected override RESULT_STATUS callback( ResponseHeader header, string dataText )

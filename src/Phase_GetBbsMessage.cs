@@ -54,9 +54,9 @@ public class NetReqGetBbsMessage : INetBase {
 		subtable.SetValue("get_count", m_getCount);
 		string sTablestring = subtable.CreateJsonText() ;
 		Debug.Log(sTablestring);
-		string aaa = work.EncryptRc4Text(sTablestring);
+		string encrypted = work.EncryptRc4Text(sTablestring);
 
-		return new ReqData (){m_url = work.GetUrl(NETWORK_URL.GET_BBS_MESSAGE), m_data = aaa};
+		return new ReqData (){m_url = work.GetUrl(NETWORK_URL.GET_BBS_MESSAGE), m_data = encrypted};
 	}
 
 	protected override RESULT_STATUS callback( ResponseHeader header, string dataText ) {
