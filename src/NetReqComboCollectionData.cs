@@ -27,11 +27,11 @@ public class NetReqComboCollectionData : INetBase
 
 		string data = sb.CreateJsonText(true);
 		Debug.Log(data);
-		string url = networkWork.EncryptRc4Text(data);
+		string encrypted = networkWork.EncryptRc4Text(data);
 
 		ReqData result = new ReqData();
 		result.m_url = networkWork.GetUrl(NETWORK_URL.GET_COMBO_COLLECTION_DATA);
-		result.m_data = url;
+		result.m_data = encrypted;
 		return result;
 	}
 	override protected RESULT_STATUS callback(ResponseHeader header, string dataText)

@@ -20,11 +20,11 @@ public class NetReqDenialFriendRequest : INetBase
 		
 		string data = sb.CreateJsonText(true);
 		Debug.Log(data);
-		string url = networkWork.EncryptRc4Text(data);
+		string encrypted = networkWork.EncryptRc4Text(data);
 		
 		ReqData result = new ReqData();
 		result.m_url = networkWork.GetUrl(NETWORK_URL.DENIAL_FRIEND_REQUEST);
-		result.m_data = url;
+		result.m_data = encrypted;
 		return result;
 	}
 	override protected RESULT_STATUS callback(ResponseHeader header, string dataText)
