@@ -32,9 +32,9 @@ public class NetReqAllowFriendRequest : INetBase
 		if (header.id == 0 && dataText != null)
 		{
 			NetworkWork networkWork = NetworkWork.Instance;
-			string sds = networkWork.DecryptRc4Text(dataText);
+			string decrypted = networkWork.DecryptRc4Text(dataText);
 			
-			Debug.Log("ALLOW_FRIEND_REQUEST:" + sds);
+			Debug.Log("ALLOW_FRIEND_REQUEST:" + decrypted);
 		}
 		
 		return RESULT_STATUS.NEXT;

@@ -51,10 +51,10 @@ public class NetReqCanRequestFriend : INetBase
 		if (header.id == 0 && dataText != null)
 		{
 			NetworkWork networkWork = NetworkWork.Instance;
-			string sds = networkWork.DecryptRc4Text(dataText);
+			string decrypted = networkWork.DecryptRc4Text(dataText);
 			
-			JsonTable data = new JsonTable(sds);
-			Debug.Log("CAN_REQUEST_FRIEND:" + sds);
+			JsonTable data = new JsonTable(decrypted);
+			Debug.Log("CAN_REQUEST_FRIEND:" + decrypted);
 			
 			if (!data.IsKey("searchResult") )
 			{

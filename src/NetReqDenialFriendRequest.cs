@@ -33,9 +33,9 @@ public class NetReqDenialFriendRequest : INetBase
 		if (header.id == 0 && dataText != null)
 		{
 			NetworkWork networkWork = NetworkWork.Instance;
-			string sds = networkWork.DecryptRc4Text(dataText);
+			string decrypted = networkWork.DecryptRc4Text(dataText);
 			
-			Debug.Log("DENIAL_FRIEND_REQUEST:" + sds);
+			Debug.Log("DENIAL_FRIEND_REQUEST:" + decrypted);
 		}
 		
 		return RESULT_STATUS.NEXT;

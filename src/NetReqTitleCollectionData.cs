@@ -30,10 +30,10 @@ public class NetReqTitleCollectionData : INetBase
 		if (header.id == 0 && dataText != null)
 		{
 			NetworkWork networkWork = NetworkWork.Instance;
-			string sds = networkWork.DecryptRc4Text(dataText);
+			string decrypted = networkWork.DecryptRc4Text(dataText);
 			
-			JsonTable data = new JsonTable(sds);
-			Debug.Log("TITLE_COLLECTION_DATA:" + sds);
+			JsonTable data = new JsonTable(decrypted);
+			Debug.Log("TITLE_COLLECTION_DATA:" + decrypted);
 			
 			if (!data.IsKey("result") )
 			{
