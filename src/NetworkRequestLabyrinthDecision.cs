@@ -22,14 +22,14 @@ public class NetworkRequestLabyrinthDecision : INetBase
 		data.SetValue("labyrinth_id", m_labyrinthId);
 		data.SetValue("friend_id", m_friendId);
 
-		string stack = data.CreateJsonText();
-		Debug.Log(stack);
+		string requestText = data.CreateJsonText();
+		Debug.Log(requestText);
 
-		string orgData = work.EncryptRc4Text(stack);
+		string encrypted = work.EncryptRc4Text(requestText);
 
 		ReqData reqData = new ReqData();
 		reqData.m_url = work.GetUrl(NETWORK_URL.LABYRINTH_DECISION);
-		reqData.m_data = orgData;
+		reqData.m_data = encrypted;
 
 		return reqData;
 	}

@@ -19,14 +19,14 @@ public class NetworkRequestLabyrinthGreet : INetBase
 
 		data.SetValue("friend_id", m_friendId);
 
-		string stack = data.CreateJsonText();
-		Debug.Log(stack);
+		string requestText = data.CreateJsonText();
+		Debug.Log(requestText);
 
-		string orgData = work.EncryptRc4Text(stack);
+		string encrypted = work.EncryptRc4Text(requestText);
 
 		ReqData reqData = new ReqData();
 		reqData.m_url = work.GetUrl(NETWORK_URL.LABYRINTH_GREET);
-		reqData.m_data = orgData;
+		reqData.m_data = encrypted;
 
 		return reqData;
 	}

@@ -58,13 +58,13 @@ public class NetworkRequestLabyrinthResult : INetBase
 		data.SetValue("labyrinth_flag", GlobalWork.gameData.m_dungeon.m_mapFlags);
 		data.SetValue("global_flag", global);
 		data.SetValue("open_id_list", GlobalWork.gameData.m_dungeon.m_openLabyrinthId);
-		string stack = data.CreateJsonText(false);
-		Debug.Log(stack);
-		string orgData = work.EncryptRc4Text(stack);
+		string requestText = data.CreateJsonText(false);
+		Debug.Log(requestText);
+		string encrypted = work.EncryptRc4Text(requestText);
 
 		ReqData reqData = new ReqData();
 		reqData.m_url = work.GetUrl(NETWORK_URL.LABYRINTH_RESULT);
-		reqData.m_data = orgData;
+		reqData.m_data = encrypted;
 		return reqData;
 	}
 
