@@ -22,9 +22,9 @@ public class NetworkRequestGeneral : INetBase {
 		string rc4 = null;
 
 		if (m_request != null) {
-			string resultName = m_request.CreateJsonText(m_jsonRecursion);
-			Debug.Log(resultName);
-			rc4 = work.EncryptRc4Text(resultName);
+			string requestText = m_request.CreateJsonText(m_jsonRecursion);
+			Debug.Log(requestText);
+			rc4 = work.EncryptRc4Text(requestText);
 		}
 
 		return new ReqData () { m_url = work.GetUrl(m_urlType), m_data = rc4};
