@@ -134,7 +134,7 @@ public class MapGlobalFlagsData
 
             // Keeps m_list sorted by key, which Find's BinarySearch depends on; inserting without
             // sorting breaks later lookups.
-            m_list.Sort((mca1, mca2) => string.Compare(mca1.key, mca2.key));
+            m_list.Sort((x, y) => string.Compare(x.key, y.key));
         }
     }
 

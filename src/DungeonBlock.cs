@@ -150,9 +150,9 @@ public class DungeonBlock : MonoBehaviour {
             if (this.m_blockData.panel > 0) {
                 // 床
                 string panelStr = string.Format("{0:00}", this.m_blockData.panel);
-                var object1 = allMeshObject.transform.Find(mapName + "_" + panelStr);
-                if (object1 != null) {
-                    this.m_mesh = Instantiate(object1.gameObject) as GameObject;
+                var found = allMeshObject.transform.Find(mapName + "_" + panelStr);
+                if (found != null) {
+                    this.m_mesh = Instantiate(found.gameObject) as GameObject;
                 }
             }
 
@@ -164,26 +164,26 @@ public class DungeonBlock : MonoBehaviour {
 
             if (this.m_blockData.doorId != 0) {
                 // 扉
-                var object1 = allMeshObject.transform.Find("map_door1");
-                if (object1 != null) {
-                    this.m_object[(int)DungeonBlock.ObjectType.DOOR] = Instantiate(object1.gameObject) as GameObject;
+                var found = allMeshObject.transform.Find("map_door1");
+                if (found != null) {
+                    this.m_object[(int)DungeonBlock.ObjectType.DOOR] = Instantiate(found.gameObject) as GameObject;
                 }
             }
 
 			// Only the first warp id decides whether the warp object is shown.
 			if (this.m_blockData.warpId != null && this.m_blockData.warpId.Count > 0 && this.m_blockData.warpId[0] != 0) {
                 // ワープ
-                var object1 = allMeshObject.transform.Find("WarpZone1");
-                if (object1 != null) {
-                    this.m_object[(int)DungeonBlock.ObjectType.WARP] = Instantiate(object1.gameObject) as GameObject;
+                var found = allMeshObject.transform.Find("WarpZone1");
+                if (found != null) {
+                    this.m_object[(int)DungeonBlock.ObjectType.WARP] = Instantiate(found.gameObject) as GameObject;
                 }
             }
             
             if(this.m_blockData.evtObjId != 0){
                 // イベント用オブジェクト
-                var object1 = allEventObject.transform.Find("evt_obj" + this.m_blockData.evtObjId);
-                if (object1 != null) {
-                    this.m_object[(int)DungeonBlock.ObjectType.EVT_OBJ] = Instantiate(object1.gameObject) as GameObject;
+                var found = allEventObject.transform.Find("evt_obj" + this.m_blockData.evtObjId);
+                if (found != null) {
+                    this.m_object[(int)DungeonBlock.ObjectType.EVT_OBJ] = Instantiate(found.gameObject) as GameObject;
                 }
             }
             

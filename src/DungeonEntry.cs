@@ -1436,23 +1436,23 @@ public class DungeonEntry : MonoBehaviour
 
 			if(mapEventData != null)
 			{
-				bool	flag1	= true;
-				bool	flag2	= true;
+				bool	mapFlagMet	= true;
+				bool	globalFlagMet	= true;
 
 				// フラグ条件をクリアしているか
 				if(mapEventData.flagIndex != 0)
 				{
-					flag1 = Common.GlobalWork.gameData.m_dungeon.m_mapFlags.GetFlag(mapEventData.flagIndex - 1);
+					mapFlagMet = Common.GlobalWork.gameData.m_dungeon.m_mapFlags.GetFlag(mapEventData.flagIndex - 1);
 				}
 
 				// グローバルフラグ条件をクリアしているか
 				if(! string.IsNullOrEmpty(mapEventData.flagName))
 				{
-					flag2 = Common.GlobalWork.gameData.m_dungeon.m_mapGlobalFlags.GetFlag(mapEventData.flagName);
+					globalFlagMet = Common.GlobalWork.gameData.m_dungeon.m_mapGlobalFlags.GetFlag(mapEventData.flagName);
 				}
 
 				// フラグがたっていれば実行
-				if(flag1 && flag2)
+				if(mapFlagMet && globalFlagMet)
 				{
 					return mapEventData;
 				}

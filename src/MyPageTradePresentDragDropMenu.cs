@@ -17,10 +17,10 @@ public class MyPageTradePresentDragDropMenu : MyPageJsonTableDragDropMenuBase
 	// Use this for initialization
 	void Awake()
 	{
-		GameObject tmpO = GameObject.Find("lua_MaterialSelect");
-		if( tmpO != null )
+		GameObject luaObj = GameObject.Find("lua_MaterialSelect");
+		if( luaObj != null )
 		{
-			m_luaController = tmpO.GetComponent<KopiLuaController>();
+			m_luaController = luaObj.GetComponent<KopiLuaController>();
 		}
 
 		//現在のソートタイプを設定

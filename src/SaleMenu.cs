@@ -35,9 +35,9 @@ public class SaleMenu : MonoBehaviour {
 	void Awake(){
 
 		// Optional; without a "lua_sale" object swipe events only go to child objects.
-		GameObject cotObj = GameObject.Find("lua_sale");
-		if(cotObj){
-			m_luaController = cotObj.GetComponent<KopiLuaController>();
+		GameObject luaObj = GameObject.Find("lua_sale");
+		if(luaObj){
+			m_luaController = luaObj.GetComponent<KopiLuaController>();
 		}
 
 		m_sortType = (EReserveCharaSortType)Common.GlobalWork.userData.m_option.m_monsterSortType;
