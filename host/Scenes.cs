@@ -68,7 +68,7 @@ namespace Host
 			Child(root, LOADING_PANEL + "/loading_lantern", typeof(UISprite));
 		}
 
-		// ---- The scenes of the components that stand apart from the game's flow (jobs.md C), each
+		// ---- The scenes of the components that stand apart from the game's flow, each
 		// started by its name: `dotnet run --project host -- <scene>`. Each holds its component and what
 		// the component reads, no more.
 

@@ -457,7 +457,7 @@ end");
         Assert.False(cache.IsCache("PlayerData", null, "all"));
     }
 
-    // Jobs 5 and 6: home info, the player's data and monsters, a skill, the common skills, the party's
+    // Home info, the player's data and monsters, a skill, the common skills, the party's
     // combos and the species and tribe names from the handshake.
     [Fact]
     public void HomePlayerMonstersSkillsAndCombosComeBack()
@@ -499,7 +499,7 @@ end");
         Assert.Equal(0.0, Get(lua, "combos"));
     }
 
-    // Jobs 13, 22 and 24: a summon pays gold and replaces the monster list; the present's potions show in
+    // A summon pays gold and replaces the monster list; the present's potions show in
     // the item list and one is used (the item's name comes back while some are left); status points the
     // player does not have are refused by the server (ERROR_COST_SHOTAGE) and nothing changes.
     [Fact]
@@ -537,7 +537,7 @@ end");
         Assert.Equal(1100 - 100 + 500, (double)Get(lua, "gold"));
     }
 
-    // Job 18: the player's own board: a message written, read back with its writer, then deleted.
+    // The player's own board: a message written, read back with its writer, then deleted.
     [Fact]
     public void BoardMessagesAreWrittenReadAndDeleted()
     {
@@ -563,7 +563,7 @@ end");
         Assert.Equal(new object[] { 1.0, "Svc: Hello board", 0.0 }, new[] { "count", "text", "after" }.Select(k => Get(lua, k)).ToArray());
     }
 
-    // Job 25: searchers and places (one world, all worlds), a search decided, its status, its result.
+    // Searchers and places (one world, all worlds), a search decided, its status, its result.
     [Fact]
     public void SearchIsDecidedFollowedAndCollected()
     {
@@ -594,7 +594,7 @@ end");
             new[] { "choice", "worlds", "searching", "gold", "done" }.Select(k => Get(lua, k)).ToArray());
     }
 
-    // Jobs 26, 27 and 29: the information list; the server's options read, set and read again; the user
+    // The information list; the server's options read, set and read again; the user
     // options saved encrypted in PlayerPrefs and loaded back; tutorial flags read, set and the rewards.
     [Fact]
     public void InformationOptionsAndTutorialFlags()
