@@ -217,16 +217,16 @@ public class SubWindow
 		// anew.
 		if (this.m_rootObject == null)
 		{
-			SystemManager instance = SystemManager.Instance;
-			KopiLuaControllerUtility instance2 = KopiLuaControllerUtility.Instance;
-			UnityEngine.Object prefab = instance.GetIO().GetPrefab(instance.GetResidentDataID(1));
-			this.m_atlas = instance2.GetUIAtlasPrefab(instance.GetResidentDataID(0));
+			SystemManager sys = SystemManager.Instance;
+			KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+			UnityEngine.Object prefab = sys.GetIO().GetPrefab(sys.GetResidentDataID(1));
+			this.m_atlas = util.GetUIAtlasPrefab(sys.GetResidentDataID(0));
 			this.m_rootObject = (UnityEngine.Object.Instantiate(prefab) as GameObject);
 			// Without a parent, the root is neither attached nor passed to InitGameObject.
 			if (this.m_parentObject)
 			{
-				instance2.AttachGameObject(this.m_rootObject, this.m_parentObject);
-				instance2.InitGameObject(this.m_rootObject);
+				util.AttachGameObject(this.m_rootObject, this.m_parentObject);
+				util.InitGameObject(this.m_rootObject);
 			}
 			// A receiver is added when the prefab lacks one; the Check*Push methods read its
 			// flags.
@@ -311,7 +311,7 @@ public class SubWindow
 				this.CreateWindowBG(SubWindow.BG_TOP_POS_L, SubWindow.BG_MIDDLE_POS_L, SubWindow.BG_SCALE_L, SubWindow.BG_BOTTOM_POS_L);
 				this.CreateDataLoadProgressBar(30f, SubWindow.PROGRESS_POS, this.m_contentPivot);
 				this.CreateDataLoadSummoner(new Vector3(0f, 190f, 0f), 0.8f);
-				this.m_prgUnitStr = instance.GetSystemMessageNo(54);
+				this.m_prgUnitStr = sys.GetSystemMessageNo(54);
 				break;
 			}
 			this.m_step = SubWindow.Step.INIT;
@@ -397,8 +397,8 @@ public class SubWindow
 
 	private void ButtonSetting(GameObject button, float posX, float posY, string funcName, string spriteName, float sizeX, float sizeY, float fontSize, int textDepth, int imgDepth)
 	{
-		SystemManager instance = SystemManager.Instance;
-		KopiLuaControllerUtility instance2 = KopiLuaControllerUtility.Instance;
+		SystemManager sys = SystemManager.Instance;
+		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
 		if (button)
 		{
 			button.transform.localPosition = new Vector3(posX, posY, 0f);
@@ -428,31 +428,31 @@ public class SubWindow
 				boxCollider.size = new Vector3(sizeX, sizeY, 1f);
 				boxCollider.isTrigger = true;
 			}
-			GameObject gameObject = instance2.FindGameObjectChild(button, "button_img");
-			if (gameObject)
+			GameObject imgObject = util.FindGameObjectChild(button, "button_img");
+			if (imgObject)
 			{
-				gameObject.transform.localScale = new Vector3(sizeX, sizeY, 1f);
-				UISlicedSprite component = gameObject.GetComponent<UISlicedSprite>();
-				if (component)
+				imgObject.transform.localScale = new Vector3(sizeX, sizeY, 1f);
+				UISlicedSprite sprite = imgObject.GetComponent<UISlicedSprite>();
+				if (sprite)
 				{
-					component.atlas = this.m_atlas;
-					component.spriteName = spriteName;
-					component.depth = imgDepth;
+					sprite.atlas = this.m_atlas;
+					sprite.spriteName = spriteName;
+					sprite.depth = imgDepth;
 				}
 			}
-			GameObject gameObject2 = instance2.FindGameObjectChild(button, "button_txt");
-			if (gameObject2)
+			GameObject txtObject = util.FindGameObjectChild(button, "button_txt");
+			if (txtObject)
 			{
 				// The font size is applied as the text object's scale.
-				gameObject2.transform.localScale = new Vector3(fontSize, fontSize, 1f);
-				UISysLabel component2 = gameObject2.GetComponent<UISysLabel>();
-				if (component2)
+				txtObject.transform.localScale = new Vector3(fontSize, fontSize, 1f);
+				UISysLabel label = txtObject.GetComponent<UISysLabel>();
+				if (label)
 				{
-					component2.font = instance.GetSysFont(0);
-					component2.color = Color.white;
-					component2.pivot = UIWidget.Pivot.Center;
-					component2.depth = textDepth;
-					component2.effectStyle = UISysLabel.Effect.Outline;
+					label.font = sys.GetSysFont(0);
+					label.color = Color.white;
+					label.pivot = UIWidget.Pivot.Center;
+					label.depth = textDepth;
+					label.effectStyle = UISysLabel.Effect.Outline;
 				}
 			}
 		}
@@ -460,16 +460,16 @@ public class SubWindow
 
 	private void CreateButtonOK(float posY, float scaleButton)
 	{
-		SystemManager instance = SystemManager.Instance;
-		KopiLuaControllerUtility instance2 = KopiLuaControllerUtility.Instance;
-		this.m_buttonCenterObject = instance2.FindGameObjectChild(this.m_rootObject, "button_C");
+		SystemManager sys = SystemManager.Instance;
+		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+		this.m_buttonCenterObject = util.FindGameObjectChild(this.m_rootObject, "button_C");
 		if (this.m_buttonCenterObject)
 		{
 			this.m_buttonCenterObject.SetActive(false);
 		}
 		this.ButtonSetting(this.m_buttonCenterObject, 0f, posY, "ButtonCenter", "00a_0004_btn_s01", 210f, 90f, scaleButton, 30, 5);
 		// An empty system message falls back to "OK".
-		string text = instance.GetSystemMessageNo(2);
+		string text = sys.GetSystemMessageNo(2);
 		if (text == string.Empty)
 		{
 			text = "OK";
@@ -479,10 +479,10 @@ public class SubWindow
 
 	private void CreateButtonYesNo(float posY, float scaleButton)
 	{
-		SystemManager instance = SystemManager.Instance;
-		KopiLuaControllerUtility instance2 = KopiLuaControllerUtility.Instance;
-		this.m_buttonLeftObject = instance2.FindGameObjectChild(this.m_rootObject, "button_L");
-		this.m_buttonRightObject = instance2.FindGameObjectChild(this.m_rootObject, "button_R");
+		SystemManager sys = SystemManager.Instance;
+		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+		this.m_buttonLeftObject = util.FindGameObjectChild(this.m_rootObject, "button_L");
+		this.m_buttonRightObject = util.FindGameObjectChild(this.m_rootObject, "button_R");
 		if (this.m_buttonLeftObject)
 		{
 			this.m_buttonLeftObject.SetActive(false);
@@ -497,13 +497,13 @@ public class SubWindow
 		this.ButtonSetting(this.m_buttonLeftObject, -143f, posY, "ButtonLeft", "00a_0004_btn_s01", 210f, 90f, scaleButton, 31, 6);
 		// Message 1, or "NO" when empty, goes on the left button. Message 0, or "YES" when empty,
 		// goes on the right.
-		string text = instance.GetSystemMessageNo(1);
+		string text = sys.GetSystemMessageNo(1);
 		if (text == string.Empty)
 		{
 			text = "NO";
 		}
 		this.m_buttonLeftTxt = text;
-		text = instance.GetSystemMessageNo(0);
+		text = sys.GetSystemMessageNo(0);
 		if (text == string.Empty)
 		{
 			text = "YES";
@@ -513,9 +513,9 @@ public class SubWindow
 
 	private void CreateTitle(float size, Vector3 pos)
 	{
-		SystemManager instance = SystemManager.Instance;
-		KopiLuaControllerUtility instance2 = KopiLuaControllerUtility.Instance;
-		this.m_titleObject = instance2.FindGameObjectChild(this.m_rootObject, "title");
+		SystemManager sys = SystemManager.Instance;
+		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+		this.m_titleObject = util.FindGameObjectChild(this.m_rootObject, "title");
 		if (this.m_titleObject)
 		{
 			this.m_titleLabel = this.m_titleObject.GetComponent<UISysLabel>();
@@ -523,13 +523,13 @@ public class SubWindow
 			this.m_titleObject.transform.localPosition = pos;
 			if (this.m_titleLabel)
 			{
-				this.m_titleLabel.font = instance.GetSysFont(0);
+				this.m_titleLabel.font = sys.GetSysFont(0);
 				this.m_titleLabel.enabled = true;
 				this.m_titleLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 				this.m_titleLabel.depth = 23;
 				this.m_titleLabel.effectStyle = UISysLabel.Effect.Outline;
 			}
-			this.m_titleBGObject = instance2.FindGameObjectChild(this.m_rootObject, "titlebg");
+			this.m_titleBGObject = util.FindGameObjectChild(this.m_rootObject, "titlebg");
 			if (this.m_titleBGObject)
 			{
 				this.m_titleBGObject.transform.localScale = new Vector3(480f, 58f, 1f);
@@ -548,9 +548,9 @@ public class SubWindow
 
 	private void CreateContent(float size, Vector3 pos, UIWidget.Pivot pivot, int lineNum, float bgSize, int lineWidth)
 	{
-		SystemManager instance = SystemManager.Instance;
-		KopiLuaControllerUtility instance2 = KopiLuaControllerUtility.Instance;
-		this.m_contentObject = instance2.FindGameObjectChild(this.m_rootObject, "content");
+		SystemManager sys = SystemManager.Instance;
+		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+		this.m_contentObject = util.FindGameObjectChild(this.m_rootObject, "content");
 		if (this.m_contentObject)
 		{
 			this.m_contentLabel = this.m_contentObject.GetComponent<UISysLabel>();
@@ -558,7 +558,7 @@ public class SubWindow
 			this.m_contentObject.transform.localPosition = pos;
 			if (this.m_contentLabel)
 			{
-				this.m_contentLabel.font = instance.GetSysFont(0);
+				this.m_contentLabel.font = sys.GetSysFont(0);
 				this.m_contentLabel.enabled = true;
 				this.m_contentLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 				this.m_contentLabel.pivot = pivot;
@@ -568,7 +568,7 @@ public class SubWindow
 				// 6 for download content and 4 for the postscript.
 				this.m_contentLabel.maxLineCount = lineNum;
 			}
-			this.m_contentBGObject = instance2.FindGameObjectChild(this.m_rootObject, "contentbg");
+			this.m_contentBGObject = util.FindGameObjectChild(this.m_rootObject, "contentbg");
 			if (this.m_contentBGObject)
 			{
 				// The background is 520 wide around a 480- or 500-wide text line, leaving 20 or 10
@@ -589,11 +589,11 @@ public class SubWindow
 
 	private void CreatePostscript(float size, Vector3 pos, UIWidget.Pivot pivot, int lineNum, float bgSize, int lineWidth)
 	{
-		SystemManager instance = SystemManager.Instance;
-		KopiLuaControllerUtility instance2 = KopiLuaControllerUtility.Instance;
+		SystemManager sys = SystemManager.Instance;
+		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
 		// Unlike the other parts, the postscript label and its background are created here rather
 		// than found in the prefab.
-		this.m_postscriptObject = instance2.CreateGameObject("postscript", this.m_rootObject);
+		this.m_postscriptObject = util.CreateGameObject("postscript", this.m_rootObject);
 		if (this.m_postscriptObject)
 		{
 			this.m_postscriptLabel = this.m_postscriptObject.AddComponent<UISysLabel>();
@@ -601,7 +601,7 @@ public class SubWindow
 			this.m_postscriptObject.transform.localPosition = pos;
 			if (this.m_postscriptLabel)
 			{
-				this.m_postscriptLabel.font = instance.GetSysFont(0);
+				this.m_postscriptLabel.font = sys.GetSysFont(0);
 				this.m_postscriptLabel.enabled = true;
 				this.m_postscriptLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 				this.m_postscriptLabel.pivot = pivot;
@@ -609,7 +609,7 @@ public class SubWindow
 				this.m_postscriptLabel.depth = 24;
 				this.m_postscriptLabel.maxLineCount = lineNum;
 			}
-			this.m_postscriptBGObject = instance2.CreateGameObject("postscriptBg", this.m_rootObject);
+			this.m_postscriptBGObject = util.CreateGameObject("postscriptBg", this.m_rootObject);
 			if (this.m_postscriptBGObject)
 			{
 				this.m_postscriptBGObject.transform.localScale = new Vector3(520f, bgSize, 1f);
@@ -628,10 +628,10 @@ public class SubWindow
 
 	private void CreateWindowBG(Vector3 posTop, Vector3 posMiddle, Vector3 scaleMiddle, Vector3 posBottom)
 	{
-		KopiLuaControllerUtility instance = KopiLuaControllerUtility.Instance;
-		this.m_BGTopObject = instance.FindGameObjectChild(this.m_rootObject, "window_00");
-		this.m_BGMiddleObject = instance.FindGameObjectChild(this.m_rootObject, "window_01");
-		this.m_BGBottomObject = instance.FindGameObjectChild(this.m_rootObject, "window_02");
+		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+		this.m_BGTopObject = util.FindGameObjectChild(this.m_rootObject, "window_00");
+		this.m_BGMiddleObject = util.FindGameObjectChild(this.m_rootObject, "window_01");
+		this.m_BGBottomObject = util.FindGameObjectChild(this.m_rootObject, "window_02");
 		// The top and bottom pieces have fixed sizes (592 x 114 and 606 x 156). Only the middle
 		// stretches per size: 438 high normally, 130 compact and 600 for download.
 		if (this.m_BGTopObject)
@@ -674,14 +674,14 @@ public class SubWindow
 
 	private void CreateDataLoadProgressBar(float size, Vector3 pos, UIWidget.Pivot pivot)
 	{
-		SystemManager instance = SystemManager.Instance;
-		KopiLuaControllerUtility instance2 = KopiLuaControllerUtility.Instance;
-		this.m_progressObject = instance2.FindGameObjectChild(this.m_rootObject, "progress_bar");
+		SystemManager sys = SystemManager.Instance;
+		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+		this.m_progressObject = util.FindGameObjectChild(this.m_rootObject, "progress_bar");
 		if (this.m_progressObject)
 		{
 			this.m_progressObject.transform.localScale = new Vector3(1f, 1f, 1f);
 			this.m_progressObject.transform.localPosition = Vector3.zero;
-			this.m_prgBGObject = instance2.FindGameObjectChild(this.m_progressObject, "gauge_bg_img");
+			this.m_prgBGObject = util.FindGameObjectChild(this.m_progressObject, "gauge_bg_img");
 			if (this.m_prgBGObject)
 			{
 				this.m_prgBGObject.transform.localScale = new Vector3(454f, 29f, 1f);
@@ -697,7 +697,7 @@ public class SubWindow
 					this.m_prgBGSprite.pivot = UIWidget.Pivot.Left;
 				}
 			}
-			this.m_prgBarObject = instance2.FindGameObjectChild(this.m_progressObject, "gauge_bar_img");
+			this.m_prgBarObject = util.FindGameObjectChild(this.m_progressObject, "gauge_bar_img");
 			if (this.m_prgBarObject)
 			{
 				// The width starts at zero; SetProgress scales it to ratio * 440.
@@ -715,7 +715,7 @@ public class SubWindow
 					this.m_prgBarSprite.pivot = UIWidget.Pivot.Left;
 				}
 			}
-			this.m_prgTextObject = instance2.FindGameObjectChild(this.m_progressObject, "rate_text");
+			this.m_prgTextObject = util.FindGameObjectChild(this.m_progressObject, "rate_text");
 			if (this.m_prgTextObject)
 			{
 				this.m_prgTextObject.transform.localScale = new Vector3(size, size, 1f);
@@ -723,7 +723,7 @@ public class SubWindow
 				this.m_prgTextLabel = this.m_prgTextObject.GetComponent<UISysLabel>();
 				if (this.m_prgTextLabel)
 				{
-					this.m_prgTextLabel.font = instance.GetSysFont(0);
+					this.m_prgTextLabel.font = sys.GetSysFont(0);
 					this.m_prgTextLabel.enabled = true;
 					this.m_prgTextLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 					this.m_prgTextLabel.effectStyle = UISysLabel.Effect.Outline;
@@ -737,9 +737,9 @@ public class SubWindow
 
 	private void CreateDataLoadSummoner(Vector3 pos, float scale)
 	{
-		KopiLuaControllerUtility instance = KopiLuaControllerUtility.Instance;
-		GameObject gameObject = instance.CreateGameObject("loading_summoner", this.m_rootObject);
-		instance.InitGameObject(gameObject);
+		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+		GameObject gameObject = util.CreateGameObject("loading_summoner", this.m_rootObject);
+		util.InitGameObject(gameObject);
 		this.m_loadingSummoner = gameObject.AddComponent<UISlicedSprite>();
 		this.m_loadingSummoner.depth = 22;
 		// Sizes scale by the given factor. With 0.8 this is 294.4 x 240, and the frame below is
@@ -753,8 +753,8 @@ public class SubWindow
 			this.m_loadingSummoner.atlas = this.m_loadingAtlas;
 			this.m_loadingSummoner.spriteName = "UI_loading_0005_loading_men";
 		}
-		gameObject = instance.CreateGameObject("loading_summoner_frame", this.m_rootObject);
-		instance.InitGameObject(gameObject);
+		gameObject = util.CreateGameObject("loading_summoner_frame", this.m_rootObject);
+		util.InitGameObject(gameObject);
 		this.m_loadingSummonerFrame = gameObject.AddComponent<UISlicedSprite>();
 		this.m_loadingSummonerFrame.depth = 21;
 		gameObject.transform.localScale = new Vector3(400f, 350f, 0f) * scale;
@@ -768,9 +768,9 @@ public class SubWindow
 
 	private void CreateError(float size, Vector3 pos)
 	{
-		SystemManager instance = SystemManager.Instance;
-		KopiLuaControllerUtility instance2 = KopiLuaControllerUtility.Instance;
-		GameObject gameObject = instance2.FindGameObjectChild(this.m_rootObject, "errorLabel");
+		SystemManager sys = SystemManager.Instance;
+		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
+		GameObject gameObject = util.FindGameObjectChild(this.m_rootObject, "errorLabel");
 		if (gameObject)
 		{
 			gameObject.transform.localScale = new Vector3(size, size, 1f);
@@ -780,7 +780,7 @@ public class SubWindow
 			this.m_errorLabel = gameObject.GetComponent<UISysLabel>();
 			if (this.m_errorLabel)
 			{
-				this.m_errorLabel.font = instance.GetSysFont(0);
+				this.m_errorLabel.font = sys.GetSysFont(0);
 				this.m_errorLabel.enabled = true;
 				this.m_errorLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 				this.m_errorLabel.depth = 25;
@@ -882,10 +882,10 @@ public class SubWindow
 			if (this.m_buttonLeftObject)
 			{
 				this.m_buttonLeftObject.SetActive(true);
-				UISysLabel componentInChildren = this.m_buttonLeftObject.GetComponentInChildren<UISysLabel>();
-				if (componentInChildren)
+				UISysLabel label = this.m_buttonLeftObject.GetComponentInChildren<UISysLabel>();
+				if (label)
 				{
-					componentInChildren.text = str;
+					label.text = str;
 				}
 			}
 			break;
@@ -893,10 +893,10 @@ public class SubWindow
 			if (this.m_buttonLeftObject)
 			{
 				this.m_buttonLeftObject.SetActive(true);
-				UISysLabel componentInChildren2 = this.m_buttonLeftObject.GetComponentInChildren<UISysLabel>();
-				if (componentInChildren2)
+				UISysLabel label = this.m_buttonLeftObject.GetComponentInChildren<UISysLabel>();
+				if (label)
 				{
-					componentInChildren2.text = str;
+					label.text = str;
 				}
 			}
 			break;
@@ -923,10 +923,10 @@ public class SubWindow
 			if (this.m_buttonRightObject)
 			{
 				this.m_buttonRightObject.SetActive(true);
-				UISysLabel componentInChildren = this.m_buttonRightObject.GetComponentInChildren<UISysLabel>();
-				if (componentInChildren)
+				UISysLabel label = this.m_buttonRightObject.GetComponentInChildren<UISysLabel>();
+				if (label)
 				{
-					componentInChildren.text = str;
+					label.text = str;
 				}
 			}
 			break;
@@ -934,10 +934,10 @@ public class SubWindow
 			if (this.m_buttonRightObject)
 			{
 				this.m_buttonRightObject.SetActive(true);
-				UISysLabel componentInChildren2 = this.m_buttonRightObject.GetComponentInChildren<UISysLabel>();
-				if (componentInChildren2)
+				UISysLabel label = this.m_buttonRightObject.GetComponentInChildren<UISysLabel>();
+				if (label)
 				{
-					componentInChildren2.text = str;
+					label.text = str;
 				}
 			}
 			break;
@@ -964,10 +964,10 @@ public class SubWindow
 			if (this.m_buttonCenterObject)
 			{
 				this.m_buttonCenterObject.SetActive(true);
-				UISysLabel componentInChildren = this.m_buttonCenterObject.GetComponentInChildren<UISysLabel>();
-				if (componentInChildren)
+				UISysLabel label = this.m_buttonCenterObject.GetComponentInChildren<UISysLabel>();
+				if (label)
 				{
-					componentInChildren.text = str;
+					label.text = str;
 				}
 			}
 			break;
@@ -975,10 +975,10 @@ public class SubWindow
 			if (this.m_buttonCenterObject)
 			{
 				this.m_buttonCenterObject.SetActive(true);
-				UISysLabel componentInChildren2 = this.m_buttonCenterObject.GetComponentInChildren<UISysLabel>();
-				if (componentInChildren2)
+				UISysLabel label = this.m_buttonCenterObject.GetComponentInChildren<UISysLabel>();
+				if (label)
 				{
-					componentInChildren2.text = str;
+					label.text = str;
 				}
 			}
 			break;
