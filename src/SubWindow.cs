@@ -42,8 +42,8 @@ public class SubWindow
 
 	/// <summary>
 	/// Draw order from back to front is window pieces 0, button image 5, title background 20,
-	/// content background 22, title 23, content 24, error 25 and button text 30. The methods below
-	/// use the same numbers directly, so both must change together.
+	/// content background 22, title 23, content 24, error 25 and button text 30. The download
+	/// gauge and figure and the left button of a two-button window use depths of their own.
 	/// </summary>
 	private const int BG_DEPTH = 0;
 
@@ -248,11 +248,11 @@ public class SubWindow
 				{
 					this.m_contentPos = SubWindow.CONTENT_POS_TOP;
 				}
-				this.CreateTitle(44f, SubWindow.TITLE_POS);
-				this.CreateContent(30f, this.m_contentPos, this.m_contentPivot, 13, 420f, 480);
+				this.CreateTitle(SubWindow.FONT_TITLE_SIZE_L, SubWindow.TITLE_POS);
+				this.CreateContent(SubWindow.FONT_SIZE, this.m_contentPos, this.m_contentPivot, SubWindow.LINE_NUM_PER_BOX_M, SubWindow.CONTENT_BG_HEIGHT_M, SubWindow.CONTENT_CHARA_LINE_WIDTH);
 				this.CreateWindowBG(SubWindow.BG_TOP_POS, SubWindow.BG_MIDDLE_POS, SubWindow.BG_SCALE, SubWindow.BG_BOTTOM_POS);
-				this.CreateButtonOK(-270f, 36f);
-				this.CreateError(30f, SubWindow.BG_BOTTOM_POS);
+				this.CreateButtonOK(SubWindow.BUTTON_POS_Y, SubWindow.FONT_SIZE_L);
+				this.CreateError(SubWindow.FONT_SIZE, SubWindow.BG_BOTTOM_POS);
 				break;
 			case SubWindowType.YES_NO:
 				if (this.m_contentPivot == UIWidget.Pivot.TopLeft)
@@ -263,11 +263,11 @@ public class SubWindow
 				{
 					this.m_contentPos = SubWindow.CONTENT_POS_TOP;
 				}
-				this.CreateTitle(44f, SubWindow.TITLE_POS);
-				this.CreateContent(30f, this.m_contentPos, this.m_contentPivot, 13, 420f, 480);
+				this.CreateTitle(SubWindow.FONT_TITLE_SIZE_L, SubWindow.TITLE_POS);
+				this.CreateContent(SubWindow.FONT_SIZE, this.m_contentPos, this.m_contentPivot, SubWindow.LINE_NUM_PER_BOX_M, SubWindow.CONTENT_BG_HEIGHT_M, SubWindow.CONTENT_CHARA_LINE_WIDTH);
 				this.CreateWindowBG(SubWindow.BG_TOP_POS, SubWindow.BG_MIDDLE_POS, SubWindow.BG_SCALE, SubWindow.BG_BOTTOM_POS);
-				this.CreateButtonYesNo(-270f, 36f);
-				this.CreateError(30f, SubWindow.BG_BOTTOM_POS);
+				this.CreateButtonYesNo(SubWindow.BUTTON_POS_Y, SubWindow.FONT_SIZE_L);
+				this.CreateError(SubWindow.FONT_SIZE, SubWindow.BG_BOTTOM_POS);
 				break;
 			case SubWindowType.OK_S:
 				if (this.m_contentPivot == UIWidget.Pivot.TopLeft)
@@ -280,11 +280,11 @@ public class SubWindow
 				}
 				// The compact window shows at most two body lines at scale 36 over a 100-high
 				// background.
-				this.CreateTitle(44f, SubWindow.TITLE_POS_S);
-				this.CreateContent(36f, this.m_contentPos, this.m_contentPivot, 2, 100f, 480);
+				this.CreateTitle(SubWindow.FONT_TITLE_SIZE_L, SubWindow.TITLE_POS_S);
+				this.CreateContent(SubWindow.FONT_SIZE_L, this.m_contentPos, this.m_contentPivot, SubWindow.LINE_NUM_PER_BOX_S, SubWindow.CONTENT_BG_HEIGHT_S, SubWindow.CONTENT_CHARA_LINE_WIDTH_S);
 				this.CreateWindowBG(SubWindow.BG_TOP_POS_S, SubWindow.BG_MIDDLE_POS_S, SubWindow.BG_SCALE_S, SubWindow.BG_BOTTOM_POS_S);
-				this.CreateButtonOK(-10f, 36f);
-				this.CreateError(30f, SubWindow.BG_BOTTOM_POS_S);
+				this.CreateButtonOK(SubWindow.BUTTON_POS_Y_S, SubWindow.FONT_SIZE_L);
+				this.CreateError(SubWindow.FONT_SIZE, SubWindow.BG_BOTTOM_POS_S);
 				break;
 			case SubWindowType.YES_NO_S:
 				if (this.m_contentPivot == UIWidget.Pivot.TopLeft)
@@ -295,21 +295,21 @@ public class SubWindow
 				{
 					this.m_contentPos = SubWindow.CONTENT_POS_S_TOP;
 				}
-				this.CreateTitle(44f, SubWindow.TITLE_POS_S);
-				this.CreateContent(36f, this.m_contentPos, this.m_contentPivot, 2, 100f, 480);
+				this.CreateTitle(SubWindow.FONT_TITLE_SIZE_L, SubWindow.TITLE_POS_S);
+				this.CreateContent(SubWindow.FONT_SIZE_L, this.m_contentPos, this.m_contentPivot, SubWindow.LINE_NUM_PER_BOX_S, SubWindow.CONTENT_BG_HEIGHT_S, SubWindow.CONTENT_CHARA_LINE_WIDTH_S);
 				this.CreateWindowBG(SubWindow.BG_TOP_POS_S, SubWindow.BG_MIDDLE_POS_S, SubWindow.BG_SCALE_S, SubWindow.BG_BOTTOM_POS_S);
-				this.CreateButtonYesNo(-10f, 36f);
-				this.CreateError(30f, SubWindow.BG_BOTTOM_POS_S);
+				this.CreateButtonYesNo(SubWindow.BUTTON_POS_Y_S, SubWindow.FONT_SIZE_L);
+				this.CreateError(SubWindow.FONT_SIZE, SubWindow.BG_BOTTOM_POS_S);
 				break;
 			// This type ignores the pivot for placement, because content, postscript and gauge use
 			// fixed positions. No buttons or error label are set up, so SetErrorID has no effect
 			// here.
 			case SubWindowType.DOWNLOAD_DATA:
-				this.CreateTitle(44f, SubWindow.TITLE_POS_L);
-				this.CreateContent(28f, new Vector3(0f, -80f, 0f), this.m_contentPivot, 6, 200f, 500);
+				this.CreateTitle(SubWindow.FONT_TITLE_SIZE_L, SubWindow.TITLE_POS_L);
+				this.CreateContent(28f, new Vector3(0f, -80f, 0f), this.m_contentPivot, 6, 200f, SubWindow.CONTENT_CHARA_LINE_WIDTH_DATALOAD);
 				this.CreatePostscript(22f, new Vector3(0f, -250f, 0f), this.m_contentPivot, 4, 120f, 500);
 				this.CreateWindowBG(SubWindow.BG_TOP_POS_L, SubWindow.BG_MIDDLE_POS_L, SubWindow.BG_SCALE_L, SubWindow.BG_BOTTOM_POS_L);
-				this.CreateDataLoadProgressBar(30f, SubWindow.PROGRESS_POS, this.m_contentPivot);
+				this.CreateDataLoadProgressBar(SubWindow.FONT_SIZE, SubWindow.PROGRESS_POS, this.m_contentPivot);
 				this.CreateDataLoadSummoner(new Vector3(0f, 190f, 0f), 0.8f);
 				this.m_prgUnitStr = sys.GetSystemMessageNo(54);
 				break;
@@ -467,7 +467,7 @@ public class SubWindow
 		{
 			this.m_buttonCenterObject.SetActive(false);
 		}
-		this.ButtonSetting(this.m_buttonCenterObject, 0f, posY, "ButtonCenter", "00a_0004_btn_s01", 210f, 90f, scaleButton, 30, 5);
+		this.ButtonSetting(this.m_buttonCenterObject, 0f, posY, "ButtonCenter", "00a_0004_btn_s01", 210f, 90f, scaleButton, SubWindow.BUTTON_TEXT_DEPTH, SubWindow.BUTTON_IMAGE_DEPTH);
 		// An empty system message falls back to "OK".
 		string text = sys.GetSystemMessageNo(2);
 		if (text == string.Empty)
@@ -493,7 +493,7 @@ public class SubWindow
 		}
 		// The buttons sit at x = ±143 and are 210 wide, leaving a 76-unit gap between them. The
 		// left one uses depths one higher than the right (31/6 against 30/5).
-		this.ButtonSetting(this.m_buttonRightObject, 143f, posY, "ButtonRight", "00a_0004_btn_s01", 210f, 90f, scaleButton, 30, 5);
+		this.ButtonSetting(this.m_buttonRightObject, 143f, posY, "ButtonRight", "00a_0004_btn_s01", 210f, 90f, scaleButton, SubWindow.BUTTON_TEXT_DEPTH, SubWindow.BUTTON_IMAGE_DEPTH);
 		this.ButtonSetting(this.m_buttonLeftObject, -143f, posY, "ButtonLeft", "00a_0004_btn_s01", 210f, 90f, scaleButton, 31, 6);
 		// Message 1, or "NO" when empty, goes on the left button. Message 0, or "YES" when empty,
 		// goes on the right.
@@ -526,7 +526,7 @@ public class SubWindow
 				this.m_titleLabel.font = sys.GetSysFont(0);
 				this.m_titleLabel.enabled = true;
 				this.m_titleLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
-				this.m_titleLabel.depth = 23;
+				this.m_titleLabel.depth = SubWindow.TITLE_DEPTH;
 				this.m_titleLabel.effectStyle = UISysLabel.Effect.Outline;
 			}
 			this.m_titleBGObject = util.FindGameObjectChild(this.m_rootObject, "titlebg");
@@ -539,7 +539,7 @@ public class SubWindow
 				{
 					this.m_titleBGSprite.atlas = this.m_atlas;
 					this.m_titleBGSprite.spriteName = "00a_0051_mark_headlineItem";
-					this.m_titleBGSprite.depth = 20;
+					this.m_titleBGSprite.depth = SubWindow.TITLE_BG_DEPTH;
 				}
 			}
 			this.SetTitleTxt(string.Empty);
@@ -563,7 +563,7 @@ public class SubWindow
 				this.m_contentLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 				this.m_contentLabel.pivot = pivot;
 				this.m_contentLabel.lineWidth = lineWidth;
-				this.m_contentLabel.depth = 24;
+				this.m_contentLabel.depth = SubWindow.CONTENT_DEPTH;
 				// Limits the label to lineNum lines: 13 in the normal size, 2 in the compact size,
 				// 6 for download content and 4 for the postscript.
 				this.m_contentLabel.maxLineCount = lineNum;
@@ -580,7 +580,7 @@ public class SubWindow
 				{
 					this.m_contentBGSprite.atlas = this.m_atlas;
 					this.m_contentBGSprite.spriteName = "00a_0041_window_04";
-					this.m_contentBGSprite.depth = 22;
+					this.m_contentBGSprite.depth = SubWindow.CONTENT_BG_DEPTH;
 				}
 			}
 			this.SetContentTxt(string.Empty);
@@ -606,7 +606,7 @@ public class SubWindow
 				this.m_postscriptLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 				this.m_postscriptLabel.pivot = pivot;
 				this.m_postscriptLabel.lineWidth = lineWidth;
-				this.m_postscriptLabel.depth = 24;
+				this.m_postscriptLabel.depth = SubWindow.CONTENT_DEPTH;
 				this.m_postscriptLabel.maxLineCount = lineNum;
 			}
 			this.m_postscriptBGObject = util.CreateGameObject("postscriptBg", this.m_rootObject);
@@ -619,7 +619,7 @@ public class SubWindow
 				{
 					this.m_postscriptBGSprite.atlas = this.m_atlas;
 					this.m_postscriptBGSprite.spriteName = "00a_0041_window_04";
-					this.m_postscriptBGSprite.depth = 22;
+					this.m_postscriptBGSprite.depth = SubWindow.CONTENT_BG_DEPTH;
 				}
 			}
 			this.SetPostscriptTxt(string.Empty);
@@ -643,7 +643,7 @@ public class SubWindow
 			{
 				this.m_BGTopSprite.atlas = this.m_atlas;
 				this.m_BGTopSprite.spriteName = "00a_0042_window_03";
-				this.m_BGTopSprite.depth = 0;
+				this.m_BGTopSprite.depth = SubWindow.BG_DEPTH;
 			}
 		}
 		if (this.m_BGMiddleObject)
@@ -655,7 +655,7 @@ public class SubWindow
 			{
 				this.m_BGMiddleSprite.atlas = this.m_atlas;
 				this.m_BGMiddleSprite.spriteName = "00a_0043_window_02";
-				this.m_BGMiddleSprite.depth = 0;
+				this.m_BGMiddleSprite.depth = SubWindow.BG_DEPTH;
 			}
 		}
 		if (this.m_BGBottomObject)
@@ -667,7 +667,7 @@ public class SubWindow
 			{
 				this.m_BGBottomSprite.atlas = this.m_atlas;
 				this.m_BGBottomSprite.spriteName = "00a_0044_window_01";
-				this.m_BGBottomSprite.depth = 0;
+				this.m_BGBottomSprite.depth = SubWindow.BG_DEPTH;
 			}
 		}
 	}
@@ -684,7 +684,7 @@ public class SubWindow
 			this.m_prgBGObject = util.FindGameObjectChild(this.m_progressObject, "gauge_bg_img");
 			if (this.m_prgBGObject)
 			{
-				this.m_prgBGObject.transform.localScale = new Vector3(454f, 29f, 1f);
+				this.m_prgBGObject.transform.localScale = new Vector3(SubWindow.PROGRESS_GAUGE_BG_W, 29f, 1f);
 				// The background is pivoted Left and 454 wide, so shifting it by half of that,
 				// 227, centres it on pos.x.
 				this.m_prgBGObject.transform.localPosition = new Vector3(pos.x - 227f, pos.y, pos.z);
@@ -783,7 +783,7 @@ public class SubWindow
 				this.m_errorLabel.font = sys.GetSysFont(0);
 				this.m_errorLabel.enabled = true;
 				this.m_errorLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
-				this.m_errorLabel.depth = 25;
+				this.m_errorLabel.depth = SubWindow.ERROR_DEPTH;
 			}
 			gameObject.SetActive(false);
 		}
@@ -1036,7 +1036,7 @@ public class SubWindow
 		}
 		if (this.m_prgBarObject)
 		{
-			this.m_prgBarObject.transform.localScale = new Vector3(num * 440f, 18f, 1f);
+			this.m_prgBarObject.transform.localScale = new Vector3(num * SubWindow.PROGRESS_GAUGE_W, 18f, 1f);
 		}
 	}
 
