@@ -45,7 +45,7 @@ public class Chara2D : CharaBase {
     // テクスチャが未設定なら仮のテクスチャを設定する
     if(m_texture != null && m_texture.mainTexture == null) {
       m_texture.mainTexture
-        = sys.GetIO().GetTextureInstantiate( sys.GetResidentDataID( 3 ) ); // uvchecker
+        = sys.GetIO().GetTextureInstantiate( sys.GetResidentDataID( (int)SystemTask.EResidentDataID.CHARA_2D_LOADING ) ); // uvchecker
     }
     base.start ();
   }

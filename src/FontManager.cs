@@ -19,8 +19,8 @@ public class FontManager
 		// (int)SysFontType, so the type values must be 0 to 2 in the order of fontPath.
 		if( m_sysObject==null )
 		{
-			m_sysObject = new GameObject[3];
-			m_sysFont = new UISysFont[3];
+			m_sysObject = new GameObject[(int)SysFontType.MAX];
+			m_sysFont = new UISysFont[(int)SysFontType.MAX];
 			
 			int cnt=0;
 			foreach( string file in fontPath )

@@ -3239,7 +3239,7 @@ public class KopiLuaControllerUtility
             if (null != uiLabel)
             {
                 // 現行だと0~2の3種類だそうだ
-                uiLabel.font = SystemManager.Instance.GetSysFont(0);
+                uiLabel.font = SystemManager.Instance.GetSysFont((int)SysFontType.TYPE_0);
                 // The text is always reset to white when the system font is applied.
                 Color newColor = Color.white;
                 uiLabel.color = newColor;

@@ -436,7 +436,7 @@ public class NowLoading
 		SystemManager mgr = SystemManager.Instance;
 		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
 
-		SystemIO.UniqueID uid = mgr.GetResidentDataID (0);
+		SystemIO.UniqueID uid = mgr.GetResidentDataID ((int)SystemTask.EResidentDataID.ATLAS_00a);
 		if (uid.IsValid () == true && mgr.GetIO ().GetRequestPhase (uid) == SystemIO.ERequestPhase.OPEN) {
 			UIAtlas atlas = util.GetUIAtlasPrefab (uid);
 			// Detaches only sprites that use the resident atlas, so Set00aData refills exactly
@@ -460,7 +460,7 @@ public class NowLoading
 		SystemManager mgr = SystemManager.Instance;
 		KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
 
-		SystemIO.UniqueID uid = mgr.GetResidentDataID (0);
+		SystemIO.UniqueID uid = mgr.GetResidentDataID ((int)SystemTask.EResidentDataID.ATLAS_00a);
 		if (uid.IsValid () == true && mgr.GetIO ().GetRequestPhase (uid) == SystemIO.ERequestPhase.OPEN) {
 			UIAtlas atlas = util.GetUIAtlasPrefab (uid);
 			if (m_loading00aSprites != null) {

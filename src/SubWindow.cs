@@ -219,8 +219,8 @@ public class SubWindow
 		{
 			SystemManager sys = SystemManager.Instance;
 			KopiLuaControllerUtility util = KopiLuaControllerUtility.Instance;
-			UnityEngine.Object prefab = sys.GetIO().GetPrefab(sys.GetResidentDataID(1));
-			this.m_atlas = util.GetUIAtlasPrefab(sys.GetResidentDataID(0));
+			UnityEngine.Object prefab = sys.GetIO().GetPrefab(sys.GetResidentDataID((int)SystemTask.EResidentDataID.PREFAB_SUB_WINDOW));
+			this.m_atlas = util.GetUIAtlasPrefab(sys.GetResidentDataID((int)SystemTask.EResidentDataID.ATLAS_00a));
 			this.m_rootObject = (UnityEngine.Object.Instantiate(prefab) as GameObject);
 			// Without a parent, the root is neither attached nor passed to InitGameObject.
 			if (this.m_parentObject)
@@ -448,7 +448,7 @@ public class SubWindow
 				UISysLabel label = txtObject.GetComponent<UISysLabel>();
 				if (label)
 				{
-					label.font = sys.GetSysFont(0);
+					label.font = sys.GetSysFont((int)SysFontType.TYPE_0);
 					label.color = Color.white;
 					label.pivot = UIWidget.Pivot.Center;
 					label.depth = textDepth;
@@ -523,7 +523,7 @@ public class SubWindow
 			this.m_titleObject.transform.localPosition = pos;
 			if (this.m_titleLabel)
 			{
-				this.m_titleLabel.font = sys.GetSysFont(0);
+				this.m_titleLabel.font = sys.GetSysFont((int)SysFontType.TYPE_0);
 				this.m_titleLabel.enabled = true;
 				this.m_titleLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 				this.m_titleLabel.depth = SubWindow.TITLE_DEPTH;
@@ -558,7 +558,7 @@ public class SubWindow
 			this.m_contentObject.transform.localPosition = pos;
 			if (this.m_contentLabel)
 			{
-				this.m_contentLabel.font = sys.GetSysFont(0);
+				this.m_contentLabel.font = sys.GetSysFont((int)SysFontType.TYPE_0);
 				this.m_contentLabel.enabled = true;
 				this.m_contentLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 				this.m_contentLabel.pivot = pivot;
@@ -601,7 +601,7 @@ public class SubWindow
 			this.m_postscriptObject.transform.localPosition = pos;
 			if (this.m_postscriptLabel)
 			{
-				this.m_postscriptLabel.font = sys.GetSysFont(0);
+				this.m_postscriptLabel.font = sys.GetSysFont((int)SysFontType.TYPE_0);
 				this.m_postscriptLabel.enabled = true;
 				this.m_postscriptLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 				this.m_postscriptLabel.pivot = pivot;
@@ -723,7 +723,7 @@ public class SubWindow
 				this.m_prgTextLabel = this.m_prgTextObject.GetComponent<UISysLabel>();
 				if (this.m_prgTextLabel)
 				{
-					this.m_prgTextLabel.font = sys.GetSysFont(0);
+					this.m_prgTextLabel.font = sys.GetSysFont((int)SysFontType.TYPE_0);
 					this.m_prgTextLabel.enabled = true;
 					this.m_prgTextLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 					this.m_prgTextLabel.effectStyle = UISysLabel.Effect.Outline;
@@ -780,7 +780,7 @@ public class SubWindow
 			this.m_errorLabel = gameObject.GetComponent<UISysLabel>();
 			if (this.m_errorLabel)
 			{
-				this.m_errorLabel.font = sys.GetSysFont(0);
+				this.m_errorLabel.font = sys.GetSysFont((int)SysFontType.TYPE_0);
 				this.m_errorLabel.enabled = true;
 				this.m_errorLabel.symbolStyle = UISysFont.SymbolStyle.Colored;
 				this.m_errorLabel.depth = SubWindow.ERROR_DEPTH;
