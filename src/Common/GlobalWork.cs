@@ -51,8 +51,8 @@ namespace Common
 		{
 			// 32 flags and 32 state values until InitServerData replaces them. Enum values used as
 			// indexes must stay inside the current size.
-			m_serverFlags = new BitArray(32, false);
-			m_serverState = new int[32];
+			m_serverFlags = new BitArray((int)ServerFlagType.MAX, false);
+			m_serverState = new int[(int)ServerStateType.MAX];
 			m_playerCharaList = new List<CharaData>();
 			m_enemyCharaList = new List<CharaData>();
 			m_enemyPartyList = new List<PartyData>();
@@ -67,14 +67,14 @@ namespace Common
 			m_itemList = new List<ResultItemData>();
 
 			// サーバー状態の初期値
-			m_serverState[0] = 99999999;
-			m_serverState[1] = 3;
-			m_serverState[2] = 672;
-			m_serverState[3] = 192;
-			m_serverState[4] = 192;
-			m_serverState[5] = 192;
-			m_serverState[6] = 96;
-			m_serverState[7] = 50;
+			m_serverState[(int)ServerStateType.MONEY_MAX] = 99999999;
+			m_serverState[(int)ServerStateType.REMOVE_FRIEND_DAY_COUNT_MAX] = 3;
+			m_serverState[(int)ServerStateType.REGIST_MONSTER_COUNT] = 672;
+			m_serverState[(int)ServerStateType.REGIST_TRIBE1_MONSTER_COUNT] = 192;
+			m_serverState[(int)ServerStateType.REGIST_TRIBE2_MONSTER_COUNT] = 192;
+			m_serverState[(int)ServerStateType.REGIST_TRIBE3_MONSTER_COUNT] = 192;
+			m_serverState[(int)ServerStateType.REGIST_TRIBE4_MONSTER_COUNT] = 96;
+			m_serverState[(int)ServerStateType.DUNGEON_MEET_FRIEND_POINT] = 50;
 
 			// 仮のアイテムデータ
 			for (int i = 0; i < 10; i++) {
