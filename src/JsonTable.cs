@@ -1439,7 +1439,7 @@ public class JsonTable
                                 obj = table;
                                 return true;
                             case JsonToken.PropertyName:
-                                name = (string)(object)reader.Value;
+                                name = (string)reader.Value;
                                 break;
                             default:
                                 object val;
@@ -1532,7 +1532,7 @@ public class JsonTable
 
             case TypeCode.Boolean:
                 retType = JsonType.Boolean;
-                return (bool)Convert.ToBoolean(obj);
+                return Convert.ToBoolean(obj);
 
             // Small integer types widen to int, and a char becomes its code, e.g. 'A' gives 65.
             case TypeCode.Char:
@@ -1542,29 +1542,29 @@ public class JsonTable
             case TypeCode.UInt16:
             case TypeCode.Int32:
                 retType = JsonType.Int;
-                return (int)Convert.ToInt32(obj);
+                return Convert.ToInt32(obj);
 
             case TypeCode.UInt32:
             case TypeCode.Int64:
                 retType = JsonType.Long;
-                return (long)Convert.ToInt64(obj);
+                return Convert.ToInt64(obj);
 
             // A ulong is kept as text because it can exceed long, and GetULong parses it back.
             case TypeCode.UInt64:
                 retType = JsonType.String;
-                return (string)obj.ToString();
+                return obj.ToString();
 
             case TypeCode.Single:
             case TypeCode.Double:
             // A decimal becomes a double and may lose digits.
             case TypeCode.Decimal:
                 retType = JsonType.Double;
-                return (double)Convert.ToDouble(obj);
+                return Convert.ToDouble(obj);
 
             case TypeCode.DateTime:
                 retType = JsonType.String;
                 // A DateTime is stored as text without fractions of a second or its Kind.
-                return (string)((DateTime)obj).ToString("yyyy-MM-dd HH:mm:ss");
+                return ((DateTime)obj).ToString("yyyy-MM-dd HH:mm:ss");
 
             case TypeCode.String:
                 // 文字列が続いてくる場合はJSON文字列の可能性を探る
@@ -1643,7 +1643,7 @@ public class JsonTable
             int count = table.Keys.Count;
             for (int i = 1; i < count + 1; ++i)
             {
-                if (table[(object)(double)i] == null)
+                if (table[(double)i] == null)
                 {
                     isArray = false;
                     break;
@@ -1655,7 +1655,7 @@ public class JsonTable
                 retArray = new List<object>(count);
                 for (int i = 0; i < count; ++i)
                 {
-                    retArray.Add(ConvertParamObject(table[(object)(double)(i + 1)]));
+                    retArray.Add(ConvertParamObject(table[(double)(i + 1)]));
                 }
                 retType = JsonType.Array;
                 if (jsonTable != null)
