@@ -93,7 +93,7 @@ public class MissionFriendSort : MonoBehaviour {
                 }
 
                 // Newest bring_last_at first, because friend2 is compared against friend1.
-                m_friendObjList.Sort((System.Comparison< MissionFriendObject > ) delegate (MissionFriendObject friend1, MissionFriendObject friend2)
+                m_friendObjList.Sort(delegate (MissionFriendObject friend1, MissionFriendObject friend2)
 				{
                     return System.DateTime.Compare(friend2.friendData.bring_last_at, friend1.friendData.bring_last_at);
 				}
@@ -103,7 +103,7 @@ public class MissionFriendSort : MonoBehaviour {
 			case FriendSortType.FT_LEVEL_HIGH:
 				// List.Sort is not stable, so friends with equal level may swap places between
 				// sorts.
-				m_friendObjList.Sort((System.Comparison< MissionFriendObject > ) delegate (MissionFriendObject friend1, MissionFriendObject friend2)
+				m_friendObjList.Sort(delegate (MissionFriendObject friend1, MissionFriendObject friend2)
 				{
 					return friend2.friendData.monster.lv - friend1.friendData.monster.lv;
 				}
@@ -111,7 +111,7 @@ public class MissionFriendSort : MonoBehaviour {
 				break;
 
 			case FriendSortType.FT_LEVEL_LOW:
-				m_friendObjList.Sort((System.Comparison< MissionFriendObject > ) delegate (MissionFriendObject friend1, MissionFriendObject friend2)
+				m_friendObjList.Sort(delegate (MissionFriendObject friend1, MissionFriendObject friend2)
 				{
 					return friend1.friendData.monster.lv - friend2.friendData.monster.lv;
 				}
@@ -129,7 +129,7 @@ public class MissionFriendSort : MonoBehaviour {
                     }
                 }
 
-                m_friendObjList.Sort((System.Comparison< MissionFriendObject > ) delegate (MissionFriendObject friend1, MissionFriendObject friend2)
+                m_friendObjList.Sort(delegate (MissionFriendObject friend1, MissionFriendObject friend2)
 				{
                      return System.DateTime.Compare(friend2.friendData.became_friend_at, friend1.friendData.became_friend_at);
 				}
@@ -148,7 +148,7 @@ public class MissionFriendSort : MonoBehaviour {
                     }
                 }
 
-                m_friendObjList.Sort((System.Comparison< MissionFriendObject > ) delegate (MissionFriendObject friend1, MissionFriendObject friend2)
+                m_friendObjList.Sort(delegate (MissionFriendObject friend1, MissionFriendObject friend2)
 				{
 					return System.DateTime.Compare(friend1.friendData.became_friend_at, friend2.friendData.became_friend_at);
 				}
@@ -156,7 +156,7 @@ public class MissionFriendSort : MonoBehaviour {
 				break;
 
 			case FriendSortType.FT_NAME:
-                m_friendObjList.Sort((System.Comparison< MissionFriendObject > ) delegate (MissionFriendObject friend1, MissionFriendObject friend2)
+                m_friendObjList.Sort(delegate (MissionFriendObject friend1, MissionFriendObject friend2)
 				{
 					// string.Compare uses the current culture's rules, so the name order can
 					// differ between device locales.

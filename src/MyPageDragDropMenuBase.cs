@@ -150,7 +150,7 @@ public class MyPageDragDropMenuBase : MonoBehaviour {
         switch( m_sortType )
         {
             case EReserveCharaSortType.GET:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
                     // CompareTo is used because id is a long. A difference of two longs cannot be
                     // returned as the int result.
@@ -159,7 +159,7 @@ public class MyPageDragDropMenuBase : MonoBehaviour {
                 );
                 break;
             case EReserveCharaSortType.BP_BIG:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
 				    // List.Sort is not stable, so characters with equal BP may change order
 				    // between sorts.
@@ -168,21 +168,21 @@ public class MyPageDragDropMenuBase : MonoBehaviour {
                 );
                 break;
             case EReserveCharaSortType.BP_LOW:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
 				    return c1.bp - c2.bp;
 			    }
                 );
                 break;
             case EReserveCharaSortType.RARITY_BIG:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
                     return c2.rarity - c1.rarity;
 			    }
                 );
                 break;
             case EReserveCharaSortType.RARITY_LOW:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
 				    return c1.rarity - c2.rarity;
 			    }
@@ -190,14 +190,14 @@ public class MyPageDragDropMenuBase : MonoBehaviour {
                 break;
 
             case EReserveCharaSortType.LV_BIG:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
 				    return c2.lv - c1.lv;
 			    }
                 );
                 break;
             case EReserveCharaSortType.LV_LOW:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
 				    return c1.lv - c2.lv;
 			    }
@@ -205,14 +205,14 @@ public class MyPageDragDropMenuBase : MonoBehaviour {
                 break;
 
             case EReserveCharaSortType.ATK_BIG:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
                     return c2.atk - c1.atk;
 			    }
                 );
                 break;
             case EReserveCharaSortType.ATK_LOW:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
 				    return c1.atk - c2.atk;
 			    }
@@ -220,14 +220,14 @@ public class MyPageDragDropMenuBase : MonoBehaviour {
                 break;
 
             case EReserveCharaSortType.DEF_BIG:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
 				    return c2.def - c1.def;
 			    }
                 );
                 break;
             case EReserveCharaSortType.DEF_LOW:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
 				    return c1.def - c2.def;
 			    }
@@ -235,14 +235,14 @@ public class MyPageDragDropMenuBase : MonoBehaviour {
                 break;
 
             case EReserveCharaSortType.HP_BIG:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
 				    return c2.hpMax - c1.hpMax;
 			    }
                 );
                 break;
             case EReserveCharaSortType.HP_LOW:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
 			    {
 				    return c1.hpMax - c2.hpMax;
 			    }
@@ -250,7 +250,7 @@ public class MyPageDragDropMenuBase : MonoBehaviour {
                 break;
 
             case EReserveCharaSortType.SPECIES:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
                 {
                     // Ascending only. There is no descending variant.
                     return c1.species - c2.species;
@@ -259,7 +259,7 @@ public class MyPageDragDropMenuBase : MonoBehaviour {
                 break;
 
             case EReserveCharaSortType.SKILL_NONE:
-                m_reserveCharaList.Sort((System.Comparison<CharaData>)delegate (CharaData c1, CharaData c2)
+                m_reserveCharaList.Sort(delegate (CharaData c1, CharaData c2)
               {
                   // Only the first skill ID is compared, so skill_id must have at least one
                   // element or this throws.
