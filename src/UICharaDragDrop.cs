@@ -305,7 +305,7 @@ public class UICharaDragDrop : MonoBehaviour {
 					}
 				}
 			}
-			m_boxColider = this.GetComponent<BoxCollider>() as BoxCollider;
+			m_boxColider = this.GetComponent<BoxCollider>();
 			m_inputManager = SystemManager.Instance.GetInputManager();
 		}
 		m_initDone = true;

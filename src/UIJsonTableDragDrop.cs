@@ -306,7 +306,7 @@ public class UIJsonTableDragDrop : MonoBehaviour {
 					}
 				}
 			}
-			m_boxColider = this.GetComponent<BoxCollider>() as BoxCollider;
+			m_boxColider = this.GetComponent<BoxCollider>();
 			m_inputManager = SystemManager.Instance.GetInputManager();
 		}
 		m_initDone = true;
