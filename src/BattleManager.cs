@@ -724,7 +724,7 @@ public class BattleManager : MonoBehaviour
 					m_replayStep += 1;
 				}else{
 					// Invalid from getTurnTop means every fighter has acted, so the turn ends.
-					CharaPosition turnDipPos = (CharaPosition)m_charaManager.getTurnTop();
+					CharaPosition turnDipPos = m_charaManager.getTurnTop();
 					//ターン終了チェック
 					if(turnDipPos == CharaPosition.Invalid)
 					{

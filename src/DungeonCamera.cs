@@ -226,7 +226,7 @@ public partial class DungeonCamera : MonoBehaviour
 						// 
 						// １個分の移動終了
 						//
-						this.m_movingSec = (float)this.m_moveSec;
+						this.m_movingSec = this.m_moveSec;
 						this.m_advDir = AdvanceDir.NONE;
 						
 						// 最終的な位置、向き設定

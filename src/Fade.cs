@@ -92,7 +92,7 @@ public class Fade
 					}
 					
 					// Pins the under-menu overlay to the bottom of the screen.
-					KopiLuaControllerUtility.Instance.SetScreenOffsetPositionBottom( m_widget[(int)FadeType.UNDER_MENU].gameObject, (double)1 );
+					KopiLuaControllerUtility.Instance.SetScreenOffsetPositionBottom( m_widget[(int)FadeType.UNDER_MENU].gameObject, 1 );
 
 					// 初期状態は非表示
 					for( int k = 0; k < (int)FadeType.MAX; k++ )

@@ -113,7 +113,7 @@ public class MyPageTradePresentDragDropMenu : MyPageJsonTableDragDropMenuBase
 			if( 0 <= obj.formationNo )
 			{//編成序列番号
 				if(m_formationIDData[obj.formationNo] != -1)
-					obj.charaData = GetJsonTableDataFromId(m_formationIDData[ (int)obj.formationNo]);
+					obj.charaData = GetJsonTableDataFromId(m_formationIDData[ obj.formationNo]);
 			}
 			else
 			{
@@ -285,17 +285,17 @@ public class MyPageTradePresentDragDropMenu : MyPageJsonTableDragDropMenuBase
 			if (0 <= rhs.formationNo)
 			{
 				//IDを入れ替える
-				Common.Utility.Swap(ref m_formationIDData[(int)lhs.formationNo], ref m_formationIDData[(int)rhs.formationNo]);
+				Common.Utility.Swap(ref m_formationIDData[lhs.formationNo], ref m_formationIDData[rhs.formationNo]);
 			}
 			else
 			{
 				if( rhs.isChara2DObj )
 				{
-					m_formationIDData[(int)lhs.formationNo] = rhs.charaData.GetLong("id");
+					m_formationIDData[lhs.formationNo] = rhs.charaData.GetLong("id");
 				}
 				else
 				{
-					m_formationIDData[(int)lhs.formationNo] = -1;
+					m_formationIDData[lhs.formationNo] = -1;
 					rhs.isChara2DObj = false;
 				}
 
@@ -307,11 +307,11 @@ public class MyPageTradePresentDragDropMenu : MyPageJsonTableDragDropMenuBase
 			{
 				if( lhs.isChara2DObj )
 				{
-					m_formationIDData[(int)rhs.formationNo] = lhs.charaData.GetLong("id");
+					m_formationIDData[rhs.formationNo] = lhs.charaData.GetLong("id");
 				}
 				else
 				{
-					m_formationIDData[(int)rhs.formationNo] = -1;
+					m_formationIDData[rhs.formationNo] = -1;
 					rhs.isChara2DObj = false;
 				}
 			}
@@ -337,7 +337,7 @@ public class MyPageTradePresentDragDropMenu : MyPageJsonTableDragDropMenuBase
 		if (0 <= obj.formationNo)
 		{
 			//配列番号で削除する
-			m_formationIDData[(int)(obj.formationNo)] = -1;
+			m_formationIDData[obj.formationNo] = -1;
 			
 			//表示更新
 			obj.charaData = null;
@@ -455,7 +455,7 @@ public class MyPageTradePresentDragDropMenu : MyPageJsonTableDragDropMenuBase
 			reserveCharaList[0].Sort(
 				delegate(JsonTable c1, JsonTable c2)
 				{
-					return (int)(c2.GetLong("id").CompareTo(c1.GetLong("id")));
+					return c2.GetLong("id").CompareTo(c1.GetLong("id"));
 				});
 			break;
 		case EReserveCharaSortType.BP_BIG:

@@ -115,11 +115,11 @@ public class SacrificeHome : MyPageDragDropMenuBase
 		if(m_formationIDData != null)
 		{
 			// フォーメーションに配置しているキャラか
-			if(0 <= (int)obj.formationNo)
+			if(0 <= obj.formationNo)
 			{
-				if(m_formationIDData[(int)obj.formationNo] != -1)
+				if(m_formationIDData[obj.formationNo] != -1)
 				{
-					obj.charaData = Common.GlobalWork.GetPlayerCharaFromID((long)m_formationIDData[(int)obj.formationNo]);
+					obj.charaData = Common.GlobalWork.GetPlayerCharaFromID(m_formationIDData[obj.formationNo]);
 				}
 			}
 			else
@@ -356,7 +356,7 @@ public class SacrificeHome : MyPageDragDropMenuBase
 		{
 			// Reserve cells are never removed. A party slot is set to -1, then redrawn as empty
 			// before the Lua menu resets.
-			m_formationIDData[(int)obj.formationNo] = -1;
+			m_formationIDData[obj.formationNo] = -1;
 			obj.charaData = null;
 			obj.charaIndex = -1;
 			SetCharaData(obj);
@@ -510,7 +510,7 @@ public class SacrificeHome : MyPageDragDropMenuBase
 		{
 			if(m_formationIDData[index] != -1)
 			{
-				return Common.GlobalWork.GetPlayerCharaFromID((long)m_formationIDData[index]);
+				return Common.GlobalWork.GetPlayerCharaFromID(m_formationIDData[index]);
 			}
 		}
 
