@@ -253,7 +253,7 @@ public class AssetList {
 	public SResourceData Get( EResourceID resourceId , uint uiObjId ) {
 		// This is returned when the ID is absent or uiObjId is past the end; callers test it with
 		// IsEnable.
-		SResourceData resourceData = new SResourceData( (string)null );
+		SResourceData resourceData = new SResourceData( null );
 
 		if( m_pathData != null ) {
 			int num0 = m_pathData.Length;
@@ -295,7 +295,7 @@ public class AssetList {
 		if( m_reverseReferenceTable.TryGetValue( path , out revRef ) == true ) {
 			return m_pathData[revRef.dataIndex].resourceData[revRef.resourceIndex];
 		}
-		return new SResourceData( (string)null );
+		return new SResourceData( null );
 	}
 
 	#endregion

@@ -287,7 +287,7 @@ public class AssetListManager {
 			uint uiObjIdTemp = uiObjId - uiStartObjId;
 			
 			if( uiObjIdTemp < 0 ) {
-				return new SResourceData( (string)null );
+				return new SResourceData( null );
 			}
 
 			// 検索対象のリソースIDのデータを取得.
@@ -301,7 +301,7 @@ public class AssetListManager {
 			uiStartObjId += (uint)m_list[i].m_asset.GetNumResources( resourceId );
 		}
 
-		return new SResourceData( (string)null );
+		return new SResourceData( null );
 	}
 	
 	// アセットリストのデータ数を取得.

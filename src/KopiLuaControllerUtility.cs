@@ -895,7 +895,7 @@ public class KopiLuaControllerUtility
     {
         if(null != req)
         {
-            return req.request(name, (JsonTable)null);
+            return req.request(name, null);
         }
         return LUA_UTIL_NET_INVALID_ID;
     }

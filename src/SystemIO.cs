@@ -1252,7 +1252,7 @@ public class SystemIO : MonoBehaviour {
 				m_downloadProgress = 0;
 				m_downloadSize     = obj.fileSize;
 
-				CriFsInstallRequest req = CriFsUtility.Install((CriFsBinder)null, obj.downLoadPath, obj.savePath);
+				CriFsInstallRequest req = CriFsUtility.Install(null, obj.downLoadPath, obj.savePath);
 				
 				// 終わるまで待つ
 				while (!req.isDone)
