@@ -207,7 +207,7 @@ namespace LocalServer
 			JsonNode t = MasterMonster(masterId);
 			JsonObject c = new JsonObject {
 				["id"] = seq, ["monster_id"] = masterId, ["name"] = (string)t["name"], ["description"] = (string)t["description"],
-				["species"] = (int)t["species"], ["species_name"] = (string)M["species"][(string)Str(t, "species")],
+				["species"] = (int)t["species"], ["species_name"] = (string)M["species"][Str(t, "species")],
 				["rarity"] = (int)t["rarity"], ["tribe"] = (int)t["tribe"], ["tribe_name"] = (string)M["tribe"][Str(t, "tribe")],
 				["resource_name"] = (string)t["resource_name"], ["location"] = -1, ["is_leader"] = false,
 				["bp"] = (int)t["bp"], ["exp"] = exp, ["maxExp"] = NeedExp(lv), ["lv"] = lv, ["lv_max"] = (int)t["lv_max"],
