@@ -699,8 +699,8 @@ public class MyPageMissionMenu : MyPageDragDropMenuBase
 
         for (int i = 0; i < m_formationIDData.Length; i++)
         {
-            // Slots holding -1 add nothing. Example: two members with atk 100 and 150 give atk
-            // 250.
+            // Slots holding -1 add nothing, except the friend's slot while a friend is set.
+            // Example: two members with atk 100 and 150 give atk 250.
             if (m_formationIDData[i] != -1 || (i == m_friendPos && m_friendCharaData != null))
             {
                 CharaData charaData;
