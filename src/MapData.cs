@@ -340,6 +340,17 @@ public class DungeonMap : MonoBehaviour
 			{
 				SystemManager.Instance.GetIO().Release(m_allEventObjLoadId, true);
 			}
+			// LOAD_WAIT makes the sky and screen effect anew, so the old ones go.
+			if (null != m_background)
+			{
+				Destroy(m_background);
+				m_background = null;
+			}
+			if (null != m_screenEffect)
+			{
+				Destroy(m_screenEffect);
+				m_screenEffect = null;
+			}
 
 			this.transform.position	= UnityEngine.Vector3.zero;
 			this.transform.rotation	= UnityEngine.Quaternion.identity;
@@ -526,6 +537,8 @@ public class DungeonMap : MonoBehaviour
 		for (int count = this.transform.GetChildCount(); 0 < count; count = this.transform.GetChildCount())
 		{
 			Transform child = this.transform.GetChild(0);
+			// Destroy runs at the end of the frame, so the child is detached now for the count to drop.
+			child.parent = null;
 			Destroy(child.gameObject);
 		}
 	}
@@ -592,6 +605,12 @@ public class DungeonMap : MonoBehaviour
 	/// <returns>ブロックデータ</returns>
 	public DungeonBlock GetMapBlockObject(int x, int y)
 	{
+		// As in GetMapBlockData, an x outside the row would wrap into another row.
+		if (x < 0 || m_width <= x)
+		{
+			return null;
+		}
+
 		int index = x + (y * m_width);
 		if (index < m_objList.Length && index >= 0 )
 		{
